@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds renderer and transform references, hidden from the Inspector.
+/// </summary>
+public class T4MBillBObjSC : MonoBehaviour
+{
+	[HideInInspector]
+	public Renderer Render;
+	[HideInInspector]
+	public Transform Transf;
+}

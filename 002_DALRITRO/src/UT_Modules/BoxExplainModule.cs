@@ -1,0 +1,18 @@
+using UnityEngine;
+using UT_Core;
+using UT_Windows;
+
+namespace UT_Modules
+{
+    /// <summary>
+    /// This class has no logic of its own. The Window attribute ties it to BoxExplainWindow.
+    /// </summary>
+    [Window(typeof(BoxExplainWindow))]
+    public class BoxExplainModule : Module
+    {
+        public BoxExplainModule()
+        {
+
+        }
+    }
+}
