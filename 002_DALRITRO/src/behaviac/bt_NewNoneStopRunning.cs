@@ -468,4 +468,187 @@ namespace behaviac
 			return (int)10;
 		}
 	}
+	[GeneratedTypeMetaInfoAttribute]
+	internal class ReferencedBehavior_bt_NewNoneStopRunning_node53 : ReferencedBehavior
+	{
+		public ReferencedBehavior_bt_NewNoneStopRunning_node53()
+		{
+			string referencedBTFilename = GetReferencedTree(null);
+
+			if (!string.IsNullOrEmpty(referencedBTFilename))
+			{
+				BehaviorTree referencedTree = Workspace.Instance.LoadBehaviorTree(referencedBTFilename);
+
+				if (referencedTree != null)
+				{
+					this.m_bHasEvents |= referencedTree.HasEvents();
+				}
+			}
+		}
+
+		public override string GetReferencedTree(Agent pAgent)
+		{
+			return "subtree/stDead";
+		}
+	}
+	[GeneratedTypeMetaInfoAttribute]
+	internal class ReferencedBehavior_bt_NewNoneStopRunning_node54 : ReferencedBehavior
+	{
+		public ReferencedBehavior_bt_NewNoneStopRunning_node54()
+		{
+			string referencedBTFilename = GetReferencedTree(null);
+
+			if (!string.IsNullOrEmpty(referencedBTFilename))
+			{
+				BehaviorTree referencedTree = Workspace.Instance.LoadBehaviorTree(referencedBTFilename);
+
+				if (referencedTree != null)
+				{
+					this.m_bHasEvents |= referencedTree.HasEvents();
+				}
+			}
+		}
+
+		public override string GetReferencedTree(Agent pAgent)
+		{
+			return "subtree/stBlocked";
+		}
+	}
+	[GeneratedTypeMetaInfoAttribute]
+	internal class ReferencedBehavior_bt_NewNoneStopRunning_node55 : ReferencedBehavior
+	{
+		public ReferencedBehavior_bt_NewNoneStopRunning_node55()
+		{
+			string referencedBTFilename = GetReferencedTree(null);
+
+			if (!string.IsNullOrEmpty(referencedBTFilename))
+			{
+				BehaviorTree referencedTree = Workspace.Instance.LoadBehaviorTree(referencedBTFilename);
+
+				if (referencedTree != null)
+				{
+					this.m_bHasEvents |= referencedTree.HasEvents();
+				}
+			}
+		}
+
+		public override string GetReferencedTree(Agent pAgent)
+		{
+			return "subtree/stRetrieveEnemy";
+		}
+	}
+	[GeneratedTypeMetaInfoAttribute]
+	internal class ReferencedBehavior_bt_NewNoneStopRunning_node56 : ReferencedBehavior
+	{
+		public ReferencedBehavior_bt_NewNoneStopRunning_node56()
+		{
+			string referencedBTFilename = GetReferencedTree(null);
+
+			if (!string.IsNullOrEmpty(referencedBTFilename))
+			{
+				BehaviorTree referencedTree = Workspace.Instance.LoadBehaviorTree(referencedBTFilename);
+
+				if (referencedTree != null)
+				{
+					this.m_bHasEvents |= referencedTree.HasEvents();
+				}
+			}
+		}
+
+		public override string GetReferencedTree(Agent pAgent)
+		{
+			return "subtree/stRandomMovePaint";
+		}
+	}
+	public static class bt_NewNoneStopRunning
+	{
+		/// <summary>
+		/// The robots' main tree. It loops forever, one pass a frame; a pass that starts a move
+		/// stays running until the move ends, and the loop then starts the next pass.
+		///
+		/// Loop
+		///   IfElse IsDead: wait 5, Reset, stDead
+		///   else IfElse IsStoped (no move of its own left running)
+		///     IfElse IsForwardBlocked: pick RandomFaceJump, face a free tile, stBlocked
+		///     else IfElse Random &lt; 0.98
+		///       IfElse Random &lt; 0.2: the bot's own plan, sized by its SearchEnemyRange
+		///         IfElse IsEnemyAround: face it, then low ammo ? sneak to own ground : chase firing
+		///         else IfElse IsStandOnMyFaction: face the enemy, sneak to other ground
+		///         else low ammo ? sneak to own ground : face the enemy, paint any ground
+		///       else stRetrieveEnemy (enemy by SearchEnemyChance, else check the area)
+		///     else (1 in 50) pause, Reset, wait 10, face the enemy, stRandomMovePaint
+		///   else wait a frame
+		///
+		/// Ids 1-31 left free by the node classes go to the composites, 53-56 to the references.
+		/// No node here handles events, so no event flags are passed up.
+		/// </summary>
+		public static bool build_behavior_tree(BehaviorTree bt)
+		{
+			bt.SetClassNameString("BehaviorTree");
+			bt.SetId(-1);
+			bt.SetName("NewNoneStopRunning");
+			bt.IsFSM = (false);
+
+			var node10 = Add(bt, new DecoratorLoop_bt_NewNoneStopRunning_node10(), "DecoratorLoop", 10);
+			var node1 = Add(node10, new IfElse(), "IfElse", 1);
+				Add(node1, new Condition_bt_NewNoneStopRunning_node2(), "Condition", 2);
+				var node16 = Add(node1, new Sequence(), "Sequence", 16);
+					Add(node16, new WaitFrames_bt_NewNoneStopRunning_node18(), "WaitFrames", 18);
+					Add(node16, new Action_bt_NewNoneStopRunning_node0(), "Action", 0);
+					Add(node16, new ReferencedBehavior_bt_NewNoneStopRunning_node53(), "ReferencedBehavior", 53);
+				var node3 = Add(node1, new IfElse(), "IfElse", 3);
+					Add(node3, new Condition_bt_NewNoneStopRunning_node6(), "Condition", 6);
+					var node5 = Add(node3, new IfElse(), "IfElse", 5);
+						Add(node5, new Condition_bt_NewNoneStopRunning_node26(), "Condition", 26);
+						var node25 = Add(node5, new Sequence(), "Sequence", 25);
+							Add(node25, new Assignment_bt_NewNoneStopRunning_node24(), "Assignment", 24);
+							Add(node25, new Action_bt_NewNoneStopRunning_node27(), "Action", 27);
+							Add(node25, new ReferencedBehavior_bt_NewNoneStopRunning_node54(), "ReferencedBehavior", 54);
+						var node7 = Add(node5, new IfElse(), "IfElse", 7);
+							Add(node7, new Condition_bt_NewNoneStopRunning_node9(), "Condition", 9);
+							var node8 = Add(node7, new IfElse(), "IfElse", 8);
+								Add(node8, new Condition_bt_NewNoneStopRunning_node39(), "Condition", 39);
+								var node11 = Add(node8, new IfElse(), "IfElse", 11);
+									Add(node11, new Condition_bt_NewNoneStopRunning_node22(), "Condition", 22);
+									var node21 = Add(node11, new Sequence(), "Sequence", 21);
+										Add(node21, new Action_bt_NewNoneStopRunning_node13(), "Action", 13);
+										var node23 = Add(node21, new IfElse(), "IfElse", 23);
+											Add(node23, new Condition_bt_NewNoneStopRunning_node20(), "Condition", 20);
+											Add(node23, new Action_bt_NewNoneStopRunning_node28(), "Action", 28);
+											Add(node23, new Action_bt_NewNoneStopRunning_node34(), "Action", 34);
+									var node12 = Add(node11, new IfElse(), "IfElse", 12);
+										Add(node12, new Condition_bt_NewNoneStopRunning_node15(), "Condition", 15);
+										var node29 = Add(node12, new Sequence(), "Sequence", 29);
+											Add(node29, new Action_bt_NewNoneStopRunning_node37(), "Action", 37);
+											Add(node29, new Action_bt_NewNoneStopRunning_node17(), "Action", 17);
+										var node14 = Add(node12, new IfElse(), "IfElse", 14);
+											Add(node14, new Condition_bt_NewNoneStopRunning_node35(), "Condition", 35);
+											Add(node14, new Action_bt_NewNoneStopRunning_node43(), "Action", 43);
+											var node31 = Add(node14, new Sequence(), "Sequence", 31);
+												Add(node31, new Action_bt_NewNoneStopRunning_node30(), "Action", 30);
+												Add(node31, new Action_bt_NewNoneStopRunning_node49(), "Action", 49);
+								Add(node8, new ReferencedBehavior_bt_NewNoneStopRunning_node55(), "ReferencedBehavior", 55);
+							var node19 = Add(node7, new Sequence(), "Sequence", 19);
+								Add(node19, new WaitFrames_bt_NewNoneStopRunning_node33(), "WaitFrames", 33);
+								Add(node19, new Action_bt_NewNoneStopRunning_node51(), "Action", 51);
+								Add(node19, new WaitFrames_bt_NewNoneStopRunning_node52(), "WaitFrames", 52);
+								Add(node19, new Action_bt_NewNoneStopRunning_node36(), "Action", 36);
+								Add(node19, new ReferencedBehavior_bt_NewNoneStopRunning_node56(), "ReferencedBehavior", 56);
+					Add(node3, new WaitFrames_bt_NewNoneStopRunning_node4(), "WaitFrames", 4);
+
+			return true;
+		}
+
+		/// <summary>
+		/// Names the node and adds it as the parent's next child; child order gives an IfElse its
+		/// condition, then and else parts.
+		/// </summary>
+		private static T Add<T>(BehaviorNode parent, T node, string className, int id) where T : BehaviorNode
+		{
+			node.SetClassNameString(className);
+			node.SetId(id);
+			parent.AddChild(node);
+			return node;
+		}
+	}
 }
