@@ -89,6 +89,11 @@ namespace behaviac
         /// </summary>
         public static IInstanceMember ParseProperty<T>(string value)
         {
+            return ParseProperty(value, typeof(T));
+        }
+
+        internal static IInstanceMember ParseProperty(string value, Type type)
+        {
             string text = value.Trim();
             int separator = text.LastIndexOf("::", StringComparison.Ordinal);
             IProperty property = FindProperty(separator < 0 ? text : text.Substring(separator + 2));
@@ -96,7 +101,7 @@ namespace behaviac
             {
                 return property;
             }
-            return new ConstMember(ConstMember.Convert(text, typeof(T)));
+            return new ConstMember(ConstMember.Convert(text, type));
         }
 
         /// <summary>

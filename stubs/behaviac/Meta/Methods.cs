@@ -1,5 +1,6 @@
 // Part of the behaviac stand-in: the method wrappers the exported metadata registers. Each one
 // calls the agent through an exported delegate; Load binds the arguments a tree gives it.
+using System;
 using System.Reflection;
 
 namespace behaviac
@@ -14,82 +15,107 @@ namespace behaviac
     }
 
     /// <summary>
-    /// A method without a result. _instance names whom the tree calls it on ("Self": the agent).
+    /// What the wrappers share: _instance names whom a tree calls the method on ("Self": the
+    /// agent), and Load binds one argument (a property or a constant) to each parameter type.
     /// </summary>
-    public class CAgentMethodVoidBase : IMethod
+    public abstract class CAgentMethodWrapper : IMethod
     {
         protected string _instance = "Self";
+        private readonly Type[] m_paramTypes;
+        private IInstanceMember[] m_params;
 
-        public CAgentMethodVoidBase()
+        protected CAgentMethodWrapper(Type[] paramTypes)
         {
+            m_paramTypes = paramTypes;
         }
 
-        public CAgentMethodVoidBase(CAgentMethodVoidBase rhs)
+        protected CAgentMethodWrapper(CAgentMethodWrapper rhs)
         {
             _instance = rhs._instance;
+            m_paramTypes = rhs.m_paramTypes;
         }
 
         public virtual IMethod Clone()
         {
-            return new CAgentMethodVoidBase(this);
+            return (IMethod)MemberwiseClone();
         }
 
         public virtual void Load(string instance, string[] paramStrs)
         {
             _instance = instance;
+            m_params = new IInstanceMember[m_paramTypes.Length];
+            for (int i = 0; i < m_params.Length; i++)
+            {
+                m_params[i] = AgentMeta.ParseProperty(paramStrs[i], m_paramTypes[i]);
+            }
         }
 
         public virtual void Run(Agent self)
         {
         }
 
-        public object GetValueObject(Agent self)
+        public abstract object GetValueObject(Agent self);
+
+        /// <summary>
+        /// The bound argument's value, or the default before Load.
+        /// </summary>
+        protected P Arg<P>(int index, Agent self)
+        {
+            return m_params == null ? default(P) : (P)m_params[index].GetValueObject(self);
+        }
+    }
+
+    /// <summary>
+    /// A method without a result.
+    /// </summary>
+    public class CAgentMethodVoidBase : CAgentMethodWrapper
+    {
+        public CAgentMethodVoidBase() : base(Type.EmptyTypes)
+        {
+        }
+
+        public CAgentMethodVoidBase(CAgentMethodVoidBase rhs) : base(rhs)
+        {
+        }
+
+        protected CAgentMethodVoidBase(Type[] paramTypes) : base(paramTypes)
+        {
+        }
+
+        public override object GetValueObject(Agent self)
         {
             Run(self);
             return null;
-        }
-
-        /// <summary>
-        /// The value of a bound argument, or the type's default when none was bound.
-        /// </summary>
-        internal static P Arg<P>(IInstanceMember param, Agent self)
-        {
-            return param == null ? default(P) : (P)param.GetValueObject(self);
         }
     }
 
     /// <summary>
     /// A method with a result of type T, kept in _returnValue after Run.
     /// </summary>
-    public class CAgentMethodBase<T> : IMethod
+    public class CAgentMethodBase<T> : CAgentMethodWrapper
     {
-        protected string _instance = "Self";
         protected TValue<T> _returnValue = new TValue<T>();
 
-        public CAgentMethodBase()
+        public CAgentMethodBase() : base(Type.EmptyTypes)
         {
         }
 
-        public CAgentMethodBase(CAgentMethodBase<T> rhs)
-        {
-            _instance = rhs._instance;
-        }
-
-        public virtual IMethod Clone()
-        {
-            return new CAgentMethodBase<T>(this);
-        }
-
-        public virtual void Load(string instance, string[] paramStrs)
-        {
-            _instance = instance;
-        }
-
-        public virtual void Run(Agent self)
+        public CAgentMethodBase(CAgentMethodBase<T> rhs) : base(rhs)
         {
         }
 
-        public object GetValueObject(Agent self)
+        protected CAgentMethodBase(Type[] paramTypes) : base(paramTypes)
+        {
+        }
+
+        public override IMethod Clone()
+        {
+            CAgentMethodBase<T> copy = (CAgentMethodBase<T>)MemberwiseClone();
+            copy._returnValue = new TValue<T>();
+            return copy;
+        }
+
+        public override object GetValueObject(Agent self)
         {
             Run(self);
             return _returnValue.value;
@@ -107,16 +133,6 @@ namespace behaviac
             m_function = function;
         }
 
-        public CAgentMethod(CAgentMethod<R> rhs) : base(rhs)
-        {
-            m_function = rhs.m_function;
-        }
-
-        public override IMethod Clone()
-        {
-            return new CAgentMethod<R>(this);
-        }
-
         public override void Run(Agent self)
         {
             _returnValue.value = m_function(self);
@@ -128,32 +144,15 @@ namespace behaviac
         public delegate R FunctionPointer(Agent self, P1 p1);
 
         private readonly FunctionPointer m_function;
-        private IInstanceMember m_p1;
 
-        public CAgentMethod(FunctionPointer function)
+        public CAgentMethod(FunctionPointer function) : base(new[] { typeof(P1) })
         {
             m_function = function;
         }
 
-        public CAgentMethod(CAgentMethod<R, P1> rhs) : base(rhs)
-        {
-            m_function = rhs.m_function;
-        }
-
-        public override IMethod Clone()
-        {
-            return new CAgentMethod<R, P1>(this);
-        }
-
-        public override void Load(string instance, string[] paramStrs)
-        {
-            _instance = instance;
-            m_p1 = AgentMeta.ParseProperty<P1>(paramStrs[0]);
-        }
-
         public override void Run(Agent self)
         {
-            _returnValue.value = m_function(self, CAgentMethodVoidBase.Arg<P1>(m_p1, self));
+            _returnValue.value = m_function(self, Arg<P1>(0, self));
         }
     }
 
@@ -162,34 +161,15 @@ namespace behaviac
         public delegate R FunctionPointer(Agent self, P1 p1, P2 p2);
 
         private readonly FunctionPointer m_function;
-        private IInstanceMember m_p1;
-        private IInstanceMember m_p2;
 
-        public CAgentMethod(FunctionPointer function)
+        public CAgentMethod(FunctionPointer function) : base(new[] { typeof(P1), typeof(P2) })
         {
             m_function = function;
         }
 
-        public CAgentMethod(CAgentMethod<R, P1, P2> rhs) : base(rhs)
-        {
-            m_function = rhs.m_function;
-        }
-
-        public override IMethod Clone()
-        {
-            return new CAgentMethod<R, P1, P2>(this);
-        }
-
-        public override void Load(string instance, string[] paramStrs)
-        {
-            _instance = instance;
-            m_p1 = AgentMeta.ParseProperty<P1>(paramStrs[0]);
-            m_p2 = AgentMeta.ParseProperty<P2>(paramStrs[1]);
-        }
-
         public override void Run(Agent self)
         {
-            _returnValue.value = m_function(self, CAgentMethodVoidBase.Arg<P1>(m_p1, self), CAgentMethodVoidBase.Arg<P2>(m_p2, self));
+            _returnValue.value = m_function(self, Arg<P1>(0, self), Arg<P2>(1, self));
         }
     }
 
@@ -198,39 +178,15 @@ namespace behaviac
         public delegate R FunctionPointer(Agent self, P1 p1, P2 p2, P3 p3, P4 p4);
 
         private readonly FunctionPointer m_function;
-        private IInstanceMember m_p1;
-        private IInstanceMember m_p2;
-        private IInstanceMember m_p3;
-        private IInstanceMember m_p4;
 
-        public CAgentMethod(FunctionPointer function)
+        public CAgentMethod(FunctionPointer function) : base(new[] { typeof(P1), typeof(P2), typeof(P3), typeof(P4) })
         {
             m_function = function;
         }
 
-        public CAgentMethod(CAgentMethod<R, P1, P2, P3, P4> rhs) : base(rhs)
-        {
-            m_function = rhs.m_function;
-        }
-
-        public override IMethod Clone()
-        {
-            return new CAgentMethod<R, P1, P2, P3, P4>(this);
-        }
-
-        public override void Load(string instance, string[] paramStrs)
-        {
-            _instance = instance;
-            m_p1 = AgentMeta.ParseProperty<P1>(paramStrs[0]);
-            m_p2 = AgentMeta.ParseProperty<P2>(paramStrs[1]);
-            m_p3 = AgentMeta.ParseProperty<P3>(paramStrs[2]);
-            m_p4 = AgentMeta.ParseProperty<P4>(paramStrs[3]);
-        }
-
         public override void Run(Agent self)
         {
-            _returnValue.value = m_function(self, CAgentMethodVoidBase.Arg<P1>(m_p1, self), CAgentMethodVoidBase.Arg<P2>(m_p2, self),
-                CAgentMethodVoidBase.Arg<P3>(m_p3, self), CAgentMethodVoidBase.Arg<P4>(m_p4, self));
+            _returnValue.value = m_function(self, Arg<P1>(0, self), Arg<P2>(1, self), Arg<P3>(2, self), Arg<P4>(3, self));
         }
     }
 
@@ -245,16 +201,6 @@ namespace behaviac
             m_function = function;
         }
 
-        public CAgentMethodVoid(CAgentMethodVoid rhs) : base(rhs)
-        {
-            m_function = rhs.m_function;
-        }
-
-        public override IMethod Clone()
-        {
-            return new CAgentMethodVoid(this);
-        }
-
         public override void Run(Agent self)
         {
             m_function(self);
@@ -266,34 +212,15 @@ namespace behaviac
         public delegate void FunctionPointer(Agent self, P1 p1, P2 p2);
 
         private readonly FunctionPointer m_function;
-        private IInstanceMember m_p1;
-        private IInstanceMember m_p2;
 
-        public CAgentMethodVoid(FunctionPointer function)
+        public CAgentMethodVoid(FunctionPointer function) : base(new[] { typeof(P1), typeof(P2) })
         {
             m_function = function;
         }
 
-        public CAgentMethodVoid(CAgentMethodVoid<P1, P2> rhs) : base(rhs)
-        {
-            m_function = rhs.m_function;
-        }
-
-        public override IMethod Clone()
-        {
-            return new CAgentMethodVoid<P1, P2>(this);
-        }
-
-        public override void Load(string instance, string[] paramStrs)
-        {
-            _instance = instance;
-            m_p1 = AgentMeta.ParseProperty<P1>(paramStrs[0]);
-            m_p2 = AgentMeta.ParseProperty<P2>(paramStrs[1]);
-        }
-
         public override void Run(Agent self)
         {
-            m_function(self, Arg<P1>(m_p1, self), Arg<P2>(m_p2, self));
+            m_function(self, Arg<P1>(0, self), Arg<P2>(1, self));
         }
     }
 
@@ -305,65 +232,39 @@ namespace behaviac
         public delegate void FunctionPointer(P1 p1);
 
         private readonly FunctionPointer m_function;
-        private IInstanceMember m_p1;
 
-        public CAgentStaticMethodVoid(FunctionPointer function)
+        public CAgentStaticMethodVoid(FunctionPointer function) : base(new[] { typeof(P1) })
         {
             m_function = function;
         }
 
-        public CAgentStaticMethodVoid(CAgentStaticMethodVoid<P1> rhs) : base(rhs)
-        {
-            m_function = rhs.m_function;
-        }
-
-        public override IMethod Clone()
-        {
-            return new CAgentStaticMethodVoid<P1>(this);
-        }
-
-        public override void Load(string instance, string[] paramStrs)
-        {
-            _instance = instance;
-            m_p1 = AgentMeta.ParseProperty<P1>(paramStrs[0]);
-        }
-
         public override void Run(Agent self)
         {
-            m_function(Arg<P1>(m_p1, self));
+            m_function(Arg<P1>(0, self));
         }
     }
 
     /// <summary>
-    /// A method found by name on a registered agent type, as ParseMethod gives it:
-    /// "Self.AIPlayer::Random()".
+    /// A method found by name on a registered agent type, with its constant arguments, as
+    /// ParseMethod gives it: "Self.AIPlayer::Random()".
     /// </summary>
-    internal class ReflectedMethod : IMethod
+    internal class ReflectedMethod : CAgentMethodWrapper
     {
         private readonly MethodInfo m_method;
         private readonly object[] m_args;
 
-        public ReflectedMethod(MethodInfo method, object[] args)
+        public ReflectedMethod(MethodInfo method, object[] args) : base(Type.EmptyTypes)
         {
             m_method = method;
             m_args = args;
         }
 
-        public IMethod Clone()
-        {
-            return new ReflectedMethod(m_method, m_args);
-        }
-
-        public void Load(string instance, string[] paramStrs)
-        {
-        }
-
-        public void Run(Agent self)
+        public override void Run(Agent self)
         {
             GetValueObject(self);
         }
 
-        public object GetValueObject(Agent self)
+        public override object GetValueObject(Agent self)
         {
             return m_method.Invoke(m_method.IsStatic ? null : self, m_args);
         }
