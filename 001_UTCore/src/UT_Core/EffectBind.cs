@@ -49,7 +49,7 @@ namespace UT_Core
             m_isComplete = false;
             // Only the delay starts here; particles and animations start inside Refesh once the
             // delay has ended.
-            m_delay.Start(delay, 0);
+            m_delay.Start(delay, 0, false);
 
             if (target != null)
             {
@@ -129,7 +129,7 @@ namespace UT_Core
             // Starts the duration and playback only once, the first frame after the delay ends.
             if (m_delay.isEnd && !m_duration.isRunning)
             {
-                m_duration.Start(duration, 0);
+                m_duration.Start(duration, 0, false);
                 foreach (ParticleSystem ps in m_particleSystems)
                 {
                     ps.Play();

@@ -15,7 +15,7 @@ namespace UT_Core
         /// A type that is null or not a Window is logged, and bindWindow stays null, which makes
         /// RegisterModule's Activator call fail.
         /// </summary>
-        public WindowAttribute(Type bindWindow, bool hasAsset)
+        public WindowAttribute(Type bindWindow, bool hasAsset = true)
         {
             if (bindWindow == null)
             {
@@ -99,7 +99,7 @@ namespace UT_Core
         /// Registers one module per type. If it is already registered the existing instance is
         /// returned, and active is ignored.
         /// </summary>
-        public static T RegisterModule<T>(bool active) where T : Module, new()
+        public static T RegisterModule<T>(bool active = true) where T : Module, new()
         {
             var type = typeof(T);
             

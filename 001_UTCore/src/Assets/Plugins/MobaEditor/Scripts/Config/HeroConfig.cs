@@ -72,12 +72,14 @@ namespace Assets.Plugins.MobaEditor.Scripts.Config
 
         public enum EffectBindType
         {
-            Alone, Bind
+            Alone, Bind, BindIgnoreRot
         }
 
         public enum EffectPlayMode
         {
-            Add, Replace, Only
+            Add, Replace, Only,
+            // The player's names for the same modes.
+            Cover = Replace, Ignore = Only
         }
 
         public void OnBeforeSerialize()
