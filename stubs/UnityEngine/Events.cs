@@ -1,0 +1,52 @@
+// Stands in for the Unity engine API: UnityEngine.Events (UnityAction, UnityEvent with runtime listeners).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
+
+    // Listeners are called in the order added; one removed while invoking is still called this time.
+    [Serializable]
+    public abstract class UnityEventBase
+    {
+        [NonSerialized] internal readonly List<Delegate> m_listeners = new List<Delegate>();
+        public void RemoveAllListeners() { m_listeners.Clear(); }
+        public int GetPersistentEventCount() { return 0; }
+        internal void Add(Delegate d) { if (d != null) m_listeners.Add(d); }
+        internal void Remove(Delegate d)
+        {
+            if (d != null) m_listeners.RemoveAll(x => x.Equals(d));
+        }
+        internal Delegate[] Snapshot() { return m_listeners.ToArray(); }
+        // The number of runtime listeners (the host uses it to tell wired buttons).
+        public int listenerCount { get { return m_listeners.Count; } }
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        public void AddListener(UnityAction call) { Add(call); }
+        public void RemoveListener(UnityAction call) { Remove(call); }
+        public void Invoke() { foreach (Delegate d in Snapshot()) ((UnityAction)d)(); }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0> call) { Add(call); }
+        public void RemoveListener(UnityAction<T0> call) { Remove(call); }
+        public void Invoke(T0 arg0) { foreach (Delegate d in Snapshot()) ((UnityAction<T0>)d)(arg0); }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0, T1> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0, T1> call) { Add(call); }
+        public void RemoveListener(UnityAction<T0, T1> call) { Remove(call); }
+        public void Invoke(T0 arg0, T1 arg1) { foreach (Delegate d in Snapshot()) ((UnityAction<T0, T1>)d)(arg0, arg1); }
+    }
+}
