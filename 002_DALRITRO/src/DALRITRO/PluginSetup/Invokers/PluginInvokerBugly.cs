@@ -1,5 +1,5 @@
 using Assets.Target.Common.Tools;
-using Assets.Target.Game;
+using Assets.Target.App.Game;
 using DALRITRO.PluginSetup.Config;
 using UnityEngine;
 

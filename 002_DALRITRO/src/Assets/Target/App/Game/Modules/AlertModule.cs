@@ -63,7 +63,7 @@ namespace Assets.Target.App.Game.Modules
             return this;
         }
 
-        public void ShowAlert( string content , Action<AlertButton> callback )
+        public void ShowAlert( string content , Action<AlertButton> callback = null )
         {
             mWindow.UpdateUI(mButtons, content);
             // The callback is replaced on each alert; Reset clears it together with the button

@@ -1,0 +1,108 @@
+using Assets.Target.App.Game.Controllors;
+using Assets.Target.App.Game.Windows;
+using DALRITRO.PluginSetup;
+using SC.Network.Http;
+using UnityEngine;
+using UT_Core;
+using UT_Modules;
+using UT_Utility;
+
+namespace Assets.Target.App.Game.Modules
+{
+    /// <summary>
+    /// The loading screen: shows the bundle preloading's progress and the version, and logs the
+    /// user in (its window starts the login when shown). A failed login shows the window's login
+    /// buttons: the normal one tries again, the test one opens the test login screen.
+    /// </summary>
+    [Window(typeof(LoadingWindow), true)]
+    public class LoadingModule : Module
+    {
+        public const string LOGIN_COMMAND = "login";
+
+        protected LoadingWindow mWindow;
+
+        protected override void OnLoad()
+        {
+            base.OnLoad();
+            mWindow = m_window as LoadingWindow;
+            mWindow.SetVersion(Application.version);
+
+            AssetBundlePreloader preloader = AssetBundlePreloader.singleton;
+            preloader.AssetBundleLoadedEvent += onAssetBundleLoaded;
+            preloader.BeginLoad();
+            updateProgress(preloader);
+        }
+
+        protected override void OnUnload()
+        {
+            AssetBundlePreloader.singleton.AssetBundleLoadedEvent -= onAssetBundleLoaded;
+            mWindow = null;
+            base.OnUnload();
+        }
+
+        /// <summary>
+        /// Logs in with the session's token; the answer fills the session.
+        /// </summary>
+        public void doLogin()
+        {
+            mWindow.setLoginButtonsEnable(false);
+            HttpCommand command = new HttpCommand();
+            command.Name = LOGIN_COMMAND;
+            command.Params["token"] = HttpClient.singleton.Session.UserToken ?? string.Empty;
+            command.OnResponse = onLoginResponse;
+            HttpClient.singleton.SendCommand(command);
+        }
+
+        /// <summary>
+        /// Opens the test login screen, where the token is the typed player name.
+        /// </summary>
+        public void doTestLogin()
+        {
+            RegisterModule<UserLoginModule>(true);
+        }
+
+        protected void onLoginResponse(HttpResponse response)
+        {
+            // The screen may have gone while the request was out.
+            if (mWindow == null)
+                return;
+            if (response.IsHttpError || response.Data.HasField("code"))
+            {
+                TDebug.LogWarning("Login failed: {0}", response.IsHttpError ? response.ErrorMessage : "server code " + response.Data["code"].ValueAsString());
+                mWindow.setLoginButtonsEnable(true);
+                return;
+            }
+
+            HttpSession session = HttpClient.singleton.Session;
+            LoginController.HandleUserLogin(session, response.Data);
+            TDebug.Log("Logged in: user {0} \"{1}\" (token {2})", session.UserId, session.Nickname, session.UserToken);
+
+            // The plug-ins need the user's token.
+            PluginManager.Instance.Context.Session[PlugInContext.SessionKey.UserToken] = session.UserToken;
+            PluginManager.Instance.Setup();
+            TDebug.Log("Plug-ins set up for {0}", session.UserToken);
+
+            enterGame();
+        }
+
+        /// <summary>
+        /// Where the game goes on after the login: the tutorial, TutorialModule.Begin(onSkip), and
+        /// on skipping it the lobby. Those modules join with the battle; until then the user stays
+        /// logged in on this screen.
+        /// </summary>
+        protected void enterGame()
+        {
+        }
+
+        protected void onAssetBundleLoaded(AssetBundlePreloader preloader, ManifestType type, string bundleName)
+        {
+            updateProgress(preloader);
+        }
+
+        protected void updateProgress(AssetBundlePreloader preloader)
+        {
+            if (mWindow != null)
+                mWindow.SetProgressValue(preloader.Count > 0 ? (float)preloader.LoadedCount / preloader.Count : 1f);
+        }
+    }
+}

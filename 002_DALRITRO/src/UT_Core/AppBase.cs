@@ -1,0 +1,104 @@
+using System;
+using Assets.Target.App.Game.Controllors;
+using Assets.Target.App.Game.Modules;
+using Assets.Target.Common.Tools;
+using SC.Network.Http;
+using UnityEngine;
+using UT_Modules;
+
+namespace UT_Core
+{
+    /// <summary>
+    /// The start: the MonoBehaviour that the boot scene runs. It makes the root agents (windows
+    /// with the Canvas, scenes with the camera "相机", effects, roles), sets the paths and the
+    /// bundle manifests, then opens the first screens. Every frame it hands the network answers
+    /// over, preloads bundles while the loading screen is up, and updates the timers, modules and
+    /// agents. On quit it cleans the modules and timers.
+    /// </summary>
+    public class AppBase : MonoBehaviour
+    {
+        public const string CAMERA_NAME = "相机";
+
+        private static int m_fps;
+        private int m_frameCount;
+        private float m_frameTime;
+
+        /// <summary>
+        /// The frames counted over the last second.
+        /// </summary>
+        public static int FPS
+        {
+            get { return m_fps; }
+        }
+
+        protected virtual void Awake()
+        {
+            // The data is read from the packaged data folder (StreamingAssets on desktop).
+            Resource.isPersistent = false;
+
+            Agent.windows = CreateRoot("windows");
+            Canvas canvas = Agent.windows.gameObject.AddComponent<Canvas>();
+            Agent.scenes = CreateRoot("scenes");
+            GameObject camera = new GameObject(CAMERA_NAME);
+            camera.transform.SetParent(Agent.scenes.transform, false);
+            canvas.worldCamera = camera.AddComponent<Camera>();
+            Agent.effects = CreateRoot("effects");
+            Agent.roles = CreateRoot("roles");
+
+            // The manifests must be known before AssetBundlePreloader is first used.
+            foreach (ManifestType type in Enum.GetValues(typeof(ManifestType)))
+            {
+                AssetLoader.AddManifest(type);
+            }
+
+            DebugToggles.Init();
+        }
+
+        protected virtual void Start()
+        {
+            Module.RegisterModule<GameModule>(true);
+            Module.RegisterModule<AlertModule>(false);
+            Module.RegisterModule<LoadingModule>(true);
+        }
+
+        protected virtual void Update()
+        {
+            float deltaTime = Time.deltaTime;
+            HttpClient.singleton.Update();
+            if (Module.FindModule<LoadingModule>() != null)
+            {
+                AssetBundlePreloader.singleton.Update();
+            }
+            Timer.Update();
+            Module.Update(deltaTime);
+            Agent.UpdateGameObject(deltaTime);
+            CountFrame(Time.unscaledDeltaTime);
+        }
+
+        protected virtual void OnApplicationQuit()
+        {
+            Module.Clean();
+            Timer.KillAll();
+        }
+
+        private static Agent CreateRoot(string name)
+        {
+            Agent agent = new Agent();
+            agent.Create(null, null, name, true, false, false);
+            DontDestroyOnLoad(agent.gameObject);
+            return agent;
+        }
+
+        private void CountFrame(float deltaTime)
+        {
+            m_frameCount++;
+            m_frameTime += deltaTime;
+            if (m_frameTime >= 1f)
+            {
+                m_fps = Mathf.RoundToInt(m_frameCount / m_frameTime);
+                m_frameCount = 0;
+                m_frameTime = 0f;
+            }
+        }
+    }
+}
