@@ -204,16 +204,22 @@ namespace UnityEngine
             GetComponentsInChildren(includeInactive, list);
             return list.ToArray();
         }
+        public void GetComponentsInChildren<T>(List<T> result) { GetComponentsInChildren(false, result); }
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> result)
         {
-            if (!includeInactive && !activeSelf) return;
+            result.Clear();
+            if (includeInactive || activeInHierarchy) Collect(includeInactive, result);
+        }
+        void Collect<T>(bool includeInactive, List<T> result)
+        {
+            if (!includeInactive && !m_activeSelf) return;
             foreach (Component c in m_components)
             {
                 if (c is T t) result.Add(t);
             }
             foreach (Transform child in m_transform.m_children)
             {
-                child.m_gameObject.GetComponentsInChildren(includeInactive, result);
+                child.m_gameObject.Collect(includeInactive, result);
             }
         }
 
@@ -368,6 +374,7 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>() { return m_gameObject.GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { m_gameObject.GetComponentsInChildren(includeInactive, result); }
+        public void GetComponentsInChildren<T>(List<T> result) { m_gameObject.GetComponentsInChildren(false, result); }
         public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
         public T[] GetComponentsInParent<T>(bool includeInactive = false) { return m_gameObject.GetComponentsInParent<T>(includeInactive); }
         public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName); }

@@ -416,7 +416,7 @@ namespace UnityEngine
             a %= 360f;
             if (a < 0f) a += 360f;
             if (a >= 359.9999f) a = 0f;
-            return a;
+            return a + 0f;
         }
 
         public static Quaternion AngleAxis(float angle, Vector3 axis)
@@ -607,6 +607,7 @@ namespace UnityEngine
         public float xMax { get { return Mathf.Max(m_x, m_x + m_w); } set { m_w = value - m_x; } }
         public float yMax { get { return Mathf.Max(m_y, m_y + m_h); } set { m_h = value - m_y; } }
 
+        public void Set(float x, float y, float width, float height) { m_x = x; m_y = y; m_w = width; m_h = height; }
         public bool Contains(Vector2 p) { return p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax; }
         public bool Contains(Vector3 p) { return Contains(new Vector2(p.x, p.y)); }
         public bool Overlaps(Rect o) { return o.xMax > xMin && o.xMin < xMax && o.yMax > yMin && o.yMin < yMax; }

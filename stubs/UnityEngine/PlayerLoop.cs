@@ -219,7 +219,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized) continue;
+                    if ((f.Attributes & FieldAttributes.NotSerialized) != 0) continue;
                     Type ft = f.FieldType;
                     if (typeof(Events.UnityEventBase).IsAssignableFrom(ft)) continue;
                     if (!ft.IsArray && typeof(IEnumerable).IsAssignableFrom(ft) && ft != typeof(string) && !IsList(ft)) continue;
@@ -267,7 +267,7 @@ namespace UnityEngine
                 foreach (object item in (IList)value) copy.Add(Copy(item, map, depth + 1));
                 return copy;
             }
-            if (vt.IsClass && vt.IsSerializable && vt.Assembly != typeof(object).Assembly && !typeof(Delegate).IsAssignableFrom(vt))
+            if (vt.IsClass && (vt.Attributes & TypeAttributes.Serializable) != 0 && vt.Assembly != typeof(object).Assembly && !typeof(Delegate).IsAssignableFrom(vt))
             {
                 if (vt.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) return value;
                 object copy = Activator.CreateInstance(vt, true);

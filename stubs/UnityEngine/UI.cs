@@ -37,6 +37,7 @@ namespace UnityEngine.UI
         public RectTransform rectTransform { get { return (RectTransform)transform; } }
         public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
         public virtual void SetNativeSize() { }
+        public virtual Texture mainTexture { get { return null; } }
         public void SetAllDirty() { }
         public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { Color c = color; c.a = alpha; color = c; }
     }
@@ -89,6 +90,7 @@ namespace UnityEngine.UI
     public class RawImage : MaskableGraphic
     {
         public Texture texture { get; set; }
+        public override Texture mainTexture { get { return texture; } }
         public Rect uvRect { get; set; } = new Rect(0f, 0f, 1f, 1f);
         public override void SetNativeSize()
         {
