@@ -106,7 +106,7 @@ namespace UnityEngine
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         // Set when the game asks to quit; the host stops its loop.
-        public static bool quitRequested { get; private set; }
+        public static bool quitRequested { get; internal set; }
 
         public static void Quit() { quitRequested = true; }
         public static void OpenURL(string url) { }
@@ -149,6 +149,8 @@ namespace UnityEngine
             }
         }
 
+        // Forgets unsaved values (a fresh start reads the saved file again).
+        internal static void Reload() { s_values = null; }
         public static void SetInt(string key, int value) { Values[key] = value; }
         public static void SetFloat(string key, float value) { Values[key] = value; }
         public static void SetString(string key, string value) { Values[key] = value ?? ""; }

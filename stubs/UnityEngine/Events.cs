@@ -15,15 +15,12 @@ namespace UnityEngine.Events
     {
         [NonSerialized] internal readonly List<Delegate> m_listeners = new List<Delegate>();
         public void RemoveAllListeners() { m_listeners.Clear(); }
-        public int GetPersistentEventCount() { return 0; }
         internal void Add(Delegate d) { if (d != null) m_listeners.Add(d); }
         internal void Remove(Delegate d)
         {
             if (d != null) m_listeners.RemoveAll(x => x.Equals(d));
         }
         internal Delegate[] Snapshot() { return m_listeners.ToArray(); }
-        // The number of runtime listeners (the host uses it to tell wired buttons).
-        public int listenerCount { get { return m_listeners.Count; } }
     }
 
     [Serializable]

@@ -49,7 +49,6 @@ namespace UnityEngine
         public string tag { get { return m_tag; } set { m_tag = value ?? "Untagged"; } }
         public bool CompareTag(string tag) { return m_tag == tag; }
         public bool isStatic { get; set; }
-        public SceneManagement.Scene scene { get { return SceneManagement.SceneManager.GetActiveScene(); } }
 
         public bool activeSelf { get { return m_activeSelf; } }
         public bool activeInHierarchy

@@ -214,17 +214,17 @@ namespace UnityEngine
     // Finds and calls the engine messages (Awake, Update, OnGUI...) that a behaviour declares, at any access level.
     internal static class Messages
     {
-        static readonly Dictionary<Type, Dictionary<string, MethodInfo>> s_cache = new Dictionary<Type, Dictionary<string, MethodInfo>>();
+        static readonly Dictionary<Type, Dictionary<(string, int), MethodInfo>> s_cache = new Dictionary<Type, Dictionary<(string, int), MethodInfo>>();
 
         public static MethodInfo Find(Type type, string name, int argCount = 0)
         {
-            Dictionary<string, MethodInfo> map;
+            Dictionary<(string, int), MethodInfo> map;
             if (!s_cache.TryGetValue(type, out map))
             {
-                map = new Dictionary<string, MethodInfo>();
+                map = new Dictionary<(string, int), MethodInfo>();
                 s_cache[type] = map;
             }
-            string key = name + "/" + argCount;
+            (string, int) key = (name, argCount);
             MethodInfo found;
             if (map.TryGetValue(key, out found)) return found;
             for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)

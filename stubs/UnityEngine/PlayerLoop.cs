@@ -114,6 +114,8 @@ namespace UnityEngine
             s_destroyQueue.Clear();
             Time.ResetClock();
             Input.ResetAll();
+            PlayerPrefs.Reload();
+            Application.quitRequested = false;
             AssetBundle.UnloadAllAssetBundles(true);
         }
     }
