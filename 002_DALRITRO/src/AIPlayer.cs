@@ -202,7 +202,7 @@ public class AIPlayer : Agent
                 break;
         }
         SmartProfiler.Instance.EndSample(SmartProfiler.Category.AIPlayer, "FaceTo");
-        LogJob(string.Format("FaceTo[{0}] = [{1},{2}]", faceToType.ToString(), dir.X, dir.Y));
+        LogJob(string.Format("FaceTo[{0}] = [{1},{2}]", faceToType.ToString(), dir.x, dir.y));
 
     }
 
@@ -444,8 +444,8 @@ public class AIPlayer : Agent
         UT_Utility.TDebug.Log(@"<color=#00FFFF>AI:[{0}({1})]({2},{3}):{4}</color>"
             , mUserSession.DisplayName
             , mUserSession.ID
-            , GetRole().Position.X
-            , GetRole().Position.Y
+            , GetRole().Position.x
+            , GetRole().Position.y
             , string.Format(format, para));
     }
 

@@ -22,7 +22,7 @@ namespace DALRITRO.Sync.Controllers
 
         public FixVec2 RandomForward(FixVec2 baseForward, int angle)
         {
-            Fix angle1 = FixMath.Atan2(baseForward.Y, baseForward.X);
+            Fix angle1 = FixMath.Atan2(baseForward.y, baseForward.x);
 
             // The upper bound is exclusive, so r lies between -angle and angle-1 and the spread is
             // slightly one-sided.

@@ -142,10 +142,10 @@ namespace Assets.Target.Common.Controllers
         {
             int hash = 0;
             hash ^= (int)mButtonClickedStates;
-            hash ^= mMoveForward.X.Raw;
-            hash ^= mMoveForward.Y.Raw;
-            hash ^= mFaceForward.X.Raw;
-            hash ^= mFaceForward.Y.Raw;
+            hash ^= mMoveForward.x.Raw;
+            hash ^= mMoveForward.y.Raw;
+            hash ^= mFaceForward.x.Raw;
+            hash ^= mFaceForward.y.Raw;
             return hash;
         }
 
@@ -195,16 +195,16 @@ namespace Assets.Target.Common.Controllers
             isSuccess &= context.IO.WriteInt32((int)mButtonClickedStates);
             if (!isSuccess)
                 return isSuccess;
-            isSuccess &= context.IO.WriteInt32(MoveForward.X.Raw);
+            isSuccess &= context.IO.WriteInt32(MoveForward.x.Raw);
             if (!isSuccess)
                 return isSuccess;
-            isSuccess &= context.IO.WriteInt32(MoveForward.Y.Raw);
+            isSuccess &= context.IO.WriteInt32(MoveForward.y.Raw);
             if (!isSuccess)
                 return isSuccess;
-            isSuccess &= context.IO.WriteInt32(FaceForward.X.Raw);
+            isSuccess &= context.IO.WriteInt32(FaceForward.x.Raw);
             if (!isSuccess)
                 return isSuccess;
-            isSuccess &= context.IO.WriteInt32(FaceForward.Y.Raw);
+            isSuccess &= context.IO.WriteInt32(FaceForward.y.Raw);
             if (!isSuccess)
                 return isSuccess;
             return isSuccess;

@@ -88,8 +88,8 @@ namespace Assets.Target.App.Game.Modules
         /// </summary>
         public Fix Paint(Fix timestamp, FixVec2 pos, Faction faction, byte brushLevel)
         {
-            Log("Paint[{0},{1}] faction={2} brushlvl={3}", pos.X, pos.Y, faction.ToString(), brushLevel);
-            return mMarkMgr.PaintOnWorldPos(timestamp, pos.X, pos.Y, 1, brushLevel, (byte)faction);
+            Log("Paint[{0},{1}] faction={2} brushlvl={3}", pos.x, pos.y, faction.ToString(), brushLevel);
+            return mMarkMgr.PaintOnWorldPos(timestamp, pos.x, pos.y, 1, brushLevel, (byte)faction);
         }
 
         /// <summary>

@@ -83,18 +83,18 @@ namespace chameleon.sync.controllers.game.actors.role
                 {
                     // Each axis becomes a sign of +1 or -1. A component of exactly zero counts as
                     // -1, so the slide can try a direction the input never held.
-                    FixVec2 direction = new FixVec2(forward.X > Fix.Zero ? Fix.One : -Fix.One, forward.Y > Fix.Zero ? Fix.One : -Fix.One);
+                    FixVec2 direction = new FixVec2(forward.x > Fix.Zero ? Fix.One : -Fix.One, forward.y > Fix.Zero ? Fix.One : -Fix.One);
                     Collider = true;
                     // X is tried before Y, so at a blocked diagonal the role slides horizontally
                     // whenever that cell is free. Swapping the order changes the results.
-                    forward = new FixVec2(direction.X, Fix.Zero);
+                    forward = new FixVec2(direction.x, Fix.Zero);
                     // The slide step reuses the full moveLen on a single axis and is not scaled
                     // down by the original diagonal component.
                     pos = Owner.Position + (forward * moveLen);
                     IsBlocked = map.IsBlocked(pos);
                     if (IsBlocked)
                     {
-                        forward = new FixVec2(Fix.Zero, direction.Y);
+                        forward = new FixVec2(Fix.Zero, direction.y);
                         pos = Owner.Position + (forward * moveLen);
                         IsBlocked = map.IsBlocked(pos);
                     }
