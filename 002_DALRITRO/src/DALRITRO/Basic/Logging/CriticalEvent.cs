@@ -49,7 +49,7 @@ namespace DALRITRO.Basic.Logging
 
         private static void Write(string text)
         {
-            System.Console.WriteLine("CriticalEvent" + text);
+            UT_Utility.TDebug.Log("CriticalEvent{0}", text);
         }
     }
 }

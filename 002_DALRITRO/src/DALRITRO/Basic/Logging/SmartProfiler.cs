@@ -62,7 +62,7 @@ namespace DALRITRO.Basic.Logging
 
         private static void Write(string text)
         {
-            System.Console.WriteLine("SmartProfiler: " + text);
+            UT_Utility.TDebug.LogWarning("SmartProfiler: {0}", text);
         }
     }
 }
