@@ -82,7 +82,7 @@ namespace DALRITRO.Basic.FileSystem
             try
             {
                 using (FileStream file = File.Create(mPath))
-                using (GZipStream zip = new GZipStream(file, CompressionLevel.Fastest))
+                using (GZipStream zip = new GZipStream(file, CompressionLevel.Optimal))
                 {
                     zip.Write(mBuffer.GetBuffer(), 0, (int)mBuffer.Length);
                 }
