@@ -709,6 +709,7 @@ public class BlockerBehavior : MonoBehaviour
         Edit,               // 开启编辑功能
         View,               // 查看编辑结果
         AstarPath,          // 查看Astar路径
+        kShowResult = AstarPath, // the name Pathfinder records its route under
     }
     #endregion
 }
