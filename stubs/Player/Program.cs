@@ -70,7 +70,7 @@ namespace Player
                     Button button = Find<Button>(arg1);
                     if (!button.isActiveAndEnabled || !button.IsInteractable())
                         throw new InvalidOperationException(arg1 + " is not active or not interactable");
-                    button.Press();
+                    button.onClick.Invoke();
                     break;
                 case "type":
                     Find<InputField>(arg1).text = arg2 ?? string.Empty;
