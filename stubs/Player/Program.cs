@@ -31,7 +31,7 @@ namespace Player
             Directory.CreateDirectory(Application.persistentDataPath);
 
             new GameObject("AppBase").AddComponent<AppBase>();
-            PlayerLoop.RunFrame(FrameTime);
+            RunFrame();
 
             string line;
             while (!Application.quitRequested && (line = Console.ReadLine()) != null)
@@ -64,7 +64,7 @@ namespace Player
                 case "frames":
                     int count = int.Parse(arg1, CultureInfo.InvariantCulture);
                     for (int i = 0; i < count && !Application.quitRequested; i++)
-                        PlayerLoop.RunFrame(FrameTime);
+                        RunFrame();
                     break;
                 case "click":
                     Button button = Find<Button>(arg1);
@@ -93,6 +93,16 @@ namespace Player
                 default:
                     throw new ArgumentException("unknown command " + words[0]);
             }
+        }
+
+        // One frame, paced to real time so that network answers arrive as they would in the game.
+        static void RunFrame()
+        {
+            System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+            PlayerLoop.RunFrame(FrameTime);
+            int rest = (int)(FrameTime * 1000f - watch.ElapsedMilliseconds);
+            if (rest > 0)
+                System.Threading.Thread.Sleep(rest);
         }
 
         static bool OnOff(string word, string on, string off)

@@ -4,6 +4,7 @@ using Assets.Target.App.Game.Modules;
 using Assets.Target.Common.Tools;
 using SC.Network.Http;
 using UnityEngine;
+using UT_Config;
 using UT_Modules;
 
 namespace UT_Core
@@ -11,7 +12,7 @@ namespace UT_Core
     /// <summary>
     /// The start: the MonoBehaviour that the boot scene runs. It makes the root agents (windows
     /// with the Canvas, scenes with the camera "相机", effects, roles), sets the paths and the
-    /// bundle manifests, then opens the first screens. Every frame it hands the network answers
+    /// bundle manifests, loads the config tables and the language, then opens the first screens. Every frame it hands the network answers
     /// over, preloads bundles while the loading screen is up, and updates the timers, modules and
     /// agents. On quit it cleans the modules and timers.
     /// </summary>
@@ -51,6 +52,8 @@ namespace UT_Core
                 AssetLoader.AddManifest(type);
             }
 
+            // The config tables and the language (English; other codes fall back to it).
+            ConfigLoader.Load("en");
             DebugToggles.Init();
         }
 
