@@ -15,9 +15,21 @@ namespace UnityEngine
         public bool legacy { get; set; }
     }
 
+    // A controller's states run one after another from the first, each for its clip's length (1 s without
+    // a clip); the last one holds. A prefab file lists them (a placeholder controller has none).
     public class RuntimeAnimatorController : Object
     {
+        public string[] states = new string[0];
         public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
+
+        internal float LengthOf(string state)
+        {
+            foreach (AnimationClip c in animationClips)
+            {
+                if (c != null && c.name == state) return c.length;
+            }
+            return 1f;
+        }
     }
 
     public struct AnimatorStateInfo
@@ -42,7 +54,18 @@ namespace UnityEngine
         [NonSerialized] readonly Dictionary<int, object> m_params = new Dictionary<int, object>();
         [NonSerialized] int m_state;
         [NonSerialized] float m_stateStart;
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        [NonSerialized] RuntimeAnimatorController m_controller;
+        [NonSerialized] string m_stateName;
+        // Setting a controller starts its first state.
+        public RuntimeAnimatorController runtimeAnimatorController
+        {
+            get { return m_controller; }
+            set
+            {
+                m_controller = value;
+                if (value != null && value.states != null && value.states.Length > 0) Play(value.states[0]);
+            }
+        }
         public float speed { get; set; } = 1f;
         public bool applyRootMotion { get; set; }
         public Avatar avatar { get; set; }
@@ -60,14 +83,19 @@ namespace UnityEngine
             }
         }
 
-        public void Play(string stateName) { Play(StringToHash(stateName), -1, 0f); }
-        public void Play(string stateName, int layer) { Play(StringToHash(stateName), layer, 0f); }
-        public void Play(string stateName, int layer, float normalizedTime) { Play(StringToHash(stateName), layer, normalizedTime); }
+        public void Play(string stateName) { Play(stateName, -1, 0f); }
+        public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
+        public void Play(string stateName, int layer, float normalizedTime)
+        {
+            Play(StringToHash(stateName), layer, normalizedTime);
+            m_stateName = stateName;
+        }
         public void Play(int stateNameHash) { Play(stateNameHash, -1, 0f); }
         public void Play(int stateNameHash, int layer) { Play(stateNameHash, layer, 0f); }
         public void Play(int stateNameHash, int layer, float normalizedTime)
         {
             m_state = stateNameHash;
+            m_stateName = null;
             m_stateStart = Time.time - (float.IsInfinity(normalizedTime) ? 0f : normalizedTime);
         }
         public void CrossFade(string stateName, float transitionDuration) { Play(stateName); }
@@ -76,12 +104,31 @@ namespace UnityEngine
         public void CrossFade(int stateNameHash, float transitionDuration) { Play(stateNameHash); }
         public void CrossFadeInFixedTime(string stateName, float transitionDuration) { Play(stateName); }
         public bool HasState(int layerIndex, int stateID) { return true; }
-        public void Rebind() { m_params.Clear(); m_state = 0; }
+        public void Rebind() { m_params.Clear(); m_state = 0; m_stateName = null; }
         public void Update(float deltaTime) { }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo { m_nameHash = m_state, m_normalizedTime = (Time.time - m_stateStart) * speed, m_length = 1f, m_speed = speed };
+            Advance();
+            float length = m_controller != null && m_stateName != null ? m_controller.LengthOf(m_stateName) : 1f;
+            return new AnimatorStateInfo { m_nameHash = m_state, m_normalizedTime = (Time.time - m_stateStart) * speed / length, m_length = length, m_speed = speed };
+        }
+
+        // Moves through the controller's states whose time is over.
+        void Advance()
+        {
+            if (m_controller == null || m_stateName == null || m_controller.states == null || speed <= 0f) return;
+            string[] states = m_controller.states;
+            int i = Array.IndexOf(states, m_stateName);
+            while (i >= 0 && i < states.Length - 1)
+            {
+                float length = m_controller.LengthOf(states[i]) / speed;
+                if (Time.time - m_stateStart < length) break;
+                m_stateStart += length;
+                i++;
+                m_stateName = states[i];
+                m_state = StringToHash(m_stateName);
+            }
         }
         public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
         public bool IsInTransition(int layerIndex) { return false; }

@@ -189,8 +189,8 @@ namespace UnityEngine
             Object found;
             if (s_cache.TryGetValue(key, out found) && found) return found;
             string file = Path.Combine(Application.streamingAssetsPath, "Resources", path + ".json");
-            GameObject prefab = File.Exists(file) ? PrefabFile.Load(file) : null;
-            found = AssetFactory.Make(type, Path.GetFileName(path), prefab);
+            PrefabData data = File.Exists(file) ? PrefabFile.TryLoad(file) : null;
+            found = AssetFactory.Make(type, Path.GetFileName(path), data);
             s_cache[key] = found;
             return found;
         }
@@ -205,9 +205,12 @@ namespace UnityEngine
     // Blank assets, named after the asset, of the kind asked for.
     internal static class AssetFactory
     {
-        public static Object Make(Type type, string assetName, GameObject prefab)
+        public static Object Make(Type type, string assetName, PrefabData data)
         {
             string name = Path.GetFileNameWithoutExtension(assetName ?? "");
+            GameObject prefab = data != null ? data.root : null;
+            Object named = data != null && type != null ? data.Find(assetName, type) : null;
+            if (named != null) return named;
             if (type == null || type == typeof(Object) || type == typeof(GameObject))
             {
                 return prefab ?? GameObject.CreateAsset(name, true);
@@ -275,7 +278,8 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, AssetBundle> s_loaded = new Dictionary<string, AssetBundle>();
         string m_path;
-        GameObject m_prefab;
+        PrefabData m_data;
+        GameObject m_prefab { get { return m_data != null ? m_data.root : null; } }
         readonly Dictionary<string, Object> m_assets = new Dictionary<string, Object>();
 
         public static AssetBundle LoadFromFile(string path)
@@ -284,7 +288,7 @@ namespace UnityEngine
             AssetBundle b;
             if (s_loaded.TryGetValue(full, out b) && b) return b;
             b = new AssetBundle { m_path = full, name = Path.GetFileName(path) };
-            if (File.Exists(full)) b.m_prefab = PrefabFile.TryLoad(full);
+            if (File.Exists(full)) b.m_data = PrefabFile.TryLoad(full);
             s_loaded[full] = b;
             return b;
         }
@@ -313,7 +317,7 @@ namespace UnityEngine
             string key = type.FullName + ":" + assetName;
             Object found;
             if (m_assets.TryGetValue(key, out found) && found) return found;
-            found = AssetFactory.Make(type, assetName, m_prefab);
+            found = AssetFactory.Make(type, assetName, m_data);
             m_assets[key] = found;
             return found;
         }
@@ -322,8 +326,14 @@ namespace UnityEngine
 
         public Object[] LoadAllAssets()
         {
-            if (m_prefab != null) return new Object[] { m_prefab };
-            return new Object[] { LoadAsset(Path.GetFileNameWithoutExtension(name), typeof(GameObject)) };
+            List<Object> all = new List<Object>();
+            if (m_data != null)
+            {
+                if (m_prefab != null) all.Add(m_prefab);
+                all.AddRange(m_data.assets);
+            }
+            if (all.Count == 0) all.Add(LoadAsset(Path.GetFileNameWithoutExtension(name), typeof(GameObject)));
+            return all.ToArray();
         }
         public T[] LoadAllAssets<T>() where T : Object
         {
@@ -335,8 +345,9 @@ namespace UnityEngine
 
         public string[] GetAllAssetNames()
         {
-            string n = m_prefab != null ? m_prefab.name : Path.GetFileNameWithoutExtension(name);
-            return new[] { n.ToLowerInvariant() };
+            List<string> names = new List<string>();
+            foreach (Object o in LoadAllAssets()) names.Add(o.name.ToLowerInvariant());
+            return names.ToArray();
         }
         public string[] GetAllScenePaths() { return new string[0]; }
 
@@ -345,7 +356,11 @@ namespace UnityEngine
             if (unloadAllLoadedObjects)
             {
                 foreach (Object o in m_assets.Values) if (o) o.DestroyNow();
-                if (m_prefab) m_prefab.DestroyNow();
+                if (m_data != null)
+                {
+                    if (m_prefab) m_prefab.DestroyNow();
+                    foreach (Object o in m_data.assets) o.DestroyNow();
+                }
             }
             m_assets.Clear();
             if (m_path != null && s_loaded.TryGetValue(m_path, out AssetBundle b) && ReferenceEquals(b, this)) s_loaded.Remove(m_path);

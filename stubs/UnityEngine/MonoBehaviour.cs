@@ -59,6 +59,11 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null) return null;
+            if (m_gameObject == null || !m_gameObject.isLive)
+            {
+                Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
+                return null;
+            }
             Coroutine c = new Coroutine(routine, this);
             m_coroutines.Add(c);
             c.Step(false);

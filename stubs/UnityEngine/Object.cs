@@ -97,4 +97,10 @@ namespace UnityEngine
 
         internal virtual void DestroyNow() { m_destroyed = true; }
     }
+
+    public class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
+        public static ScriptableObject CreateInstance(Type type) { return (ScriptableObject)Activator.CreateInstance(type, true); }
+    }
 }

@@ -1,5 +1,6 @@
 // Stands in for the Unity engine's prefab serialisation: a prefab is a small JSON file
-// {"name":"n","active":true,"layer":0,"components":[{"type":"Full.Type.Name","fields":{...}}],"children":[...]}.
+// {"name":"n","active":true,"layer":0,"components":[{"type":"Full.Type.Name","fields":{...}}],"children":[...]},
+// optionally with other assets of the bundle: "assets":[{"type":"UnityEngine.RuntimeAnimatorController","name":"n","fields":{...}}].
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,12 +10,29 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
+    // What a prefab file holds: the object tree (if any) and the other named assets.
+    internal sealed class PrefabData
+    {
+        public GameObject root;
+        public readonly List<Object> assets = new List<Object>();
+
+        public Object Find(string assetName, Type type)
+        {
+            string n = Path.GetFileNameWithoutExtension(assetName ?? "");
+            foreach (Object o in assets)
+            {
+                if (type.IsInstanceOfType(o) && string.Equals(o.name, n, StringComparison.OrdinalIgnoreCase)) return o;
+            }
+            return null;
+        }
+    }
+
     internal static class PrefabFile
     {
         const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
         // Loads a prefab file; a file that is not a prefab (a real bundle, bad JSON) gives null.
-        public static GameObject TryLoad(string path)
+        public static PrefabData TryLoad(string path)
         {
             try
             {
@@ -25,16 +43,33 @@ namespace UnityEngine
             catch (System.Text.DecoderFallbackException) { return null; }
         }
 
-        public static GameObject Load(string path)
+        public static PrefabData Load(string path)
         {
             using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(path), new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip }))
             {
-                if (doc.RootElement.ValueKind != JsonValueKind.Object) return null;
+                JsonElement e = doc.RootElement;
+                if (e.ValueKind != JsonValueKind.Object) return null;
+                PrefabData data = new PrefabData();
                 List<Action> late = new List<Action>();
-                GameObject root = Build(doc.RootElement, null, Path.GetFileNameWithoutExtension(path), late);
+                if (e.TryGetProperty("name", out _) || e.TryGetProperty("components", out _) || e.TryGetProperty("children", out _))
+                {
+                    data.root = Build(e, null, Path.GetFileNameWithoutExtension(path), late);
+                }
                 // Fields refer to objects of the tree by path, so they are set once the tree is whole.
                 foreach (Action a in late) a();
-                return root;
+                if (e.TryGetProperty("assets", out JsonElement assets))
+                {
+                    foreach (JsonElement a in assets.EnumerateArray())
+                    {
+                        Type type = TypeFinder.Find(a.GetProperty("type").GetString());
+                        if (type == null || type.IsAbstract || !typeof(Object).IsAssignableFrom(type) || typeof(Component).IsAssignableFrom(type)) continue;
+                        Object o = (Object)Activator.CreateInstance(type, true);
+                        o.name = a.TryGetProperty("name", out JsonElement n) ? n.GetString() : type.Name;
+                        if (a.TryGetProperty("fields", out JsonElement f)) Apply(o, f, data.root);
+                        data.assets.Add(o);
+                    }
+                }
+                return data;
             }
         }
 
@@ -169,7 +204,7 @@ namespace UnityEngine
         // An object reference is a path inside the prefab ("" or "." is the root; a component type takes that object's component).
         static object Reference(JsonElement v, Type type, GameObject owner)
         {
-            if (v.ValueKind != JsonValueKind.String) return null;
+            if (v.ValueKind != JsonValueKind.String || owner == null) return null;
             Transform root = owner.transform.root;
             string path = v.GetString();
             Transform t = path == "" || path == "." ? root : root.Find(path);
