@@ -53,8 +53,6 @@ namespace UnityEngine.UI
         public virtual string text { get { return m_text; } set { m_text = value ?? ""; } }
         public Font font { get; set; }
         public int fontSize { get; set; } = 14;
-        public FontStyle fontStyle { get; set; }
-        public TextAnchor alignment { get; set; }
         public bool supportRichText { get; set; } = true;
         public bool resizeTextForBestFit { get; set; }
         public float lineSpacing { get; set; } = 1f;
@@ -274,7 +272,6 @@ namespace UnityEngine.UI
 
     public abstract class LayoutGroup : UIBehaviour
     {
-        public TextAnchor childAlignment { get; set; }
     }
 
     public class GridLayoutGroup : LayoutGroup
