@@ -121,6 +121,11 @@ namespace UnityEngine.UI
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
         ButtonClickedEvent m_onClick = new ButtonClickedEvent();
         public ButtonClickedEvent onClick { get { return m_onClick; } set { m_onClick = value; } }
+        // A press by the pointer (the host's click): only an active, interactable button responds.
+        public void Press()
+        {
+            if (isActiveAndEnabled && IsInteractable()) m_onClick.Invoke();
+        }
     }
 
     public class Toggle : Selectable
