@@ -68,7 +68,8 @@ namespace UnityEngine
         static void Write(LogType type, object message)
         {
             string text = message != null ? message.ToString() : "Null";
-            Application.Report(text, Environment.StackTrace, type);
+            // The stack trace is costly, so it is taken only when someone listens.
+            if (Application.hasLogListeners) Application.Report(text, Environment.StackTrace, type);
             output?.WriteLine("[" + type + "] " + text);
         }
     }
@@ -111,6 +112,7 @@ namespace UnityEngine
         public static void Quit() { quitRequested = true; }
         public static void OpenURL(string url) { }
 
+        internal static bool hasLogListeners { get { return logMessageReceived != null || logMessageReceivedThreaded != null; } }
         internal static void Report(string condition, string stackTrace, LogType type)
         {
             logMessageReceived?.Invoke(condition, stackTrace, type);
