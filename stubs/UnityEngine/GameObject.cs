@@ -131,7 +131,13 @@ namespace UnityEngine
             {
                 if (type.IsInstanceOfType(c)) return c;
             }
-            return m_placeholder ? AddComponent(type) : null;
+            return m_placeholder ? Grow(type) : null;
+        }
+        // A placeholder adds the component asked for, unless it is only an engine base type.
+        Component Grow(Type type)
+        {
+            if (type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour)) return null;
+            return AddComponent(type);
         }
         public Component GetComponent(string type)
         {
@@ -145,7 +151,7 @@ namespace UnityEngine
             if (m_placeholder)
             {
                 Type t = TypeFinder.Find(type);
-                if (t != null) return AddComponent(t);
+                if (t != null) return Grow(t);
             }
             return null;
         }
@@ -178,7 +184,7 @@ namespace UnityEngine
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
             Component found = FindInChildren(type, includeInactive);
-            if (found == null && m_placeholder) found = AddComponent(type);
+            if (found == null && m_placeholder) found = Grow(type);
             return found;
         }
         Component FindInChildren(Type type, bool includeInactive)
