@@ -68,7 +68,6 @@ namespace UnityEngine
         }
         public float speed { get; set; } = 1f;
         public bool applyRootMotion { get; set; }
-        public Avatar avatar { get; set; }
         public bool isInitialized { get { return true; } }
         public int layerCount { get { return 1; } }
 
@@ -153,8 +152,6 @@ namespace UnityEngine
         public void ResetTrigger(string name) { m_params[StringToHash(name)] = false; }
         public void ResetTrigger(int id) { m_params[id] = false; }
     }
-
-    public class Avatar : Object { }
 
     public sealed class AnimationState
     {
@@ -250,12 +247,6 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip c, float volumeScale) { }
     }
 
-    public sealed class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
-    }
-
     public enum ParticleSystemStopBehavior { StopEmittingAndClear, StopEmitting }
     public enum ParticleSystemGradientMode { Color, Gradient, TwoColors, TwoGradients, RandomColor }
 
@@ -339,6 +330,4 @@ namespace UnityEngine
             }
         }
     }
-
-    public sealed class ParticleSystemRenderer : Renderer { }
 }

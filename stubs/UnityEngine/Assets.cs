@@ -137,43 +137,12 @@ namespace UnityEngine
         public int frequency { get; set; } = 44100;
     }
 
-    public class Font : Object
-    {
-        public Font() { }
-        public Font(string name) { this.name = name; }
-    }
-
-    public class TextAsset : Object
-    {
-        public TextAsset() { }
-        public TextAsset(string text) { this.text = text; }
-        public string text { get; internal set; } = "";
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
-    }
-
-    public class Mesh : Object
-    {
-        public Vector3[] vertices { get; set; } = new Vector3[0];
-        public int[] triangles { get; set; } = new int[0];
-        public Vector2[] uv { get; set; } = new Vector2[0];
-        public Color[] colors { get; set; } = new Color[0];
-        public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; colors = new Color[0]; }
-        public void RecalculateNormals() { }
-        public void RecalculateBounds() { }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get { return true; } }
         public float progress { get { return 1f; } }
         public bool allowSceneActivation { get; set; } = true;
         public int priority { get; set; }
-    }
-
-    public class ResourceRequest : AsyncOperation
-    {
-        internal Object m_asset;
-        public Object asset { get { return m_asset; } }
     }
 
     // Resources.Load reads <streamingAssetsPath>/Resources/<path>.json when present, else answers a placeholder.
@@ -194,8 +163,6 @@ namespace UnityEngine
             s_cache[key] = found;
             return found;
         }
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object { return new ResourceRequest { m_asset = Load<T>(path) }; }
-        public static ResourceRequest LoadAsync(string path) { return new ResourceRequest { m_asset = Load(path) }; }
         public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
         public static void UnloadAsset(Object asset) { }
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
@@ -251,12 +218,6 @@ namespace UnityEngine
         }
         public string[] GetAllDependencies(string assetBundleName) { return new string[0]; }
         public string[] GetDirectDependencies(string assetBundleName) { return new string[0]; }
-        public Hash128 GetAssetBundleHash(string assetBundleName) { return new Hash128(); }
-    }
-
-    public struct Hash128
-    {
-        public override string ToString() { return "00000000000000000000000000000000"; }
     }
 
     public class AssetBundleRequest : AsyncOperation

@@ -629,13 +629,5 @@ namespace UnityEngine
         public static int Range(int min, int max) { return max <= min ? min : s_rng.Next(min, max); }
         public static float Range(float min, float max) { return min + (float)s_rng.NextDouble() * (max - min); }
         public static float value { get { return (float)s_rng.NextDouble(); } }
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                float a = Range(0f, 2f * Mathf.PI), r = Mathf.Sqrt(value);
-                return new Vector2(Mathf.Cos(a) * r, Mathf.Sin(a) * r);
-            }
-        }
     }
 }

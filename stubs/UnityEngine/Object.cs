@@ -97,10 +97,4 @@ namespace UnityEngine
 
         internal virtual void DestroyNow() { m_destroyed = true; }
     }
-
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-        public static ScriptableObject CreateInstance(Type type) { return (ScriptableObject)Activator.CreateInstance(type, true); }
-    }
 }

@@ -138,10 +138,6 @@ namespace UnityEngine
     }
 
     public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer
-    {
-        public Mesh sharedMesh { get; set; }
-    }
     public class TrailRenderer : Renderer
     {
         public float time { get; set; } = 5f;
@@ -152,37 +148,12 @@ namespace UnityEngine
         public Color endColor { get; set; } = Color.white;
         public void Clear() { }
     }
-    public class LineRenderer : Renderer
-    {
-        Vector3[] m_positions = new Vector3[0];
-        public int positionCount { get { return m_positions.Length; } set { Array.Resize(ref m_positions, value); } }
-        public void SetPosition(int index, Vector3 p) { m_positions[index] = p; }
-        public Vector3 GetPosition(int index) { return m_positions[index]; }
-        public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
-        public Color startColor { get; set; } = Color.white;
-        public Color endColor { get; set; } = Color.white;
-    }
-    public sealed class MeshFilter : Component
-    {
-        public Mesh mesh { get; set; }
-        public Mesh sharedMesh { get { return mesh; } set { mesh = value; } }
-    }
+    public sealed class MeshFilter : Component { }
 
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
-    }
-    public class BoxCollider : Collider
-    {
-        public Vector3 center { get; set; }
-        public Vector3 size { get; set; } = Vector3.one;
-    }
-    public class SphereCollider : Collider
-    {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
     }
 
     // Immediate-mode drawing: accepted and dropped.
@@ -231,12 +202,6 @@ namespace UnityEngine
         public static void Combine(GameObject[] gos, GameObject staticBatchRoot) { }
     }
 
-    public static class RenderSettings
-    {
-        public static bool fog { get; set; }
-        public static Color ambientLight { get; set; } = new Color(0.2f, 0.2f, 0.2f, 1f);
-    }
-
     public struct Ray
     {
         Vector3 m_origin, m_direction;
@@ -257,21 +222,6 @@ namespace UnityEngine
     }
 
     public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
-
-    public struct Plane
-    {
-        public Vector3 normal;
-        public float distance;
-        public Plane(Vector3 inNormal, Vector3 inPoint) { normal = inNormal.normalized; distance = -Vector3.Dot(normal, inPoint); }
-        public bool Raycast(Ray ray, out float enter)
-        {
-            float vdot = Vector3.Dot(ray.direction, normal);
-            float ndot = -Vector3.Dot(ray.origin, normal) - distance;
-            if (Mathf.Approximately(vdot, 0f)) { enter = 0f; return false; }
-            enter = ndot / vdot;
-            return enter > 0f;
-        }
-    }
 
     // No colliders exist in the stand-in, so every query answers no hit.
     public static class Physics

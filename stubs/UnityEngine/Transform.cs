@@ -248,14 +248,6 @@ namespace UnityEngine
             sd[i] = size - ps[i] * (m_anchorMax[i] - m_anchorMin[i]);
             m_sizeDelta = sd;
         }
-        public void GetWorldCorners(Vector3[] corners)
-        {
-            Rect r = rect;
-            corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin, 0f));
-            corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax, 0f));
-            corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax, 0f));
-            corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin, 0f));
-        }
     }
 
     public static class RectTransformUtility

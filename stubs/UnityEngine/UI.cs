@@ -38,8 +38,6 @@ namespace UnityEngine.UI
         public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
         public virtual void SetNativeSize() { }
         public virtual Texture mainTexture { get { return null; } }
-        public void SetAllDirty() { }
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { Color c = color; c.a = alpha; color = c; }
     }
 
     public abstract class MaskableGraphic : Graphic
@@ -51,17 +49,9 @@ namespace UnityEngine.UI
     {
         string m_text = "";
         public virtual string text { get { return m_text; } set { m_text = value ?? ""; } }
-        public Font font { get; set; }
         public int fontSize { get; set; } = 14;
         public TextAnchor alignment { get; set; }
         public bool supportRichText { get; set; } = true;
-        public bool resizeTextForBestFit { get; set; }
-        public float lineSpacing { get; set; } = 1f;
-        public HorizontalWrapMode horizontalOverflow { get; set; }
-        public VerticalWrapMode verticalOverflow { get; set; }
-        // Width and height as if each character were half the font size wide.
-        public float preferredWidth { get { return m_text.Length * fontSize * 0.5f; } }
-        public float preferredHeight { get { return (m_text.Split('\n').Length) * fontSize * lineSpacing; } }
     }
 
     public class Image : MaskableGraphic
@@ -102,7 +92,6 @@ namespace UnityEngine.UI
         bool m_interactable = true;
         public bool interactable { get { return m_interactable; } set { m_interactable = value; } }
         public Graphic targetGraphic { get; set; }
-        public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
         // Interactable unless a CanvasGroup above says otherwise.
         public bool IsInteractable()
         {
@@ -114,7 +103,6 @@ namespace UnityEngine.UI
             }
             return true;
         }
-        public virtual void Select() { if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject); }
     }
 
     public class Button : Selectable
@@ -133,72 +121,25 @@ namespace UnityEngine.UI
     {
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
         bool m_isOn;
-        ToggleGroup m_group;
         public ToggleEvent onValueChanged = new ToggleEvent();
         public Graphic graphic;
 
-        public ToggleGroup group
-        {
-            get { return m_group; }
-            set
-            {
-                if (m_group != null) m_group.m_toggles.Remove(this);
-                m_group = value;
-                if (m_group != null)
-                {
-                    m_group.m_toggles.Add(this);
-                    if (m_isOn) m_group.NotifyToggleOn(this);
-                }
-            }
-        }
+        // Setting the state tells the listeners of a change.
         public bool isOn
         {
             get { return m_isOn; }
-            set { Set(value, true); }
-        }
-        public void SetIsOnWithoutNotify(bool value) { Set(value, false); }
-        void Set(bool value, bool notify)
-        {
-            if (m_isOn == value) return;
-            if (!value && m_group != null && !m_group.allowSwitchOff && m_group.OnlyOn(this)) return;
-            m_isOn = value;
-            if (value && m_group != null) m_group.NotifyToggleOn(this);
-            if (notify) onValueChanged.Invoke(value);
-        }
-    }
-
-    public class ToggleGroup : UIBehaviour
-    {
-        internal readonly System.Collections.Generic.List<Toggle> m_toggles = new System.Collections.Generic.List<Toggle>();
-        public bool allowSwitchOff { get; set; }
-        internal void NotifyToggleOn(Toggle on)
-        {
-            foreach (Toggle t in m_toggles.ToArray())
+            set
             {
-                if (t != on && t.isOn)
-                {
-                    bool keep = allowSwitchOff;
-                    allowSwitchOff = true;
-                    t.isOn = false;
-                    allowSwitchOff = keep;
-                }
+                if (m_isOn == value) return;
+                m_isOn = value;
+                onValueChanged.Invoke(value);
             }
         }
-        internal bool OnlyOn(Toggle t) { return m_toggles.TrueForAll(o => o == t || !o.isOn); }
-        public bool AnyTogglesOn() { return m_toggles.Exists(t => t.isOn); }
-        public void SetAllTogglesOff()
-        {
-            bool keep = allowSwitchOff;
-            allowSwitchOff = true;
-            foreach (Toggle t in m_toggles.ToArray()) t.isOn = false;
-            allowSwitchOff = keep;
-        }
+        public void SetIsOnWithoutNotify(bool value) { m_isOn = value; }
     }
 
     public class InputField : Selectable
     {
-        public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
-        public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
 
@@ -211,9 +152,6 @@ namespace UnityEngine.UI
         public SubmitEvent onEndEdit { get { return m_onEndEdit; } set { m_onEndEdit = value; } }
         public Text textComponent { get; set; }
         public Graphic placeholder { get; set; }
-        public ContentType contentType { get; set; }
-        public LineType lineType { get; set; }
-        public bool readOnly { get; set; }
         public bool isFocused { get; private set; }
 
         public int characterLimit
@@ -246,14 +184,12 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
         [Serializable] public class SliderEvent : UnityEvent<float> { }
 
         float m_value;
         float m_min;
         float m_max = 1f;
         public SliderEvent onValueChanged = new SliderEvent();
-        public Direction direction { get; set; }
         public bool wholeNumbers { get; set; }
         public float minValue { get { return m_min; } set { m_min = value; this.value = m_value; } }
         public float maxValue { get { return m_max; } set { m_max = value; this.value = m_value; } }
@@ -282,22 +218,7 @@ namespace UnityEngine.UI
 
     public class GridLayoutGroup : LayoutGroup
     {
-        public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
         public Vector2 cellSize { get; set; } = new Vector2(100f, 100f);
         public Vector2 spacing { get; set; }
-        public Constraint constraint { get; set; }
-        public int constraintCount { get; set; } = 2;
     }
-
-    public static class LayoutRebuilder
-    {
-        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
-        public static void MarkLayoutForRebuild(RectTransform rect) { }
-    }
-}
-
-namespace UnityEngine
-{
-    public enum HorizontalWrapMode { Wrap, Overflow }
-    public enum VerticalWrapMode { Truncate, Overflow }
 }
