@@ -59,6 +59,11 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null) return null;
+            if (m_gameObject == null || !m_gameObject.isLive)
+            {
+                Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
+                return null;
+            }
             Coroutine c = new Coroutine(routine, this);
             m_coroutines.Add(c);
             c.Step(false);
@@ -197,18 +202,6 @@ namespace UnityEngine
                 return Time.realtimeSinceStartup < m_until;
             }
         }
-    }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_predicate;
-        public WaitUntil(Func<bool> predicate) { m_predicate = predicate; }
-        public override bool keepWaiting { get { return !m_predicate(); } }
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_predicate;
-        public WaitWhile(Func<bool> predicate) { m_predicate = predicate; }
-        public override bool keepWaiting { get { return m_predicate(); } }
     }
 
     // Finds and calls the engine messages (Awake, Update, OnGUI...) that a behaviour declares, at any access level.
