@@ -15,7 +15,7 @@ namespace SC.Network.Http
     /// Sends commands to the game's HTTP server, one command a request: a POST whose body is the
     /// JSON object {Name, Params}, answered by a JSON object. The request runs off the main
     /// thread; Update, called every frame, hands the answers to their OnResponse on the main
-    /// thread. The server's address is the setting "http_host"/"http_port" of server.ini in the
+    /// thread. The server's address is the setting "http.host"/"http.port" of server.ini in the
     /// config folder.
     /// </summary>
     public class HttpClient : Singleton<HttpClient>
@@ -43,9 +43,9 @@ namespace SC.Network.Http
                 {
                     Properties<string, string> setting = new Properties<string, string>();
                     if (setting.Load(Resource.configFolder + SETTING_FILE, key => key, value => value)
-                        && setting.ContainsKey("http_host") && setting.ContainsKey("http_port"))
+                        && setting.ContainsKey("http.host") && setting.ContainsKey("http.port"))
                     {
-                        mUrl = string.Format("http://{0}:{1}/", setting["http_host"], setting["http_port"]);
+                        mUrl = string.Format("http://{0}:{1}/", setting["http.host"], setting["http.port"]);
                     }
                 }
                 return mUrl;
