@@ -6,21 +6,21 @@ namespace DALRITRO.AbilitySystem.Events
     /// </summary>
     public class EventManager
     {
-        public delegate void UnitDeadEventHandler(DALRITRO.chameleon.sync.controllers.game.actors.role.LogicRole unit);
+        public delegate void UnitDeadEventHandler(chameleon.sync.controllers.game.actors.role.LogicRole unit);
         public event UnitDeadEventHandler OnUnitDead;
 
-        public EventManager(DALRITRO.chameleon.sync.controllers.game.actors.role.LogicRole owner)
+        public EventManager(chameleon.sync.controllers.game.actors.role.LogicRole owner)
         {
             this.Owner = owner;
         }
 
-        public DALRITRO.chameleon.sync.controllers.game.actors.role.LogicRole Owner { get; private set; }
+        public chameleon.sync.controllers.game.actors.role.LogicRole Owner { get; private set; }
 
         /// <summary>
         /// This copies nothing before the null check. A listener removed between the check and the
         /// call still gets this notification.
         /// </summary>
-        public void NotifyUnitDead(DALRITRO.chameleon.sync.controllers.game.actors.role.LogicRole unit)
+        public void NotifyUnitDead(chameleon.sync.controllers.game.actors.role.LogicRole unit)
         {
             if (OnUnitDead != null)
             {

@@ -2,7 +2,7 @@ using DALRITRO.AbilitySystem.Base;
 using DALRITRO.AbilitySystem.Configs;
 using DALRITRO.AbilitySystem.Exceptions;
 using DALRITRO.Basic.FixNum;
-using DALRITRO.chameleon.sync.controllers.game.actors.role;
+using chameleon.sync.controllers.game.actors.role;
 
 namespace DALRITRO.AbilitySystem.Modifiers
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 using DALRITRO.AbilitySystem.Exceptions;
 using DALRITRO.Basic.FixNum;
-using DALRITRO.chameleon.sync.controllers.game.actors.role;
+using chameleon.sync.controllers.game.actors.role;
 
 namespace DALRITRO.AbilitySystem.Modifiers
 {

@@ -3,7 +3,7 @@ using DALRITRO.Basic.Cache;
 using DALRITRO.Basic.FixNum;
 using DALRITRO.Sync.Data;
 using DALRITRO.Sync.Data.BattleLog;
-using DALRITRO.Sync.Data.InputData;
+using static DALRITRO.Sync.Data.InputData;
 using UnityEngine;
 
 namespace Assets.Target.Common.Controllers

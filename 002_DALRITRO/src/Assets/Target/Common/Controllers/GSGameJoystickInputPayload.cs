@@ -1,6 +1,6 @@
 using chameleon;
 using DALRITRO.Basic.FixNum;
-using DALRITRO.Sync.Data.InputData;
+using static DALRITRO.Sync.Data.InputData;
 using UnityEngine;
 
 namespace Assets.Target.Common.Controllers

@@ -7,7 +7,7 @@ using DALRITRO.AbilitySystem.Properties.Configs;
 using DALRITRO.AbilitySystem.Targets;
 using DALRITRO.Basic.FixNum;
 using System;
-using Assets.Target.App.Game.Battle.Actors.Component.AbilitySystemComponent;
+using static Assets.Target.App.Game.Battle.Actors.Component.AbilitySystemComponent;
 using DALRITRO.AbilitySystem.Base;
 using Assets.Target.App.Game.Battle.Defines;
 using Assets.Target.App.Game.Battle.Datas;

@@ -1,4 +1,4 @@
-using Assets.Target.App.Game.Battle.Actors.Component.AbilitySystemComponent;
+using static Assets.Target.App.Game.Battle.Actors.Component.AbilitySystemComponent;
 
 namespace DALRITRO.AbilitySystem.Actions.InstantActions
 {

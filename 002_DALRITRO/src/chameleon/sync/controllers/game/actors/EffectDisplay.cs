@@ -10,7 +10,7 @@ using Assets.Target.App.Game.Battle.Configs;
 using Assets.Target.App.Game.Modules;
 using Assets.Target.Common.Tools;
 
-using Assets.Plugins.MobaEditor.Scripts.Config.HeroConfig;
+using static Assets.Plugins.MobaEditor.Scripts.Config.HeroConfig;
 
 namespace chameleon.sync.controllers.game.actors
 {

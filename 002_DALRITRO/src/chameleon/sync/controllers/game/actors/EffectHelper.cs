@@ -2,7 +2,7 @@ using UnityEngine;
 
 using Assets.Target.App.Game.Battle.Configs;
 
-using Assets.Plugins.MobaEditor.Scripts.Config.HeroConfig;
+using static Assets.Plugins.MobaEditor.Scripts.Config.HeroConfig;
 
 namespace chameleon.sync.controllers.game.actors
 {

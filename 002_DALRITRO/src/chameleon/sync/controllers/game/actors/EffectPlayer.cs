@@ -3,7 +3,7 @@ using UnityEngine;
 
 using chameleon.sync.controllers.game.actors.role;
 
-using Assets.Plugins.MobaEditor.Scripts.Config.HeroConfig;
+using static Assets.Plugins.MobaEditor.Scripts.Config.HeroConfig;
 
 namespace chameleon.sync.controllers.game.actors
 {

@@ -76,8 +76,8 @@ namespace Assets.Target.App.Game.Battle.Actors
             // Reads MoveSpeed after it was just applied, so this line must stay after it; max
             // speed is twice base, e.g. base 6 gives max 12.
             abilitySystem.ApplyPropertyByValue(PropertyKey.MaxMoveSpeed, properties[PropertyKey.MoveSpeed].Value * Fix.Ratio(2, 1));
-            abilitySystem.ApplyPropertyByConfigKey(PropertyKey.FactionMoveSpeedBonusScale, ValueNames.hero_faction_speed_bonus_scale.ToString(), 1);
-            abilitySystem.ApplyPropertyByConfigKey(PropertyKey.FactionMoveSpeedPunishmentScale, ValueNames.hero_faction_speed_punishment_scale.ToString(), 1);
+            abilitySystem.ApplyPropertyByConfigKey(PropertyKey.MoveSpeedFactionBonusScale, ValueNames.hero_faction_speed_bonus_scale.ToString(), 1);
+            abilitySystem.ApplyPropertyByConfigKey(PropertyKey.MoveSpeedFactionPunishmentScale, ValueNames.hero_faction_speed_punishment_scale.ToString(), 1);
             abilitySystem.ApplyPropertyByValue(PropertyKey.MinHealth, Fix.Zero);
             // Max health is the level 1 base plus the growth value at the user's life level, e.g.
             // base 500 plus growth 120 gives 620. Health starts equal to that max.
@@ -88,15 +88,15 @@ namespace Assets.Target.App.Game.Battle.Actors
             abilitySystem.ApplyPropertyByValue(PropertyKey.MaxHealth, value);
             abilitySystem.ApplyPropertyByValue(PropertyKey.Health, value);
             abilitySystem.ApplyPropertyByConfigKey(PropertyKey.HealthRegen, ValueNames.hero_hp_regen.ToString(), 1);
-            abilitySystem.ApplyPropertyByConfigKey(PropertyKey.FactionHealthRegenBonusScale, ValueNames.hero_faction_hp_regen_bonus_scale.ToString(), 1);
-            abilitySystem.ApplyPropertyByConfigKey(PropertyKey.FactionHealthRegenPunishmentScale, ValueNames.hero_faction_hp_regen_punishment_scale.ToString(), 1);
+            abilitySystem.ApplyPropertyByConfigKey(PropertyKey.HealthRegenFactionBonusScale, ValueNames.hero_faction_hp_regen_bonus_scale.ToString(), 1);
+            abilitySystem.ApplyPropertyByConfigKey(PropertyKey.HealthRegenFactionPunishmentScale, ValueNames.hero_faction_hp_regen_punishment_scale.ToString(), 1);
             abilitySystem.ApplyPropertyByValue(PropertyKey.MinMana, Fix.Zero);
             abilitySystem.ApplyPropertyByConfigKey(PropertyKey.MaxMana, ValueNames.hero_mana_max.ToString(), 1);
             // Mana starts full: both max and current come from the same config key.
             abilitySystem.ApplyPropertyByConfigKey(PropertyKey.Mana, ValueNames.hero_mana_max.ToString(), 1);
             abilitySystem.ApplyPropertyByConfigKey(PropertyKey.ManaRegen, ValueNames.hero_mana_regen.ToString(), 1);
-            abilitySystem.ApplyPropertyByConfigKey(PropertyKey.FactionManaRegenBonusScale, ValueNames.hero_faction_mana_regen_bonus_scale.ToString(), 1);
-            abilitySystem.ApplyPropertyByConfigKey(PropertyKey.FactionManaRegenPunishmentScale, ValueNames.hero_faction_mana_regen_punishment_scale.ToString(), 1);
+            abilitySystem.ApplyPropertyByConfigKey(PropertyKey.ManaRegenFactionBonusScale, ValueNames.hero_faction_mana_regen_bonus_scale.ToString(), 1);
+            abilitySystem.ApplyPropertyByConfigKey(PropertyKey.ManaRegenFactionPunishmentScale, ValueNames.hero_faction_mana_regen_punishment_scale.ToString(), 1);
             abilitySystem.ApplyPropertyByValue(PropertyKey.MinPower, Fix.Zero);
             Fix fix3 = abilitySystem.HeroConfig.GetNamedValueByLevel(ValueNames.hero_power_max.ToString(), 1);
             int powerLv = user.getPowerLv();
@@ -109,8 +109,8 @@ namespace Assets.Target.App.Game.Battle.Actors
             abilitySystem.ApplyPropertyByValue(PropertyKey.ArmorTrickPowerCostBonus, fix4);
             abilitySystem.ApplyPropertyByConfigKey(PropertyKey.Power, ValueNames.hero_power_init.ToString(), 1);
             abilitySystem.ApplyPropertyByConfigKey(PropertyKey.PowerRegen, ValueNames.hero_power_regen.ToString(), 1);
-            abilitySystem.ApplyPropertyByConfigKey(PropertyKey.FactionPowerRegenBonusScale, ValueNames.hero_faction_power_regen_bonus_scale.ToString(), 1);
-            abilitySystem.ApplyPropertyByConfigKey(PropertyKey.FactionPowerRegenPunishmentScale, ValueNames.hero_faction_power_regen_punishment_scale.ToString(), 1);
+            abilitySystem.ApplyPropertyByConfigKey(PropertyKey.PowerRegenFactionBonusScale, ValueNames.hero_faction_power_regen_bonus_scale.ToString(), 1);
+            abilitySystem.ApplyPropertyByConfigKey(PropertyKey.PowerRegenFactionPunishmentScale, ValueNames.hero_faction_power_regen_punishment_scale.ToString(), 1);
             // Attack level only adds a projectile damage growth bonus; no base attack value is set
             // here.
             int attackLv = user.getAttackLv();

@@ -2,7 +2,7 @@ using UnityEngine;
 using Assets.Target.App.Game.Battle.Configs;
 using DALRITRO.Basic.FixNum;
 using DALRITRO.AbilitySystem.Configs;
-using Assets.Target.App.Game.Battle.Actors.Component.AbilitySystemComponent;
+using static Assets.Target.App.Game.Battle.Actors.Component.AbilitySystemComponent;
 using System.Collections.Generic;
 
 namespace Assets.Target.App.Game.Battle.Configs.Defines

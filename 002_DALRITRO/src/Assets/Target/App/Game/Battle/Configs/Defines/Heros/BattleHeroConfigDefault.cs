@@ -78,41 +78,41 @@ namespace Assets.Target.App.Game.Battle.Configs.Defines.Heros
             base.onDefineNamedValues();
 
             //---data
-            CreateNamedValue(BattleHeroConfig.ValueNames.hero_move_speed.ToString()).Content.Set(5.0f);
+            CreateNamedValue(ValueNames.hero_move_speed.ToString()).Content.Set(5.0f);
 
-            CreateNamedValue(BattleHeroConfig.ValueNames.hero_hp_regen.ToString()).Content.Set(20.0f);
-            CreateNamedValue(BattleHeroConfig.ValueNames.hero_hp_max.ToString()).Content.Set(100.0f);
+            CreateNamedValue(ValueNames.hero_hp_regen.ToString()).Content.Set(20.0f);
+            CreateNamedValue(ValueNames.hero_hp_max.ToString()).Content.Set(100.0f);
 
-            CreateNamedValue(BattleHeroConfig.ValueNames.hero_mana_max.ToString()).Content.Set(100.0f);
-            CreateNamedValue(BattleHeroConfig.ValueNames.hero_mana_regen.ToString()).Content.Set(5.0f);
+            CreateNamedValue(ValueNames.hero_mana_max.ToString()).Content.Set(100.0f);
+            CreateNamedValue(ValueNames.hero_mana_regen.ToString()).Content.Set(5.0f);
 
             // Power starts at 0 and fills at 1 per regen tick up to a cap of 100.
-            CreateNamedValue(BattleHeroConfig.ValueNames.hero_power_init.ToString()).Content.Set(0f);
-            CreateNamedValue(BattleHeroConfig.ValueNames.hero_power_regen.ToString()).Content.Set(1f);
-            CreateNamedValue(BattleHeroConfig.ValueNames.hero_power_max.ToString()).Content.Set(100f);
+            CreateNamedValue(ValueNames.hero_power_init.ToString()).Content.Set(0f);
+            CreateNamedValue(ValueNames.hero_power_regen.ToString()).Content.Set(1f);
+            CreateNamedValue(ValueNames.hero_power_max.ToString()).Content.Set(100f);
 
             // The bonus and punishment entries below are scale factors. For example, a speed bonus
             // scale of 0.3 on a speed of 5.0 gives a +1.5 change, depending on how the consumer
             // applies the scale.
-            CreateNamedValue(BattleHeroConfig.ValueNames.hero_sneak_speed_bonus_scale.ToString()).Content.Set(0.2f);
-            CreateNamedValue(BattleHeroConfig.ValueNames.hero_faction_speed_bonus_scale.ToString()).Content.Set(0.3f);
-            CreateNamedValue(BattleHeroConfig.ValueNames.hero_faction_speed_punishment_scale.ToString()).Content.Set(0.6f);
-            CreateNamedValue(BattleHeroConfig.ValueNames.hero_faction_mana_regen_bonus_scale.ToString()).Content.Set(7.0f);
-            CreateNamedValue(BattleHeroConfig.ValueNames.hero_faction_mana_regen_punishment_scale.ToString()).Content.Set(0.3f);
-            CreateNamedValue(BattleHeroConfig.ValueNames.hero_faction_hp_regen_bonus_scale.ToString()).Content.Set(0.75f);
-            CreateNamedValue(BattleHeroConfig.ValueNames.hero_faction_hp_regen_punishment_scale.ToString()).Content.Set(1.5f);
-            CreateNamedValue(BattleHeroConfig.ValueNames.hero_faction_power_regen_bonus_scale.ToString()).Content.Set(2f);
+            CreateNamedValue(ValueNames.hero_sneak_speed_bonus_scale.ToString()).Content.Set(0.2f);
+            CreateNamedValue(ValueNames.hero_faction_speed_bonus_scale.ToString()).Content.Set(0.3f);
+            CreateNamedValue(ValueNames.hero_faction_speed_punishment_scale.ToString()).Content.Set(0.6f);
+            CreateNamedValue(ValueNames.hero_faction_mana_regen_bonus_scale.ToString()).Content.Set(7.0f);
+            CreateNamedValue(ValueNames.hero_faction_mana_regen_punishment_scale.ToString()).Content.Set(0.3f);
+            CreateNamedValue(ValueNames.hero_faction_hp_regen_bonus_scale.ToString()).Content.Set(0.75f);
+            CreateNamedValue(ValueNames.hero_faction_hp_regen_punishment_scale.ToString()).Content.Set(1.5f);
+            CreateNamedValue(ValueNames.hero_faction_power_regen_bonus_scale.ToString()).Content.Set(2f);
             // A punishment scale of 0 for power regen means this figure contributes nothing, so it
             // has no effect when multiplied.
-            CreateNamedValue(BattleHeroConfig.ValueNames.hero_faction_power_regen_punishment_scale.ToString()).Content.Set(0f);
+            CreateNamedValue(ValueNames.hero_faction_power_regen_punishment_scale.ToString()).Content.Set(0f);
 
-            CreateNamedValue(BattleHeroConfig.ValueNames.hero_power_regen_tile_factor_scale.ToString()).Content.Set(0.3f);
+            CreateNamedValue(ValueNames.hero_power_regen_tile_factor_scale.ToString()).Content.Set(0.3f);
 
-            CreateNamedValue(BattleHeroConfig.ValueNames.hero_power_regen_by_attack_hurt.ToString()).Content.Set(1.0f);
-            CreateNamedValue(BattleHeroConfig.ValueNames.hero_power_regen_by_trick_hurt.ToString()).Content.Set(1.0f);
+            CreateNamedValue(ValueNames.hero_power_regen_by_attack_hurt.ToString()).Content.Set(1.0f);
+            CreateNamedValue(ValueNames.hero_power_regen_by_trick_hurt.ToString()).Content.Set(1.0f);
             // Each kill grants 30 power, so with hero_power_max at 100 about four kills fill the
             // bar from 0.
-            CreateNamedValue(BattleHeroConfig.ValueNames.hero_attack_power_regen_by_kill.ToString()).Content.Set(30f);
+            CreateNamedValue(ValueNames.hero_attack_power_regen_by_kill.ToString()).Content.Set(30f);
         }
 
         protected override void onDefinePropertyModifierConfigs()

@@ -1,0 +1,4 @@
+// Imported by ApplyAbilityHurtAction; it holds no types.
+namespace Assets.Target.App.Game.Battle.Defines
+{
+}

@@ -1,0 +1,4 @@
+// Imported by LogicRole and LogicSimple2DMoverComponent; it holds no types.
+namespace Assets.Target.Common.Configs
+{
+}

@@ -1,0 +1,4 @@
+// Imported by GSGamePlayerSession; it holds no types.
+namespace DALRITRO.AbilitySystem.Configurations
+{
+}

@@ -1,0 +1,4 @@
+// Imported by RenderRole; it holds no types.
+namespace DALRITRO.AbilitySystem.FrameEvent
+{
+}

@@ -1,0 +1,4 @@
+// Imported by the ability system files; it holds no types.
+namespace DALRITRO.AbilitySystem.Properties.Configs
+{
+}

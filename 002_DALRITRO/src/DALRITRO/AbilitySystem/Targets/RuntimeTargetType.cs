@@ -1,0 +1,9 @@
+namespace DALRITRO.AbilitySystem.Targets
+{
+    public enum RuntimeTargetType
+    {
+        None,
+        Unit,
+        Location,
+    }
+}

@@ -1,0 +1,4 @@
+// Imported by SyncLogicDebugable; it holds no types.
+namespace DALRITRO.Sync.Action.Instant
+{
+}

@@ -1,0 +1,4 @@
+// Imported by the turn data holders; it holds no types.
+namespace DALRITRO.Sync.Logging
+{
+}

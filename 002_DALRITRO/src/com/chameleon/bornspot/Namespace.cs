@@ -1,0 +1,4 @@
+// Imported by PaintManagerModule; it holds no types.
+namespace com.chameleon.bornspot
+{
+}
