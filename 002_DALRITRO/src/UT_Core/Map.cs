@@ -49,7 +49,8 @@ namespace UT_Core
                 return;
             }
             m_blocker = go.GetComponent<BlockerBehavior>();
-            if (m_blocker != null)
+            // A blocker without cells (a placeholder) leaves the map open.
+            if (m_blocker != null && m_blocker.blocks != null && m_blocker.blocks.Length > 0)
             {
                 m_pathfinder = new Pathfinder(m_blocker.mapWidth, m_blocker.mapHeight);
             }
