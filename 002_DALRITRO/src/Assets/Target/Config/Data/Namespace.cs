@@ -1,0 +1,4 @@
+// Imported by BattleLogicHelper; it holds no types.
+namespace Assets.Target.Config.Data
+{
+}

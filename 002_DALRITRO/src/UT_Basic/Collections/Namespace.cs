@@ -1,0 +1,4 @@
+// Imported by InputData; it holds no types.
+namespace UT_Basic.Collections
+{
+}

@@ -1,0 +1,4 @@
+// Imported by BattleLogicHelper and RenderRole; it holds no types.
+namespace UT_View
+{
+}
