@@ -56,9 +56,10 @@ namespace DALRITRO.Basic.Json
             get { return mItems == null || index < 0 || index >= mItems.Count ? null : mItems[index]; }
         }
 
+        /// <summary>The text of a string, number or bool; the JSON text of an array or object; null for null.</summary>
         public string ValueAsString()
         {
-            return mKind == Kind.String || mKind == Kind.Number || mKind == Kind.Bool ? mText : ToString();
+            return mKind == Kind.Array || mKind == Kind.Object ? ToString() : mText;
         }
 
         public long ValueAsLong()
