@@ -225,6 +225,23 @@ namespace UT_Database
             return iRow;
         }
         /// <summary>
+        /// Runs a statement that defines tables or procedures. It takes no values, so no
+        /// parameters.
+        /// </summary>
+        public void Define(string sql)
+        {
+            if (IsOpen == true)
+            {
+                MySql.Data.MySqlClient.MySqlCommand cmd = new MySql.Data.MySqlClient.MySqlCommand(sql, m_sqlConnection);
+                cmd.ExecuteNonQuery();
+                cmd = null;
+            }
+            else
+            {
+                UT_Utility.TDebug.LogError("数据库尚未连接!");
+            }
+        }
+        /// <summary>
         /// Runs a stored procedure and returns one dictionary per row, keyed by column name. The
         /// result is empty, never null, when not connected or when no rows come back.
         /// </summary>
