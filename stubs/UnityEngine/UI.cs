@@ -53,6 +53,7 @@ namespace UnityEngine.UI
         public virtual string text { get { return m_text; } set { m_text = value ?? ""; } }
         public Font font { get; set; }
         public int fontSize { get; set; } = 14;
+        public TextAnchor alignment { get; set; }
         public bool supportRichText { get; set; } = true;
         public bool resizeTextForBestFit { get; set; }
         public float lineSpacing { get; set; } = 1f;
@@ -272,6 +273,7 @@ namespace UnityEngine.UI
 
     public abstract class LayoutGroup : UIBehaviour
     {
+        public TextAnchor childAlignment { get; set; }
     }
 
     public class GridLayoutGroup : LayoutGroup
