@@ -37,6 +37,7 @@ namespace UnityEngine.UI
         public RectTransform rectTransform { get { return (RectTransform)transform; } }
         public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
         public virtual void SetNativeSize() { }
+        public virtual Texture mainTexture { get { return null; } }
         public void SetAllDirty() { }
         public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { Color c = color; c.a = alpha; color = c; }
     }
@@ -52,7 +53,6 @@ namespace UnityEngine.UI
         public virtual string text { get { return m_text; } set { m_text = value ?? ""; } }
         public Font font { get; set; }
         public int fontSize { get; set; } = 14;
-        public FontStyle fontStyle { get; set; }
         public TextAnchor alignment { get; set; }
         public bool supportRichText { get; set; } = true;
         public bool resizeTextForBestFit { get; set; }
@@ -89,6 +89,7 @@ namespace UnityEngine.UI
     public class RawImage : MaskableGraphic
     {
         public Texture texture { get; set; }
+        public override Texture mainTexture { get { return texture; } }
         public Rect uvRect { get; set; } = new Rect(0f, 0f, 1f, 1f);
         public override void SetNativeSize()
         {
@@ -121,11 +122,6 @@ namespace UnityEngine.UI
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
         ButtonClickedEvent m_onClick = new ButtonClickedEvent();
         public ButtonClickedEvent onClick { get { return m_onClick; } set { m_onClick = value; } }
-        // A press by the pointer: only an active, interactable button responds.
-        public void Press()
-        {
-            if (isActiveAndEnabled && IsInteractable()) m_onClick.Invoke();
-        }
     }
 
     public class Toggle : Selectable
