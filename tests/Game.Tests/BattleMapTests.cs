@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.CompilerServices;
 using DALRITRO.Basic.FixNum;
 using UnityEngine;
 using UT_Core;
@@ -10,15 +11,23 @@ namespace Game.Tests
 {
     public class BattleMapTests
     {
-        // Points the engine at the game's data folder in the repository.
-        internal static void UseGameData()
+        // The engine reads the game's data folder in the repository, from before the first test.
+        [ModuleInitializer]
+        internal static void UseGameDataFolder()
         {
             DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory);
             while (dir != null && !Directory.Exists(Path.Combine(dir.FullName, "002_DALRITRO", "StreamingAssets")))
             {
                 dir = dir.Parent;
             }
-            Application.streamingAssetsPath = Path.Combine(dir.FullName, "002_DALRITRO", "StreamingAssets");
+            if (dir != null)
+            {
+                Application.streamingAssetsPath = Path.Combine(dir.FullName, "002_DALRITRO", "StreamingAssets");
+            }
+        }
+
+        internal static void UseGameData()
+        {
             if (Agent.scenes == null)
             {
                 Agent.scenes = new Agent();
