@@ -1,0 +1,11 @@
+using com.chameleon.moba.data;
+
+namespace com.chameleon.moba.entitys
+{
+    /// <summary>
+    /// Server message: the room is complete, start loading the battle.
+    /// </summary>
+    public class s2c_startLoading : SFSMessage
+    {
+    }
+}
