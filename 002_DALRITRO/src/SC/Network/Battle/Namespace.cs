@@ -1,0 +1,4 @@
+// Imported by BattleMapModule and BattlePlaybackModule; it holds no types.
+namespace SC.Network.Battle
+{
+}
