@@ -40,9 +40,9 @@ namespace NORRONIA
         protected override void OnStart()
         {
             // Pre-increment counts this start before comparing. With totalTime 3, the first two
-            // starts report Running and the third reports Success. A totalTime of 0 or 1 gives
-            // Success on the first start.
-            m_status = m_isForever || ++m_runTime < m_totalTime ? EStatus.Running : EStatus.Success;
+            // starts report Running and the third reports Succeeded. A totalTime of 0 or 1 gives
+            // Succeeded on the first start.
+            m_status = m_isForever || ++m_runTime < m_totalTime ? EStatus.Running : EStatus.Succeeded;
         }
         protected override bool OnProperty()
         {

@@ -59,7 +59,7 @@ namespace NORRONIA
             // FiniteTime reports isEnd when it was never started.
             if (m_delayTime != null)
             {
-                m_timer.Start(m_delayTime.value);
+                m_timer.Start(m_delayTime.value, 0, false);
             }
 
             SwitchStatus(EStatus.Running);
@@ -81,7 +81,7 @@ namespace NORRONIA
             base.OnReset();
 
             SwitchStatus(EStatus.Ready);
-            m_timer.Reset();
+            m_timer.Reset(0, true);
         }
         protected override void OnCancel()
         {

@@ -1010,8 +1010,14 @@ namespace NORRONIA
                 ATypeAttribute type = Helper.GetAttribute<ATypeAttribute>(typeof(P));
                 GUILayout.Label(text, GUILayout.Width(width));
                 GUILayout.Label(type.typename, GUILayout.Width(50));
-                if (GUILayout.Button(key))
+                if (GUILayout.Button(string.IsNullOrEmpty(key) ? "选择" : key))
                 {
+                    // Each press picks the next variable of this type on the blackboard.
+                    List<Variable> variables = GetProperty<P>();
+                    if (variables != null && variables.Count > 0)
+                    {
+                        selector(variables[(variables.FindIndex(target => target.key == key) + 1) % variables.Count].key);
+                    }
                 }
             }
             GUILayout.EndHorizontal();

@@ -76,6 +76,8 @@ namespace UT_Tool
             {
                 Responed<BattleReplayWindow>((int)WND_ID.WND_BATTLE_REPLAY, "回放", 280, 500);
             }
+
+            if (GUILayout.Button("行为树", GUILayout.Height(fHeight))) Responed<NORRONIA.GraphWindow>((int)WND_ID.WND_GRAPH, "行为树编辑器", 240, 600);
         }
     }
 }

@@ -1,0 +1,9 @@
+namespace NORRONIA
+{
+    /// <summary>
+    /// Marks a variable with arithmetic operators.
+    /// </summary>
+    public interface IArithmetic
+    {
+    }
+}

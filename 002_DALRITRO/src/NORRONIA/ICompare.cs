@@ -1,0 +1,9 @@
+namespace NORRONIA
+{
+    /// <summary>
+    /// Marks a variable that comparison decorators (equal, greater, lesser) can read.
+    /// </summary>
+    public interface ICompare
+    {
+    }
+}
