@@ -74,12 +74,12 @@ namespace UnityEngine
 
         public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, string text, params GUILayoutOption[] options)
         {
-            return GUIRecord.Window(id, screenRect, func, text);
+            return GUIRecord.DrawWindow(id, screenRect, func, text);
         }
 
         public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, string text, GUIStyle style, params GUILayoutOption[] options)
         {
-            return GUIRecord.Window(id, screenRect, func, text);
+            return GUIRecord.DrawWindow(id, screenRect, func, text);
         }
 
         public static GUILayoutOption Width(float width)

@@ -27,7 +27,7 @@ namespace UnityEngine
                     case "button":
                         return string.Format("button [{0}]", text);
                     case "toggle":
-                        return string.Format("toggle [{0}] {1}", on ? "x" : " ", text);
+                        return string.Format("toggle [{0}] {1}", on ? "x" : " ", string.IsNullOrEmpty(text) ? "(" + label + ")" : text);
                     case "field":
                         return string.IsNullOrEmpty(label) ? string.Format("field \"{0}\"", text) : string.Format("field {0}: \"{1}\"", label, text);
                     case "grid":
@@ -120,7 +120,8 @@ namespace UnityEngine
 
         /// <summary>
         /// On the next frame the first button, toggle or grid entry with this text (rich-text tags
-        /// ignored) answers as clicked: a button returns true, a toggle flips, a grid selects it.
+        /// ignored; a toggle without text goes by the label before it) answers as clicked: a button
+        /// returns true, a toggle flips, a grid selects the entry.
         /// </summary>
         public static void Press(string label)
         {
@@ -160,11 +161,12 @@ namespace UnityEngine
 
         internal static bool Toggle(bool value, string text)
         {
-            if (Take(text))
+            // A toggle without text answers to the label drawn before it.
+            if (Take(string.IsNullOrEmpty(text) ? s_lastLabel ?? string.Empty : text))
             {
                 value = !value;
             }
-            Record(new Control { kind = "toggle", text = Plain(text), on = value });
+            Record(new Control { kind = "toggle", text = Plain(text), label = s_lastLabel, on = value });
             return value;
         }
 
@@ -195,7 +197,7 @@ namespace UnityEngine
             return text;
         }
 
-        internal static Rect Window(int id, Rect rect, GUI.WindowFunction func, string title)
+        internal static Rect DrawWindow(int id, Rect rect, GUI.WindowFunction func, string title)
         {
             Window window = new Window { id = id, title = Plain(title), rect = rect };
             s_frame.windows.Add(window);
