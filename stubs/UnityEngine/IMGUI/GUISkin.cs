@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class GUISkin : ScriptableObject
+    public class GUISkin : Object
     {
         public GUIStyle[] customStyles = new GUIStyle[0];
 
