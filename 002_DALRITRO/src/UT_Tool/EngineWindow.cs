@@ -23,7 +23,7 @@ namespace UT_Tool
             {
                 // Arguments after the type are the window ID, title, width and height; the camera
                 // window also gets the joystick found under "JMove".
-                Responed<UT_Joystick.ThirdPersionWindow>((int)WND_ID.WND_CAMERA, "相机调试器", 500, 320, UT_Joystick.Joystick.Find("JMove"));
+                Responed<UT_Joystick.ThirdPersionWindow>((int)WND_ID.WND_CAMERA, "相机调试器", 500, 320, Assets.Target.Common.Controllers.Joystick.Joystick.Find("JMove"));
             }
 
             //打开模块状态

@@ -6,7 +6,6 @@ using UT_UI;
 using UT_Core;
 
 using SC.Network;
-using SC.Network.Popups;
 using Assets.Target.App.Game.Utils;
 using Assets.Target.Common.Tools;
 

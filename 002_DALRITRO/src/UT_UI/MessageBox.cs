@@ -29,6 +29,7 @@ namespace UT_UI
             // Closing first makes a second message replace the first instead of reusing it.
             Hide((int)WND_ID.WND_MESSAGE);
             MessageBox box = Responed<MessageBox>((int)WND_ID.WND_MESSAGE, "提示", 300, 160);
+            box.m_rect.center = new Vector2(Screen.width * 0.5f, Screen.height * 0.5f);
             box.m_text = args.Length > 0 ? string.Format(fmt, args) : fmt;
             box.m_ok = ok;
             box.m_cancel = cancel;

@@ -162,7 +162,8 @@ namespace UnityEngine
         internal static bool Toggle(bool value, string text)
         {
             // A toggle without text answers to the label drawn before it.
-            if (Take(string.IsNullOrEmpty(text) ? s_lastLabel ?? string.Empty : text))
+            string key = string.IsNullOrEmpty(text) ? s_lastLabel : text;
+            if (key != null && Take(key))
             {
                 value = !value;
             }

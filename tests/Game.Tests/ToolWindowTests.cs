@@ -1,0 +1,67 @@
+using UnityEngine;
+using UT_Tool;
+using UT_UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Tool windows open through Responed, one per id, draw each frame, and close by their buttons.
+    public class ToolWindowTests
+    {
+        static void Frame(params string[] presses)
+        {
+            foreach (string press in presses)
+            {
+                GUIRecord.Press(press);
+            }
+            GUIRecord.Begin();
+            UIWindow.OnGUI();
+            GUIRecord.End();
+        }
+
+        [Fact]
+        public void RespondedWindowsKeepTheirIdsAndHide()
+        {
+            LogWindow log = UIWindow.Responed<LogWindow>((int)WND_ID.WND_LOG, "日志显示器", 640, 480);
+            PlotWindow plot = UIWindow.Responed<PlotWindow>((int)WND_ID.WND_PLOT, "剧情", 400, 300);
+            Assert.Same(log, UIWindow.Responed<LogWindow>((int)WND_ID.WND_LOG, "日志显示器", 640, 480));
+            Assert.Equal((int)WND_ID.WND_LOG, log.id);
+            Assert.Equal((int)WND_ID.WND_PLOT, plot.id);
+
+            Frame();
+            Assert.NotNull(GUIRecord.Last.Find("日志显示器"));
+            Assert.NotNull(GUIRecord.Last.Find("剧情"));
+
+            // The log window closes by Hide(), the plot window by Hide(its id).
+            Frame("关闭", "关闭");
+            Assert.False(log.isShow);
+            Assert.False(plot.isShow);
+            Assert.Null(UIWindow.Find((int)WND_ID.WND_PLOT));
+
+            // Another type under a used id takes its place.
+            log = UIWindow.Responed<LogWindow>((int)WND_ID.WND_LOG, "日志显示器", 640, 480);
+            plot = UIWindow.Responed<PlotWindow>((int)WND_ID.WND_LOG, "剧情", 400, 300);
+            Assert.False(log.isShow);
+            Assert.Same(plot, UIWindow.Find((int)WND_ID.WND_LOG));
+            UIWindow.Hide((int)WND_ID.WND_LOG);
+        }
+
+        [Fact]
+        public void LogWindowClearsItsLogAfterTheMessageBoxConfirms()
+        {
+            LogWindow.Listen();
+            Debug.Log("tool-window-probe");
+            UIWindow.Responed<LogWindow>((int)WND_ID.WND_LOG, "日志显示器", 640, 480);
+            Frame();
+            Assert.Contains(GUIRecord.Last.Find("日志显示器").controls, c => c.text == "tool-window-probe");
+
+            Frame("清空");
+            Assert.NotNull(GUIRecord.Last.Find("日志显示器"));
+            Frame("确定");
+            Frame();
+            Assert.DoesNotContain(GUIRecord.Last.Find("日志显示器").controls, c => c.text == "tool-window-probe");
+            Assert.Null(UIWindow.Find((int)WND_ID.WND_MESSAGE));
+            UIWindow.Hide((int)WND_ID.WND_LOG);
+        }
+    }
+}
