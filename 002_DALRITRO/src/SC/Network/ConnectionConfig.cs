@@ -27,7 +27,7 @@ namespace SC.Network
         /// Lines are key=value; blank lines, [sections] and lines starting with # or ; are
         /// skipped. A missing file leaves the values as they are.
         /// </summary>
-        public void Load(string path)
+        private void Load(string path)
         {
             if (!File.Exists(path))
                 return;
