@@ -1,0 +1,4 @@
+// Imported by BattleControllerModule; it holds no types.
+namespace UT_CoreExtension
+{
+}
