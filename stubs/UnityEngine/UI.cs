@@ -214,6 +214,7 @@ namespace UnityEngine.UI
 
     public abstract class LayoutGroup : UIBehaviour
     {
+        public TextAnchor childAlignment { get; set; }
     }
 
     public class GridLayoutGroup : LayoutGroup
