@@ -1,6 +1,7 @@
-// Stands in for the game's servers. Starts the SmartFox battle server on 127.0.0.1 and runs until
-// Ctrl+C. Arguments: --sfs-port N (default 9933), --zone NAME (default Dalritro),
-// --match-wait MS (default 3000), --battle-seconds S (default 180).
+// Stands in for the game's servers. Starts the HTTP server and the SmartFox battle server on
+// 127.0.0.1 and runs until Ctrl+C. Arguments: --http-port N (default 8088), --sfs-port N (default
+// 9933), --zone NAME (default Dalritro), --match-wait MS (default 3000), --battle-seconds S
+// (default 180).
 using System;
 using System.Threading;
 
@@ -10,12 +11,13 @@ namespace GameServer
     {
         public static int Main(string[] args)
         {
-            int sfsPort = 9933, matchWait = 3000, battleSeconds = 180;
+            int httpPort = 8088, sfsPort = 9933, matchWait = 3000, battleSeconds = 180;
             string zone = "Dalritro";
             for (int i = 0; i + 1 < args.Length; i += 2)
             {
                 switch (args[i])
                 {
+                    case "--http-port": httpPort = int.Parse(args[i + 1]); break;
                     case "--sfs-port": sfsPort = int.Parse(args[i + 1]); break;
                     case "--zone": zone = args[i + 1]; break;
                     case "--match-wait": matchWait = int.Parse(args[i + 1]); break;
@@ -25,6 +27,10 @@ namespace GameServer
                         return 2;
                 }
             }
+
+            HttpServer http = new HttpServer(httpPort);
+            http.Start();
+            Console.WriteLine("HTTP stand-in on 127.0.0.1:{0}", http.Port);
 
             SfsServer sfs = new SfsServer(sfsPort);
             sfs.Zone = zone;
@@ -38,6 +44,7 @@ namespace GameServer
             AppDomain.CurrentDomain.ProcessExit += (sender, e) => quit.Set();
             quit.WaitOne();
             sfs.Stop();
+            http.Dispose();
             return 0;
         }
     }

@@ -2,6 +2,7 @@ using System;
 using Assets.Target.App.Game.Controllors;
 using Assets.Target.App.Game.Modules;
 using Assets.Target.Common.Tools;
+using SC.Network;
 using SC.Network.Http;
 using UnityEngine;
 using UT_Config;
@@ -13,7 +14,7 @@ namespace UT_Core
     /// The start: the MonoBehaviour that the boot scene runs. It makes the root agents (windows
     /// with the Canvas, scenes with the camera "相机", effects, roles), sets the paths and the
     /// bundle manifests, loads the config tables and the language, then opens the first screens. Every frame it hands the network answers
-    /// over, preloads bundles while the loading screen is up, and updates the timers, modules and
+    /// over (HTTP and the battle room), preloads bundles while the loading screen is up, and updates the timers, modules and
     /// agents. On quit it cleans the modules and timers.
     /// </summary>
     public class AppBase : MonoBehaviour
@@ -68,6 +69,7 @@ namespace UT_Core
         {
             float deltaTime = Time.deltaTime;
             HttpClient.singleton.Update();
+            BattleRoomAgent.singleton.Update();
             if (Module.FindModule<LoadingModule>() != null)
             {
                 AssetBundlePreloader.singleton.Update();
