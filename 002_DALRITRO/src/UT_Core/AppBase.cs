@@ -7,15 +7,17 @@ using SC.Network.Http;
 using UnityEngine;
 using UT_Config;
 using UT_Modules;
+using UT_UI;
 
 namespace UT_Core
 {
     /// <summary>
     /// The start: the MonoBehaviour that the boot scene runs. It makes the root agents (windows
     /// with the Canvas, scenes with the camera "相机", effects, roles), sets the paths and the
-    /// bundle manifests, loads the config tables and the language, then opens the first screens. Every frame it hands the network answers
-    /// over (HTTP and the battle room), preloads bundles while the loading screen is up, and updates the timers, modules and
-    /// agents. On quit it cleans the modules and timers.
+    /// bundle manifests, loads the config tables and the language, then opens the first screens.
+    /// Every frame it hands the network answers over (HTTP and the battle room), preloads bundles
+    /// while the loading screen is up, updates the timers, modules and agents, and draws the IMGUI
+    /// tool windows. On quit it cleans the modules and timers.
     /// </summary>
     public class AppBase : MonoBehaviour
     {
@@ -78,6 +80,14 @@ namespace UT_Core
             Module.Update(deltaTime);
             Agent.UpdateGameObject(deltaTime);
             CountFrame(Time.unscaledDeltaTime);
+        }
+
+        /// <summary>
+        /// Draws the open IMGUI tool windows.
+        /// </summary>
+        protected virtual void OnGUI()
+        {
+            UIWindow.OnGUI();
         }
 
         protected virtual void OnApplicationQuit()
