@@ -1,7 +1,10 @@
+using System.Collections.Generic;
 using System.IO;
 using DALRITRO.Basic.Cache;
 using DALRITRO.Basic.FileSystem;
 using DALRITRO.Basic.FixNum;
+using UnityEngine;
+using UT_Core;
 using Xunit;
 
 namespace Game.Tests
@@ -114,6 +117,41 @@ namespace Game.Tests
             Assert.True(io.TryClose());
             Assert.False(io.TryOpen("missing", false));
             Directory.Delete(root, true);
+        }
+
+        // A 12x8 grid of unit cells: a wall at x=5 open only at y=6..7, and cell (9,2) walled in.
+        [Fact]
+        public void PathfinderGoesAroundBlockedCellsAndNotIntoAClosedArea()
+        {
+            BattleMapTests.UseGameData();
+            GameObject go = new GameObject("blocker");
+            go.transform.SetParent(Agent.scenes.transform, false);
+            BlockerBehavior blocker = go.AddComponent<BlockerBehavior>();
+            blocker.mapWidth = 12;
+            blocker.mapHeight = 8;
+            blocker.mapGridSize = 1;
+            blocker.blocks = new byte[12 * 8];
+            for (int y = 0; y <= 5; y++)
+                blocker.setBlock(5, y, 1);
+            for (int x = 8; x <= 10; x++)
+                for (int y = 1; y <= 3; y++)
+                    blocker.setBlock(x, y, (byte)(x == 9 && y == 2 ? 0 : 1));
+            Map map = Map.Instance;
+            map.LoadMap();
+            try
+            {
+                FixVec2 start = new FixVec2(Fix.Ratio(3, 2), Fix.Ratio(3, 2));
+                Queue<FixVec2> path = new Queue<FixVec2>();
+                Assert.True(map.FindPathAsQueue(path, start, new FixVec2(Fix.Ratio(15, 2), Fix.Ratio(3, 2))));
+                Assert.All(path, p => Assert.False(map.IsBlocked(p)));
+                Assert.Contains(path, p => p.y >= 6);   // through the gap
+                Assert.False(map.FindPathAsQueue(path, start, new FixVec2(Fix.Ratio(19, 2), Fix.Ratio(5, 2))));
+            }
+            finally
+            {
+                Object.DestroyImmediate(go);
+                map.Destroy();
+            }
         }
     }
 }
