@@ -4,6 +4,7 @@ using DALRITRO.Sync.Action;
 using DALRITRO.Sync.Controllers;
 using DALRITRO.Sync.Logging;
 using DALRITRO.Basic.Cache;
+using DALRITRO.Basic.Collections;
 
 namespace DALRITRO.Sync.Data
 {

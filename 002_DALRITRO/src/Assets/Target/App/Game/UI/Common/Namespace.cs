@@ -1,0 +1,5 @@
+// A namespace BattlePlaybackModule imports without using a type from it; it need only exist.
+namespace Assets.Target.App.Game.UI.Common
+{
+    internal static class NamespaceMarker { }
+}
