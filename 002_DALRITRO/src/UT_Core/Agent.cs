@@ -85,6 +85,22 @@ namespace UT_Core
         }
 
         /// <summary>
+        /// Creates an agent from an entry of the asset table (DAsset): its bundle path and cache
+        /// capacity. Null when the id is not in the table or its bundle does not load.
+        /// </summary>
+        public static T Create<T>(ManifestType type, int id, string name, GameObject parent, bool HideRootGameObjectOnCreation) where T : Agent, new()
+        {
+            UT_Data.DAsset asset = UT_Config.Data.Find<UT_Data.DAsset>(id);
+            if (asset == null)
+                return null;
+            string bundleName = asset.path.EndsWith(Resource.bundleSuffix) ? asset.path : asset.path + Resource.bundleSuffix;
+            T agent = Create<T>(type, bundleName, name, parent, asset.cacheCapcity > 0, asset.cacheCapcity, asset.delayTime);
+            if (agent != null && HideRootGameObjectOnCreation)
+                agent.gameObject.SetActive(false);
+            return agent;
+        }
+
+        /// <summary>
         /// Updates every created agent: its actions, then its own OnUpdate.
         /// </summary>
         public static void UpdateGameObject(float deltaTime)

@@ -63,7 +63,7 @@ namespace UT_Modules
 				case RoleUpgradeWindow.UpgradeState.Attack:
 					typeStr = "attack";
 					break;
-				case RoleUpgradeWindow.UpgradeState.Life:
+				case RoleUpgradeWindow.UpgradeState.Health:
 					typeStr = "life";
 					break;
 				case RoleUpgradeWindow.UpgradeState.Power:
@@ -137,7 +137,7 @@ namespace UT_Modules
 						case RoleUpgradeWindow.UpgradeState.Attack:
 							totalCost = roleGrow.GetAttackGrowCost(role.AttackLevel);
 							break;
-						case RoleUpgradeWindow.UpgradeState.Life:
+						case RoleUpgradeWindow.UpgradeState.Health:
 							totalCost = roleGrow.GetLifeGrowCost(role.LifeLevel);
 							break;
 						case RoleUpgradeWindow.UpgradeState.Power:
