@@ -19,15 +19,18 @@ namespace GameServer
 
         readonly HttpListener m_listener = new HttpListener();
         readonly HttpUserStore m_users = new HttpUserStore();
+        readonly HttpLobbyCommands m_lobby;
 
         public int Port { get; private set; }
         public HttpUserStore Users { get { return m_users; } }
+        public HttpLobbyCommands Lobby { get { return m_lobby; } }
 
         // Port 0 takes a free port.
         public HttpServer(int port)
         {
             Port = port != 0 ? port : FreePort();
             m_listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", Port));
+            m_lobby = new HttpLobbyCommands(m_users);
         }
 
         public void Start()
@@ -109,7 +112,7 @@ namespace GameServer
                     HttpUser user = m_users.Login((string)param["token"]);
                     return user != null ? user.ToJson() : Code(CodeBadRequest);
                 default:
-                    return Code(CodeUnknownCommand);
+                    return m_lobby.Run(name, param) ?? Code(CodeUnknownCommand);
             }
         }
 

@@ -58,7 +58,7 @@ namespace GameServer
         }
     }
 
-    public sealed class HttpUserStore
+    public sealed partial class HttpUserStore
     {
         readonly object m_lock = new object();
         readonly Dictionary<string, HttpUser> m_byToken = new Dictionary<string, HttpUser>();

@@ -32,7 +32,13 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         public Color color { get; set; } = Color.white;
-        public virtual Material material { get; set; }
+        Material m_material;
+        // Unity answers the default UI material when none is set; here each graphic gets its own.
+        public virtual Material material
+        {
+            get { return m_material ?? (m_material = new Material((Shader)null) { name = "Default UI Material" }); }
+            set { m_material = value; }
+        }
         public bool raycastTarget { get; set; } = true;
         public RectTransform rectTransform { get { return (RectTransform)transform; } }
         public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }

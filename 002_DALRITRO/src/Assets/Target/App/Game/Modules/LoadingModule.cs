@@ -86,12 +86,19 @@ namespace Assets.Target.App.Game.Modules
         }
 
         /// <summary>
-        /// Where the game goes on after the login: the tutorial, TutorialModule.Begin(onSkip), and
-        /// on skipping it the lobby. Those modules join with the battle; until then the user stays
-        /// logged in on this screen.
+        /// Where the game goes on after the login: the tutorial, which unregisters this screen
+        /// when its first stage is ready, or, when TutorialModule.Begin skips it (a user past the
+        /// tutorial, or SimpleMode), the lobby in place of this screen.
         /// </summary>
         protected void enterGame()
         {
+            TutorialModule tutorial = RegisterModule<TutorialModule>(true);
+            tutorial.Begin(() =>
+            {
+                UnRegisterModule<TutorialModule>();
+                UnRegisterModule<LoadingModule>();
+                RegisterModule<GameLobbyModule>(true);
+            });
         }
 
         protected void onAssetBundleLoaded(AssetBundlePreloader preloader, ManifestType type, string bundleName)

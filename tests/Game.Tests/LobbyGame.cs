@@ -1,0 +1,97 @@
+using System;
+using System.IO;
+using System.Threading;
+using GameServer;
+using SC.Network.Http;
+using UnityEngine;
+using UnityEngine.UI;
+using UT_Core;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The game from its start: the HTTP server stand-in in-process on the game's configured port,
+    // AppBase on the boot object, frames run in real time, and the login screen used as a player
+    // would. The user is made on the server first, past the tutorial, so the login leads to the lobby.
+    internal sealed class LobbyGame : IDisposable
+    {
+        public readonly HttpServer Server;
+        public readonly HttpUser User;
+        public readonly StringWriter Log = new StringWriter();
+
+        public LobbyGame(string token, Action<HttpUser> setUp = null)
+        {
+            PlayerLoop.Reset();
+            Debug.output = Log;
+            Server = new HttpServer(new Uri(HttpClient.singleton.Url).Port);
+            Server.Start();
+            User = Server.Users.Login(token);
+            User.TutorialStage = 5;
+            if (setUp != null) setUp(User);
+
+            new GameObject("AppBase").AddComponent<AppBase>();
+            // The first login goes out with no token and fails; the test login takes the name.
+            HttpClient.singleton.Session.UserToken = null;
+            Until(() => Active("LoadingWindow/ButtonTest"));
+            Click("LoadingWindow/ButtonTest");
+            Until(() => Active("UserLoginWindow/btn_ok"));
+            Type("UserLoginWindow/input_playerName", token);
+            Click("UserLoginWindow/btn_ok");
+            Until(() => Active("GameLobbyWindow") && HttpClient.singleton.Session.UserMaps != null);
+        }
+
+        public void Dispose()
+        {
+            PlayerLoop.Quit();
+            PlayerLoop.Reset();
+            Server.Dispose();
+            Debug.output = Console.Error;
+        }
+
+        // Runs frames until the condition holds; the answers of the server come in real time.
+        public void Until(Func<bool> condition, float seconds = 10f)
+        {
+            System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+            while (!condition())
+            {
+                Assert.True(watch.Elapsed.TotalSeconds < seconds, "timed out; log:\n" + Log);
+                PlayerLoop.RunFrame(1f / 30f);
+                Thread.Sleep(2);
+            }
+        }
+
+        public void Frames(int count)
+        {
+            for (int i = 0; i < count; i++) PlayerLoop.RunFrame(1f / 30f);
+        }
+
+        public GameObject Find(string path)
+        {
+            Transform t = Agent.windows.transform.Find(path);
+            return t != null ? t.gameObject : null;
+        }
+
+        public bool Active(string path)
+        {
+            GameObject go = Find(path);
+            return go != null && go.activeInHierarchy;
+        }
+
+        public string Text(string path)
+        {
+            return Find(path).GetComponent<Text>().text;
+        }
+
+        public void Type(string path, string text)
+        {
+            Find(path).GetComponent<InputField>().text = text;
+        }
+
+        public void Click(string path)
+        {
+            Button button = Find(path).GetComponent<Button>();
+            Assert.True(button.isActiveAndEnabled && button.IsInteractable(), path + " cannot be clicked");
+            button.onClick.Invoke();
+        }
+    }
+}
