@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class AbilityTests
+    public class AbilityTests : WorldTest
     {
         // BattleConfigLoader and ActorFactory are internal to the game: reached through their Instance.
         static object Call(string typeName, string method, params object[] args)

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class BattleMapTests
+    public class BattleMapTests : WorldTest
     {
         // The engine reads the game's data folder in the repository, from before the first test.
         [ModuleInitializer]

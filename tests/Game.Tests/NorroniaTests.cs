@@ -8,7 +8,7 @@ namespace Game.Tests
 {
     // The behaviour-tree editor as the tool menu opens it: a tree built with its buttons saves to
     // xml, loads back equal, and runs to the status its nodes give.
-    public class NorroniaTests
+    public class NorroniaTests : WorldTest
     {
         static void Frames(params string[] presses)
         {

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class PaintTests
+    public class PaintTests : WorldTest
     {
         static PaintMarkManager NewGround()
         {

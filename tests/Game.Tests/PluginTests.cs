@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class PluginTests
+    public class PluginTests : WorldTest
     {
         // The setup runs once (a login may have run it already, with its own token): each
         // stand-in holds what its invoker gave it for the platform here, a desktop player.

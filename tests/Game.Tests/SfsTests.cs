@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class SfsTests
+    public class SfsTests : WorldTest
     {
         // ProtocolSpec is internal to the game; its UseShortKey picks the key style of every entity.
         private static void SetShortKey(bool value)

@@ -12,7 +12,7 @@ namespace Game.Tests
 {
     // The start through AppBase against the game server's HTTP part, run in-process on a free port
     // that the client reads from server.ini in a copy of the data folder's config.
-    public class StartTests : IDisposable
+    public class StartTests : WorldTest, IDisposable
     {
         private readonly string m_data;
         private readonly string m_gameData = Application.streamingAssetsPath;
@@ -74,6 +74,8 @@ namespace Game.Tests
             RunUntil(() => Active("LoadingWindow/ButtonTest"));
             Assert.Null(Agent.windows.transform.Find("UserLoginWindow"));
             Assert.Equal(0, session.UserId);
+            // The progress bar follows the bundle preloading to its end.
+            RunUntil(() => Find<Text>("LoadingWindow/slider_progress/Text").text == "100%");
 
             Click("LoadingWindow/ButtonTest");
             Find<InputField>("UserLoginWindow/input_playerName").text = "alice";
@@ -83,10 +85,8 @@ namespace Game.Tests
             Assert.Equal("alice", session.Nickname);
             Assert.Equal(1, session.GetUserRole(1).LifeLevel);
             Assert.Equal(m_server.Users.Login("alice").Uid, session.UserId);
-            Assert.True(Active("LoadingWindow"));
-            Assert.False(Active("LoadingWindow/ButtonTest"));
-            // The progress bar followed the bundle preloading to its end.
-            Assert.Equal("100%", Find<Text>("LoadingWindow/slider_progress/Text").text);
+            // A new user goes on to the tutorial.
+            RunUntil(() => Module.FindModule<UT_Modules.TutorialModule>() != null);
         }
 
         private static void RunUntil(Func<bool> done)

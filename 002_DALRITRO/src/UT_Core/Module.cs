@@ -186,6 +186,9 @@ namespace UT_Core
             ++sPendingRemoveLockVal;
             foreach (var module in m_moduleList.Values)
             {
+                // A module that another one's OnUnload has already unregistered has no window left.
+                if (module.m_window == null)
+                    continue;
                 // Any module still registered at cleanup is logged as not unregistered, then
                 // unloaded and destroyed.
                 TDebug.LogError("<color=#FF0000>{0}</color>", string.Format("Module[{0}] should be unregister properly!", module.name));

@@ -1,0 +1,77 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Reflection;
+using SC.Network;
+using SC.Network.Http;
+using UnityEngine;
+using UT_Core;
+
+namespace Game.Tests
+{
+    // The program's state is static, as in the one process Unity runs: a test that starts the
+    // program or registers modules begins from the state a new process has.
+    internal static class TestWorld
+    {
+        public static void Reset()
+        {
+            PlayerLoop.Quit();
+            UT_Core.Module.Clean();
+            Timer.KillAll();
+            foreach (Agent root in new[] { Agent.windows, Agent.scenes, Agent.effects, Agent.roles })
+            {
+                if (root != null)
+                    UnityEngine.Object.DestroyImmediate(root.gameObject);
+            }
+            Agent.windows = Agent.scenes = Agent.effects = Agent.roles = null;
+            foreach (string name in new[] { "m_agents", "m_liveAgents" })
+            {
+                object agents = typeof(Agent).GetField(name, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+                if (agents is IDictionary) ((IDictionary)agents).Clear(); else ((IList)agents).Clear();
+            }
+            Forget<HttpClient>();
+            Forget<BattleRoomAgent>();
+            typeof(DALRITRO.PluginSetup.PluginManager).GetField("sInstance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            BattleMapTests.UseGameDataFolder();
+            // Forgets the folders worked out from an earlier path.
+            Resource.isPersistent = true;
+            Resource.isPersistent = false;
+        }
+
+        // A copy of the game's data folder whose server.ini points the client at the given HTTP port.
+        public static string UseDataCopy(int httpPort)
+        {
+            string from = Application.streamingAssetsPath;
+            string to = Path.Combine(Path.GetTempPath(), "game-data-" + Guid.NewGuid().ToString("N"));
+            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+            {
+                string target = Path.Combine(to, Path.GetRelativePath(from, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
+            File.WriteAllText(Path.Combine(to, "data", "Config", HttpClient.SETTING_FILE), "http.host=127.0.0.1\nhttp.port=" + httpPort + "\n");
+            Application.streamingAssetsPath = to;
+            Application.persistentDataPath = Path.Combine(to, "persistent");
+            Resource.isPersistent = true;
+            Resource.isPersistent = false;
+            return to;
+        }
+
+        private static void Forget<T>() where T : new()
+        {
+            typeof(Singleton<T>).GetField("m_Singleton", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        }
+    }
+}
+
+namespace Game.Tests
+{
+    // Each test of such a class begins from a new process's state.
+    public abstract class WorldTest
+    {
+        protected WorldTest()
+        {
+            TestWorld.Reset();
+        }
+    }
+}
