@@ -469,7 +469,7 @@ public class AIPlayer : Agent
                     return true;
                 }
             }
-            else if (targetFactionValue == role.Session.Faction)
+            else if (targetFactionValue == (Faction)role.Session.Faction)
             {
                 if (targetFaction.HasFlag(TargetFaction.MySide))
                 {

@@ -91,9 +91,9 @@ namespace Assets.Target.App.Game.Modules
             mSyncLogic = syncLogic;
             mBehaviorWS.IsExecAgents = false;
             mBehaviorWS.FileFormat = Workspace.EFileFormat.EFF_cs;
-            Config.IsLogging = false;
-            Config.IsLoggingFlush = false;
-            Config.IsSocketing = false;
+            behaviac.Config.IsLogging = false;
+            behaviac.Config.IsLoggingFlush = false;
+            behaviac.Config.IsSocketing = false;
             mBehaviorWS.TryInit();
 
             int robotCount = 0;
