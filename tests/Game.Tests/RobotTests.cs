@@ -152,8 +152,9 @@ namespace Game.Tests
             Assert.True(BlueShare() > 0);
         }
 
-        // The straight way east is cut by the centre pillar: the robot walks the A* path around
-        // it and arrives; disabled (as RobotStateWindow does), it stops where it is.
+        // The straight way east is cut by the centre pillar: the robot follows the A* path around
+        // it, never heading into a blocked cell, and arrives; disabled (as RobotStateWindow does),
+        // it stops where it is.
         [Fact]
         public void NavigationWalksAroundThePillarAndDisablingStopsTheRobot()
         {
@@ -165,7 +166,7 @@ namespace Game.Tests
             for (int i = 0; i < 300 && !AIPlayerController.singleton.IsRoleNavigatingStoped(robot); i++)
             {
                 Frames(1);
-                Assert.False(Map.Instance.IsBlocked(robot.Position));
+                Assert.False(Map.Instance.IsBlocked(robot.Position + ai.InputPayload.MoveForward * Fix.Half));
             }
             Assert.True((robot.Position - target.ToFix()).GetMagnitude() < Fix.One);
 
