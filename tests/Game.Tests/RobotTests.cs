@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Assets.Target.App.Game.Modules;
 using Assets.Target.Common.Controllers;
 using Assets.Target.Common.Tools;
-using Workspace = behaviac.Workspace;
 using chameleon.sync.controllers.game.actors.role;
 using com.chameleon.moba.entitys;
 using DALRITRO.AbilitySystem.Properties;
@@ -19,15 +18,14 @@ using Xunit;
 namespace Game.Tests
 {
     // A Blue robot and a Red enemy in the stand-alone battle on the shipped map, the robot played
-    // by an AIPlayer the way RobotControllerModule and BattleRoom join it.
+    // by RobotControllerModule's AIPlayer the way BattleRoom joins them.
     public class RobotTests : IDisposable
     {
         SyncLogic logic;
         LogicRole robot, enemy;
         PaintManagerModule paint;
-        Workspace workspace;
+        RobotControllerModule robots;
         AIPlayer ai;
-        int frame;
 
         static object Call(string typeName, string method, params object[] args)
         {
@@ -36,7 +34,7 @@ namespace Game.Tests
             return type.GetMethod(method).Invoke(instance, args);
         }
 
-        void NewBattle(string tree, float x, float y)
+        void NewBattle(float x, float y)
         {
             UnityEngine.Random.InitState(7);
             BattleMapTests.UseGameData();
@@ -55,8 +53,8 @@ namespace Game.Tests
             logic = new SyncLogic(SyncLogic.GameMode.StandAlone);
             logic.OnHandlePlayerSession += session =>
             {
-                if (session.HasFlag(PlayerSession.Flag.SelfRobot) && ai != null)
-                    session.Input.Payload = ai.InputPayload;
+                if (session.HasFlag(PlayerSession.Flag.SelfRobot) && robots != null)
+                    session.Input.Payload = robots.GetRobotByID((byte)session.ID).InputPayload;
             };
             string factory = "Assets.Target.App.Game.Battle.Actors.ActorFactory";
             enemy = (LogicRole)Call(factory, "CreateDummyUser", logic, "Enemy", false, true, PlayerDisplay.Man, Faction.Red, new Vector2(33, 36), new Vector2(0, 1));
@@ -66,29 +64,25 @@ namespace Game.Tests
             for (int i = 0; i < 3; i++)
                 logic.TickUpdate(1f / 30f);   // the roles join the logic
 
-            workspace = new Workspace();
-            Assert.True(workspace.TryInit());
-            ai = new AIPlayer(logic, robot.Session, tree);
-            Assert.NotNull(ai.GetRole());
+            robots = Module.RegisterModule<RobotControllerModule>();
+            Assert.Equal(1, robots.InitWithPlayers(logic));   // the robot's tree has loaded
+            ai = robots.GetRobotByID((byte)robot.Session.ID);
         }
 
-        // One frame as RobotControllerModule.OnUpdate and the battle loop run it.
+        // Frames as the game runs them: the engine, the modules, then the battle's tick.
         void Frames(int count)
         {
             for (int i = 0; i < count; i++)
             {
-                workspace.FrameSinceStartup = ++frame;
-                AIPlayerController.singleton.Update(1f / 30f);
-                if (ai.Enabled)
-                    ai.Update(1f / 30f);
+                PlayerLoop.RunFrame(1f / 30f);
+                Module.Update(1f / 30f);
                 logic.TickUpdate(1f / 30f);
             }
         }
 
         public void Dispose()
         {
-            AIPlayerController.singleton.Reset();
-            workspace?.Cleanup();
+            Module.UnRegisterModule<RobotControllerModule>();
             Module.UnRegisterModule<PaintManagerModule>();
             Scene.Destroy("BilliardsTable_1");
         }
@@ -105,8 +99,7 @@ namespace Game.Tests
         [Fact]
         public void MainTreeRoamsAndPaintsThenRunsTheDeathSequenceIntoItsSubtree()
         {
-            NewBattle("NewNoneStopRunning", 25, 35);
-            Assert.True(ai.Load());
+            NewBattle(25, 35);
             FixVec2 start = robot.Position;
             Frames(90);
             Assert.True((robot.Position - start).GetMagnitude() > Fix.One);
@@ -117,7 +110,7 @@ namespace Game.Tests
             Application.LogCallback record = (text, stack, type) =>
             {
                 if (text.Contains("AI:["))
-                    jobs.Add(frame + ":" + text.Split("):")[1].Replace("</color>", ""));
+                    jobs.Add(Time.frameCount + ":" + text.Split("):")[1].Replace("</color>", ""));
             };
             DebugToggles.AILogEnabled = true;
             Application.logMessageReceived += record;
@@ -141,8 +134,8 @@ namespace Game.Tests
         [Fact]
         public void SelectorSubtreeWalksToUnpaintedGroundFiring()
         {
-            NewBattle("subtree/stRandomMovePaint", 25, 35);
-            Assert.True(ai.Load());
+            NewBattle(25, 35);
+            ai.btsetcurrent("subtree/stRandomMovePaint");
             Fix mana = robot.AbilitySystem.Properties[PropertyKey.Mana].Value;
             Frames(1);
             Assert.True(AIPlayerController.singleton.IsRoleNavigating(robot));
@@ -158,7 +151,7 @@ namespace Game.Tests
         [Fact]
         public void NavigationWalksAroundThePillarAndDisablingStopsTheRobot()
         {
-            NewBattle("NewNoneStopRunning", 20, 47.5f);
+            NewBattle(20, 47.5f);
             Vector2 target = new Vector2(40, 47.5f);
             Assert.True(Map.Instance.IsBlocked(new FixVec2(31, 47)));   // the pillar on the straight way
 
@@ -183,7 +176,8 @@ namespace Game.Tests
         [Fact]
         public void FaceToTurnsToAnEnemyInRange()
         {
-            NewBattle("NewNoneStopRunning", 25, 35);
+            NewBattle(25, 35);
+            ai.Enabled = false;   // its tree stays still
             ai.FaceTo(FaceToType.EnemyNearby, 5);   // the enemy is 8 away
             Assert.Equal(FixVec2.Zero, ai.InputPayload.MoveForward);
 
