@@ -1,5 +1,6 @@
 // Stands in for the game's HTTP server: its user store, in memory. A login makes or finds the
-// user by token; a new user starts with the first hero (profession 1) at level 1 everywhere.
+// user by token; a new user starts with the hero of profession 2, the one the tutorial, the first
+// battle and the lobby start with, at level 1 everywhere.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -80,7 +81,7 @@ namespace GameServer
                     Nickname = token,
                     Regtime = DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
                 };
-                user.Roles.Add(new HttpRole { Id = m_nextRoleId++, RoleId = 1 });
+                user.Roles.Add(new HttpRole { Id = m_nextRoleId++, RoleId = 2 });
                 m_byToken[token] = user;
                 return user;
             }
