@@ -1,7 +1,8 @@
 // The host example: plays Unity's part for the game. It creates the boot object with AppBase,
 // runs frames of 1/30 s and reads commands from standard input, one a line:
-//   frames N | click PATH | type PATH TEXT | toggle PATH on|off | key NAME down|up |
-//   axis NAME VALUE | gui LABEL | show | quit
+//   frames N | click PATH | type PATH TEXT | toggle PATH on|off | press PATH down|up |
+//   key NAME down|up | axis NAME VALUE | gui LABEL | show | quit
+// press holds or lets go a pointer on the object's event trigger (the battle's fire button).
 // PATH is a hierarchy path under the windows root, such as UserLoginWindow/btn_ok.
 using System;
 using System.Globalization;
@@ -77,6 +78,13 @@ namespace Player
                     break;
                 case "toggle":
                     Find<Toggle>(arg1).isOn = OnOff(arg2, "on", "off");
+                    break;
+                case "press":
+                    UnityEngine.EventSystems.PointerEventData pointer = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
+                    if (OnOff(arg2, "down", "up"))
+                        Find<UnityEngine.EventSystems.EventTrigger>(arg1).OnPointerDown(pointer);
+                    else
+                        Find<UnityEngine.EventSystems.EventTrigger>(arg1).OnPointerUp(pointer);
                     break;
                 case "key":
                     Input.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), arg1, true), OnOff(arg2, "down", "up"));

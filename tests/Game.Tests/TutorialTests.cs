@@ -50,7 +50,10 @@ namespace Game.Tests
             TutorialModule tutorial = null;
             Until(() => (tutorial = UT_Core.Module.FindModule<TutorialModule>()) != null && tutorial.Stage == TutorialModule.TutorialStage.Move);
             Walk(tutorial, 0f, 1f, 200);
+            var fire = Find("TutorialInGameWindow/Skill2/fire").GetComponent<UnityEngine.EventSystems.EventTrigger>();
+            fire.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null));
             Walk(tutorial, -0.82f, 0.57f, 300);
+            fire.OnPointerUp(new UnityEngine.EventSystems.PointerEventData(null));
             Walk(tutorial, 0f, 0f, 20 * 30);
             m_out.WriteLine(m_log.ToString());
         }
@@ -63,7 +66,10 @@ namespace Game.Tests
             for (int i = 0; i < frames && tutorial.Stage == stage; i++)
             {
                 PlayerLoop.RunFrame(1f / 30f);
-                if (i % 10 == 0) m_out.WriteLine("{0} {1} {2}", i, LogicRole.Self.Position.ToNoneFix(), tutorial.Stage);
+                if (i % 10 == 0) m_out.WriteLine("{0} {1} {2} mana={3} power={4} dialog={5}", i, LogicRole.Self.Position.ToNoneFix(), tutorial.Stage,
+                    LogicRole.Self.AbilitySystem.Properties[DALRITRO.AbilitySystem.Properties.PropertyKey.Mana].Value,
+                    LogicRole.Self.AbilitySystem.Properties[DALRITRO.AbilitySystem.Properties.PropertyKey.Power].Value,
+                    Find("TutorialDialogWindow/Anchor/layout_dialog/txt_dialog").GetComponent<Text>().text);
             }
             Input.SetAxis("Horizontal", 0f);
             Input.SetAxis("Vertical", 0f);
