@@ -3,6 +3,7 @@
 //   frames N | click PATH | type PATH TEXT | toggle PATH on|off | key NAME down|up |
 //   axis NAME VALUE | gui LABEL | show | quit
 // PATH is a hierarchy path under the windows root, such as UserLoginWindow/btn_ok.
+// Its arguments name DebugToggles fields to turn on (NAME=false turns one off).
 using System;
 using System.Globalization;
 using System.IO;
@@ -30,6 +31,11 @@ namespace Player
             Application.persistentDataPath = Path.Combine(root, "persistent");
             Directory.CreateDirectory(Application.persistentDataPath);
 
+            foreach (string arg in args)
+            {
+                string[] pair = arg.Split('=');
+                typeof(Assets.Target.Common.Tools.DebugToggles).GetField(pair[0]).SetValue(null, pair.Length == 1 || bool.Parse(pair[1]));
+            }
             new GameObject("AppBase").AddComponent<AppBase>();
             RunFrame();
 
