@@ -62,6 +62,12 @@ namespace UT_Core
 
         protected virtual void Start()
         {
+            // The stand-alone battle test replaces the screens.
+            if (DebugToggles.StandalongSyncLogicTest)
+            {
+                Module.RegisterModule<SyncLogicTestModule>(true);
+                return;
+            }
             Module.RegisterModule<GameModule>(true);
             Module.RegisterModule<AlertModule>(false);
             Module.RegisterModule<LoadingModule>(true);
