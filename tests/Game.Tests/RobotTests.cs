@@ -19,7 +19,7 @@ namespace Game.Tests
 {
     // A Blue robot and a Red enemy in the stand-alone battle on the shipped map, the robot played
     // by RobotControllerModule's AIPlayer the way BattleRoom joins them.
-    public class RobotTests : IDisposable
+    public class RobotTests : WorldTest, IDisposable
     {
         SyncLogic logic;
         LogicRole robot, enemy;
@@ -125,7 +125,10 @@ namespace Game.Tests
             Assert.True(robot.AbilitySystem.IsOwnerDead);
             int dead = jobs.FindIndex(job => job.EndsWith("IsDead = True"));
             int at = int.Parse(jobs[dead].Split(':')[0]);
-            Assert.Equal(new[] { (at + 5) + ":Reset", (at + 5) + ":Reset", (at + 36) + ":IsDead = True" }, jobs.GetRange(dead + 1, 3));
+            Assert.Equal(new[] { (at + 5) + ":Reset", (at + 5) + ":Reset" }, jobs.GetRange(dead + 1, 2));
+            // stDead holds 30 frames; where the logic's turn boundary falls adds one frame or none.
+            Assert.EndsWith(":IsDead = True", jobs[dead + 3]);
+            Assert.InRange(int.Parse(jobs[dead + 3].Split(':')[0]) - at, 35, 36);
             Assert.False(AIPlayerController.singleton.IsRoleNavigating(robot));
         }
 
