@@ -4,6 +4,7 @@
 //   key NAME down|up | axis NAME VALUE | gui LABEL | show | quit
 // press holds or lets go a pointer on the object's event trigger (the battle's fire button).
 // PATH is a hierarchy path under the windows root, such as UserLoginWindow/btn_ok.
+// Its arguments name DebugToggles fields to turn on (NAME=false turns one off).
 using System;
 using System.Globalization;
 using System.IO;
@@ -31,6 +32,11 @@ namespace Player
             Application.persistentDataPath = Path.Combine(root, "persistent");
             Directory.CreateDirectory(Application.persistentDataPath);
 
+            foreach (string arg in args)
+            {
+                string[] pair = arg.Split('=');
+                typeof(Assets.Target.Common.Tools.DebugToggles).GetField(pair[0]).SetValue(null, pair.Length == 1 || bool.Parse(pair[1]));
+            }
             new GameObject("AppBase").AddComponent<AppBase>();
             RunFrame();
 
