@@ -83,7 +83,7 @@ namespace Game.Tests
             RunUntil(() => session.UserId != 0);
             Assert.Equal("alice", session.UserToken);
             Assert.Equal("alice", session.Nickname);
-            Assert.Equal(1, session.GetUserRole(1).LifeLevel);
+            Assert.Equal(1, session.GetUserRole(2).LifeLevel);
             Assert.Equal(m_server.Users.Login("alice").Uid, session.UserId);
             // A new user goes on to the tutorial.
             RunUntil(() => Module.FindModule<UT_Modules.TutorialModule>() != null);

@@ -1,78 +1,116 @@
 using System;
 using System.IO;
 using System.Threading;
-using chameleon.sync.controllers.game.actors.role;
+using Assets.Target.App.Game.Modules;
 using DALRITRO.Basic.FixNum;
 using GameServer;
+using SC.Network;
 using SC.Network.Http;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UT_Core;
 using UT_Modules;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Game.Tests
 {
+    // A new user's tutorial from the login: the HTTP and SmartFox stand-ins in-process, the stages
+    // walked with the key axes and painted with the fire button, as a player would.
     public class TutorialTests : WorldTest, IDisposable
     {
-        private readonly HttpServer m_server = new HttpServer(0);
+        private readonly HttpServer m_http = new HttpServer(0);
+        private readonly SfsServer m_sfs = new SfsServer(0);
         private readonly StringWriter m_log = new StringWriter();
         private readonly string m_data;
-        private readonly ITestOutputHelper m_out;
+        private GameObject m_boot;
 
-        public TutorialTests(ITestOutputHelper output)
+        public TutorialTests()
         {
-            m_out = output;
             Debug.output = m_log;
-            m_server.Start();
-            m_data = TestWorld.UseDataCopy(m_server.Port);
+            m_http.Start();
+            m_sfs.Start();
+            m_http.Lobby.SfsPort = m_sfs.Port;
+            m_data = TestWorld.UseDataCopy(m_http.Port);
         }
 
         public void Dispose()
         {
             TestWorld.Reset();
-            m_server.Dispose();
+            UnityEngine.Object.DestroyImmediate(m_boot);
+            m_sfs.Dispose();
+            m_http.Dispose();
             Debug.output = Console.Error;
-            TestWorld.Reset();
             Directory.Delete(m_data, true);
         }
 
         [Fact]
-        public void NewUserWalksTheStagesToTheResult()
+        public void NewUserWalksPaintsAndReachesTheFirstBattle()
         {
-            new GameObject("AppBase").AddComponent<AppBase>();
+            m_boot = new GameObject("AppBase");
+            m_boot.AddComponent<AppBase>();
             HttpClient.singleton.Session.UserToken = null;
             Until(() => Active("LoadingWindow/ButtonTest"));
             Click("LoadingWindow/ButtonTest");
             Find("UserLoginWindow/input_playerName").GetComponent<InputField>().text = "newbie";
             Click("UserLoginWindow/btn_ok");
+
+            // Move: the loading screen gives way once the map and the role are ready.
             TutorialModule tutorial = null;
             Until(() => (tutorial = UT_Core.Module.FindModule<TutorialModule>()) != null && tutorial.Stage == TutorialModule.TutorialStage.Move);
-            Walk(tutorial, 0f, 1f, 200);
-            var fire = Find("TutorialInGameWindow/Skill2/fire").GetComponent<UnityEngine.EventSystems.EventTrigger>();
-            fire.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null));
-            Walk(tutorial, -0.82f, 0.57f, 300);
-            fire.OnPointerUp(new UnityEngine.EventSystems.PointerEventData(null));
-            Walk(tutorial, 0f, 0f, 20 * 30);
-            m_out.WriteLine(m_log.ToString());
+            Assert.Null(UT_Core.Module.FindModule<LoadingModule>());
+            Assert.Equal(Language.GetString(5), Dialog());
+            // The camera looks from the role towards the first mark: up on the stick leads there.
+            Walk(tutorial, 0f, 1f);
+            Assert.Equal(TutorialModule.TutorialStage.Paint, tutorial.Stage);
+            Assert.Equal(Language.GetString(6), Dialog());
+
+            // Paint: fire held on the way to the second mark paints the ground in the role's colour.
+            PaintManagerModule paint = UT_Core.Module.FindModule<PaintManagerModule>();
+            FixVec2 onTheWay = FixHelper.ToFix(new Vector2(22f, 43f));
+            Assert.NotEqual((byte)com.chameleon.moba.entitys.Faction.Red, paint.GetWorldPosFaction(onTheWay));
+            EventTrigger fire = Find("TutorialInGameWindow/Skill2/fire").GetComponent<EventTrigger>();
+            fire.OnPointerDown(new PointerEventData(EventSystem.current));
+            Walk(tutorial, -0.82f, 0.57f);
+            fire.OnPointerUp(new PointerEventData(EventSystem.current));
+            Assert.Equal((byte)com.chameleon.moba.entitys.Faction.Red, paint.GetWorldPosFaction(onTheWay));
+
+            // Assault: 15 seconds, then the tutorial's result and its last dialog.
+            Assert.Equal(TutorialModule.TutorialStage.Assault, tutorial.Stage);
+            Assert.Equal(Language.GetString(7), Dialog());
+            Until(() => Active("OverWindow/stage1/btn_back"), 30f);
+            Assert.Equal(Language.GetString(10), Dialog());
+            Assert.EndsWith("%", Find("OverWindow/stage1/txt_left").GetComponent<Text>().text);
+
+            // Back leads to the first battle; the server keeps the stage, so the next login skips.
+            Click("OverWindow/stage1/btn_back");
+            Until(() => Active("FirstBattleWindow/btn_play"));
+            Until(() => m_http.Users.Login("newbie").TutorialStage == (int)TutorialModule.TutorialStage.Battle);
+            Assert.Null(UT_Core.Module.FindModule<TutorialInGameModule>());
+
+            // Play: rf points the room agent at the SmartFox stand-in and the match begins.
+            Click("FirstBattleWindow/btn_play");
+            Until(() => UT_Core.Module.FindModule<BattleControllerModule>() != null);
+            Assert.Equal(m_sfs.Port, BattleRoomAgent.singleton.Config.ConnectionConfig.Port);
+            Assert.True(BattleRoomAgent.singleton.Config.IsTutorial);
+            Assert.True(Active("MatchWindow"));
         }
 
-        private void Walk(TutorialModule tutorial, float x, float y, int frames)
+        // Holds the stick until the stage changes (at most 20 s of play).
+        private void Walk(TutorialModule tutorial, float x, float y)
         {
             TutorialModule.TutorialStage stage = tutorial.Stage;
             Input.SetAxis("Horizontal", x);
             Input.SetAxis("Vertical", y);
-            for (int i = 0; i < frames && tutorial.Stage == stage; i++)
-            {
+            for (int i = 0; i < 600 && tutorial.Stage == stage; i++)
                 PlayerLoop.RunFrame(1f / 30f);
-                if (i % 10 == 0) m_out.WriteLine("{0} {1} {2} mana={3} power={4} dialog={5}", i, LogicRole.Self.Position.ToNoneFix(), tutorial.Stage,
-                    LogicRole.Self.AbilitySystem.Properties[DALRITRO.AbilitySystem.Properties.PropertyKey.Mana].Value,
-                    LogicRole.Self.AbilitySystem.Properties[DALRITRO.AbilitySystem.Properties.PropertyKey.Power].Value,
-                    Find("TutorialDialogWindow/Anchor/layout_dialog/txt_dialog").GetComponent<Text>().text);
-            }
             Input.SetAxis("Horizontal", 0f);
             Input.SetAxis("Vertical", 0f);
+        }
+
+        private string Dialog()
+        {
+            return Find("TutorialDialogWindow/Anchor/layout_dialog/txt_dialog").GetComponent<Text>().text;
         }
 
         private void Until(Func<bool> condition, float seconds = 10f)
@@ -82,7 +120,7 @@ namespace Game.Tests
             {
                 Assert.True(watch.Elapsed.TotalSeconds < seconds, "timed out; log:\n" + m_log);
                 PlayerLoop.RunFrame(1f / 30f);
-                Thread.Sleep(2);
+                Thread.Sleep(1);
             }
         }
 
@@ -100,7 +138,9 @@ namespace Game.Tests
 
         private void Click(string path)
         {
-            Find(path).GetComponent<Button>().onClick.Invoke();
+            Button button = Find(path).GetComponent<Button>();
+            Assert.True(button.isActiveAndEnabled && button.IsInteractable(), path + " cannot be clicked");
+            button.onClick.Invoke();
         }
     }
 }
