@@ -1,4 +1,5 @@
 using UnityEngine;
+using UT_Core;
 using UT_Tool;
 using UT_UI;
 using Xunit;
@@ -62,6 +63,39 @@ namespace Game.Tests
             Assert.DoesNotContain(GUIRecord.Last.Find("日志显示器").controls, c => c.text == "tool-window-probe");
             Assert.Null(UIWindow.Find((int)WND_ID.WND_MESSAGE));
             UIWindow.Hide((int)WND_ID.WND_LOG);
+        }
+
+        // The camera window places the main camera on the yaw/pitch sphere around its target and
+        // eases it to a typed distance.
+        [Fact]
+        public void CameraWindowPlacesTheMainCameraAroundTheTarget()
+        {
+            BattleMapTests.UseGameData();
+            Camera camera = Agent.scenes.GetComponent<Camera>("相机");
+            if (camera == null)
+            {
+                GameObject go = new GameObject("相机");
+                go.transform.SetParent(Agent.scenes.transform, false);
+                camera = go.AddComponent<Camera>();
+            }
+            UIWindow.Responed<UT_Joystick.ThirdPersionWindow>((int)WND_ID.WND_CAMERA, "相机调试器", 500, 320);
+            Vector3 pivot = Agent.scenes.transform.position + Vector3.up * 1.29f;
+            PlayerLoop.RunFrame(0.1f);
+            Frame();
+            Assert.Equal(9f, Vector3.Distance(camera.transform.position, pivot), 2);
+            Assert.True(camera.transform.position.y > pivot.y);
+
+            for (int i = 0; i < 30; i++)
+            {
+                PlayerLoop.RunFrame(0.1f);
+                if (i == 0)
+                {
+                    GUIRecord.Type("距离", "5");
+                }
+                Frame();
+            }
+            Assert.Equal(5f, Vector3.Distance(camera.transform.position, pivot), 2);
+            UIWindow.Hide((int)WND_ID.WND_CAMERA);
         }
     }
 }

@@ -78,6 +78,8 @@ namespace UT_Tool
             }
 
             if (GUILayout.Button("行为树", GUILayout.Height(fHeight))) Responed<NORRONIA.GraphWindow>((int)WND_ID.WND_GRAPH, "行为树编辑器", 240, 600);
+            if (GUILayout.Button("模块", GUILayout.Height(fHeight))) Responed<ModuleStateWindow>((int)WND_ID.WND_STATE, "模块状态", 300, 400);
+            if (GUILayout.Button("剧情", GUILayout.Height(fHeight))) Responed<PlotWindow>((int)WND_ID.WND_PLOT, "剧情", 400, 300);
         }
     }
 }

@@ -10,9 +10,6 @@ using UT_Core;
 
 using SC.Network;
 using Assets.Target.App.Game.Modules;
-using Assets.Target.App.Game.Data;
-using SC.Network.Commands;
-using SC.SDK;
 
 namespace UT_Tool
 {

@@ -1,9 +1,7 @@
 using SC.Network;
 using Assets.Target.App.Game.Modules;
-using Assets.Target.App.Game.UI.Mobile;
 using DALRITRO.Sync;
 using DALRITRO.Sync.Controllers;
-using SC.Debuging;
 using UnityEngine;
 using UT_Core;
 using UT_UI;
