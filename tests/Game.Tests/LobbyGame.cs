@@ -29,21 +29,31 @@ namespace Game.Tests
             User.TutorialStage = 5;
             if (setUp != null) setUp(User);
 
-            new GameObject("AppBase").AddComponent<AppBase>();
-            // The first login goes out with no token and fails; the test login takes the name.
-            HttpClient.singleton.Session.UserToken = null;
-            Until(() => Active("LoadingWindow/ButtonTest"));
-            Click("LoadingWindow/ButtonTest");
-            Until(() => Active("UserLoginWindow/btn_ok"));
-            Type("UserLoginWindow/input_playerName", token);
-            Click("UserLoginWindow/btn_ok");
-            Until(() => Active("GameLobbyWindow") && HttpClient.singleton.Session.UserMaps != null);
+            try
+            {
+                new GameObject("AppBase").AddComponent<AppBase>();
+                // The first login goes out with no token and fails; the test login takes the name.
+                HttpClient.singleton.Session.UserToken = null;
+                Until(() => Active("LoadingWindow/ButtonTest"));
+                Click("LoadingWindow/ButtonTest");
+                Until(() => Active("UserLoginWindow/btn_ok"));
+                Type("UserLoginWindow/input_playerName", token);
+                Click("UserLoginWindow/btn_ok");
+                Until(() => Active("GameLobbyWindow") && HttpClient.singleton.Session.UserMaps != null);
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
         }
 
         public void Dispose()
         {
             PlayerLoop.Quit();
             PlayerLoop.Reset();
+            // The roots went with the objects; other tests make their own.
+            Agent.windows = Agent.scenes = Agent.effects = Agent.roles = null;
             Server.Dispose();
             Debug.output = Console.Error;
         }

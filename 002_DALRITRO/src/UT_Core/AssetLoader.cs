@@ -63,7 +63,8 @@ namespace UT_Core
                     TDebug.LogError("资源包【{0}】加载失败", bundleName);
                     return null;
                 }
-                m_bundles.Add(type.ToString() + ":" + bundleName, bundle);
+                // Replaces a bundle that has been unloaded since.
+                m_bundles[type.ToString() + ":" + bundleName] = bundle;
             }
             return bundle;
         }

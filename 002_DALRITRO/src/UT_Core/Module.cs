@@ -99,7 +99,7 @@ namespace UT_Core
         /// Registers one module per type. If it is already registered the existing instance is
         /// returned, and active is ignored.
         /// </summary>
-        public static T RegisterModule<T>(bool active = true) where T : Module, new()
+        public static T RegisterModule<T>(bool active = false) where T : Module, new()
         {
             var type = typeof(T);
             

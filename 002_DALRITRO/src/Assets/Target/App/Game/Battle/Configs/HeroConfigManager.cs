@@ -60,7 +60,8 @@ namespace Assets.Target.App.Game.Battle.Configs
                 return null;
             }
             HeroConfig config;
-            if (mConfigs.TryGetValue(heroName, out config))
+            // A config whose bundle has been unloaded since is loaded again.
+            if (mConfigs.TryGetValue(heroName, out config) && config != null)
             {
                 return config;
             }
