@@ -1,5 +1,4 @@
-// A namespace BattlePlaybackModule imports without using a type from it; it need only exist.
+// Imported by BattlePlaybackModule; it holds no types.
 namespace Assets.Target.App.Game.UI.Common
 {
-    internal static class NamespaceMarker { }
 }
