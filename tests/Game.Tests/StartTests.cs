@@ -74,6 +74,8 @@ namespace Game.Tests
             RunUntil(() => Active("LoadingWindow/ButtonTest"));
             Assert.Null(Agent.windows.transform.Find("UserLoginWindow"));
             Assert.Equal(0, session.UserId);
+            // The progress bar followed the bundle preloading to its end.
+            Assert.Equal("100%", Find<Text>("LoadingWindow/slider_progress/Text").text);
 
             Click("LoadingWindow/ButtonTest");
             Find<InputField>("UserLoginWindow/input_playerName").text = "alice";
@@ -83,10 +85,9 @@ namespace Game.Tests
             Assert.Equal("alice", session.Nickname);
             Assert.Equal(1, session.GetUserRole(1).LifeLevel);
             Assert.Equal(m_server.Users.Login("alice").Uid, session.UserId);
-            Assert.True(Active("LoadingWindow"));
-            Assert.False(Active("LoadingWindow/ButtonTest"));
-            // The progress bar followed the bundle preloading to its end.
-            Assert.Equal("100%", Find<Text>("LoadingWindow/slider_progress/Text").text);
+            // A new user goes on into the tutorial, which takes the loading screen's place.
+            Assert.NotNull(Module.FindModule<UT_Modules.TutorialModule>());
+            Assert.Null(Module.FindModule<Assets.Target.App.Game.Modules.LoadingModule>());
         }
 
         private static void RunUntil(Func<bool> done)

@@ -157,9 +157,6 @@ namespace UT_Core
             var module = FindModule<T>();
             if (module == null)
             {
-                // Lowers the lock counter even though this call never raised it, so an unmatched
-                // call can push it below zero.
-                --sPendingRemoveLockVal;
                 return false;
             }
 
@@ -186,6 +183,9 @@ namespace UT_Core
             ++sPendingRemoveLockVal;
             foreach (var module in m_moduleList.Values)
             {
+                // A module that another one's OnUnload has unregistered meanwhile is done.
+                if (sPendingRemoveModules.Contains(module))
+                    continue;
                 // Any module still registered at cleanup is logged as not unregistered, then
                 // unloaded and destroyed.
                 TDebug.LogError("<color=#FF0000>{0}</color>", string.Format("Module[{0}] should be unregister properly!", module.name));
@@ -195,6 +195,7 @@ namespace UT_Core
                 module.m_window = null;
             }
             --sPendingRemoveLockVal;
+            sPendingRemoveModules.Clear();
             m_moduleList.Clear();
         }
 
