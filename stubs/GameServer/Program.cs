@@ -38,6 +38,9 @@ namespace GameServer
             sfs.BattleDurationMs = battleSeconds * 1000;
             sfs.Start();
             Console.WriteLine("SmartFox stand-in on 127.0.0.1:{0}, zone {1}", sfs.Port, sfs.Zone);
+            // The match answer ("rf") names this SmartFox server.
+            http.Lobby.SfsPort = sfs.Port;
+            http.Lobby.SfsZone = sfs.Zone;
 
             ManualResetEvent quit = new ManualResetEvent(false);
             Console.CancelKeyPress += (sender, e) => { e.Cancel = true; quit.Set(); };

@@ -155,7 +155,8 @@ namespace UT_Core
             var type = typeof(T);
 
             var module = FindModule<T>();
-            if (module == null)
+            // One that Clean has already unloaded counts as gone.
+            if (module == null || sPendingRemoveModules.Contains(module))
             {
                 return false;
             }
@@ -183,8 +184,8 @@ namespace UT_Core
             ++sPendingRemoveLockVal;
             foreach (var module in m_moduleList.Values)
             {
-                // A module that another one's OnUnload has unregistered meanwhile is done.
-                if (sPendingRemoveModules.Contains(module))
+                // Marked as gone first; one that another's OnUnload has unregistered is skipped.
+                if (!sPendingRemoveModules.Add(module))
                     continue;
                 // Any module still registered at cleanup is logged as not unregistered, then
                 // unloaded and destroyed.
