@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class BasicTests
+    public class BasicTests : WorldTest
     {
         // The lockstep battle needs the same bits on every machine: these raw values are pinned.
         [Fact]

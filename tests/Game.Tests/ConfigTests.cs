@@ -12,7 +12,7 @@ namespace Game.Tests
     /// <summary>
     /// The config tables and the language as the start loads them from the game's data folder.
     /// </summary>
-    public class ConfigTests
+    public class ConfigTests : WorldTest
     {
         /// <summary>
         /// Points the engine at the repository's data folder and runs the start's loading.

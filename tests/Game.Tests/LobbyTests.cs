@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class LobbyTests
+    public class LobbyTests : WorldTest
     {
         const string Lobby = "GameLobbyWindow/";
         const string Alert = "AlertWindow/txt_content";

@@ -6,7 +6,7 @@ using Xunit;
 namespace Game.Tests
 {
     // Tool windows open through Responed, one per id, draw each frame, and close by their buttons.
-    public class ToolWindowTests
+    public class ToolWindowTests : WorldTest
     {
         static void Frame(params string[] presses)
         {
