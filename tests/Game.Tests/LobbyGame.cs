@@ -10,8 +10,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // The game from its start: the HTTP server stand-in in-process on the game's configured port,
-    // AppBase on the boot object, frames run in real time, and the login screen used as a player
+    // The game from its start: the HTTP server stand-in in-process on a free port written into a
+    // copy of the data folder, AppBase on the boot object, frames run in real time, and the login screen used as a player
     // would. The user is made on the server first, past the tutorial, so the login leads to the lobby.
     internal sealed class LobbyGame : IDisposable
     {
@@ -19,6 +19,7 @@ namespace Game.Tests
         public readonly HttpUser User;
         public readonly StringWriter Log = new StringWriter();
         private readonly string m_data;
+        private GameObject m_boot;
 
         public LobbyGame(string token, Action<HttpUser> setUp = null)
         {
@@ -31,20 +32,29 @@ namespace Game.Tests
             User.TutorialStage = 5;
             if (setUp != null) setUp(User);
 
-            new GameObject("AppBase").AddComponent<AppBase>();
-            // The first login goes out with no token and fails; the test login takes the name.
-            HttpClient.singleton.Session.UserToken = null;
-            Until(() => Active("LoadingWindow/ButtonTest"));
-            Click("LoadingWindow/ButtonTest");
-            Until(() => Active("UserLoginWindow/btn_ok"));
-            Type("UserLoginWindow/input_playerName", token);
-            Click("UserLoginWindow/btn_ok");
-            Until(() => Active("GameLobbyWindow") && HttpClient.singleton.Session.UserMaps != null);
+            try
+            {
+                m_boot = new GameObject("AppBase");
+                m_boot.AddComponent<AppBase>();
+                // The first login goes out with no token and fails; the test login takes the name.
+                Until(() => Active("LoadingWindow/ButtonTest"));
+                Click("LoadingWindow/ButtonTest");
+                Until(() => Active("UserLoginWindow/btn_ok"));
+                Type("UserLoginWindow/input_playerName", token);
+                Click("UserLoginWindow/btn_ok");
+                Until(() => Active("GameLobbyWindow") && HttpClient.singleton.Session.UserMaps != null);
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
         }
 
         public void Dispose()
         {
             PlayerLoop.Quit();
+            UnityEngine.Object.DestroyImmediate(m_boot);
             TestWorld.Reset();
             Server.Dispose();
             Debug.output = Console.Error;
