@@ -31,6 +31,8 @@ namespace Game.Tests
             }
             Forget<HttpClient>();
             Forget<BattleRoomAgent>();
+            // A start that left the loading screen early leaves the preloading half done.
+            Forget<Assets.Target.App.Game.Controllors.AssetBundlePreloader>();
             typeof(DALRITRO.PluginSetup.PluginManager).GetField("sInstance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             BattleMapTests.UseGameDataFolder();
             // Forgets the folders worked out from an earlier path.
