@@ -99,7 +99,7 @@ namespace UT_Core
         /// Registers one module per type. If it is already registered the existing instance is
         /// returned, and active is ignored.
         /// </summary>
-        public static T RegisterModule<T>(bool active = true) where T : Module, new()
+        public static T RegisterModule<T>(bool active = false) where T : Module, new()
         {
             var type = typeof(T);
             
@@ -155,11 +155,9 @@ namespace UT_Core
             var type = typeof(T);
 
             var module = FindModule<T>();
-            if (module == null)
+            // One that Clean has already unloaded counts as gone.
+            if (module == null || sPendingRemoveModules.Contains(module))
             {
-                // Lowers the lock counter even though this call never raised it, so an unmatched
-                // call can push it below zero.
-                --sPendingRemoveLockVal;
                 return false;
             }
 
@@ -186,8 +184,8 @@ namespace UT_Core
             ++sPendingRemoveLockVal;
             foreach (var module in m_moduleList.Values)
             {
-                // A module that another one's OnUnload has already unregistered has no window left.
-                if (module.m_window == null)
+                // Marked as gone first; one that another's OnUnload has unregistered is skipped.
+                if (!sPendingRemoveModules.Add(module))
                     continue;
                 // Any module still registered at cleanup is logged as not unregistered, then
                 // unloaded and destroyed.
@@ -198,6 +196,7 @@ namespace UT_Core
                 module.m_window = null;
             }
             --sPendingRemoveLockVal;
+            sPendingRemoveModules.Clear();
             m_moduleList.Clear();
         }
 
