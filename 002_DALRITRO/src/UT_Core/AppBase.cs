@@ -58,6 +58,10 @@ namespace UT_Core
             // The config tables and the language (English; other codes fall back to it).
             ConfigLoader.Load("en");
             DebugToggles.Init();
+            if (DebugToggles.EngineWindowVisible)
+            {
+                UIWindow.Responed<UT_Tool.EngineWindow>((int)WND_ID.WND_ENGINE, "工具", 120, 600);
+            }
         }
 
         protected virtual void Start()
