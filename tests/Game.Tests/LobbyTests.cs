@@ -62,7 +62,7 @@ namespace Game.Tests
             {
                 HttpRole role = game.User.Roles[0];
                 game.Click(Lobby + "layer_switch/btn_selectRole");
-                game.Click(Lobby + "layer_selectRole/sv_role/item_1/btn_bg");
+                game.Click(Lobby + "layer_selectRole/sv_role/item_0/btn_bg");
                 game.Until(() => game.Active("RoleUpgradeWindow/btn_attack"));
                 game.Click("RoleUpgradeWindow/btn_attack");
                 game.Click("RoleUpgradeWindow/layer_up/btn_on");

@@ -87,8 +87,6 @@ namespace UT_Core
                 AssetBundlePreloader.singleton.Update();
             }
             Timer.Update();
-            // The on-screen sticks read the key axes and drive their controllers.
-            Assets.Target.Common.Controllers.Joystick.Joystick.Refresh(deltaTime);
             Module.Update(deltaTime);
             Agent.UpdateGameObject(deltaTime);
             CountFrame(Time.unscaledDeltaTime);

@@ -92,6 +92,7 @@ namespace UT_Modules
         protected override void OnUpdate(float deltaTime)
         {
             base.OnUpdate(deltaTime);
+            Joystick.Refresh(deltaTime);
             // Logic is ticked before the post-sync step so rendering follows the state of this
             // frame.
             SyncLogic.TickUpdate(deltaTime);

@@ -258,7 +258,6 @@ namespace Assets.Target.Common.Controllers.Joystick
             this.m_canvasGroup = null;
             this.m_iJoystickController = null;
             this.m_haloEvent = null;
-            this.m_pressEvent = null;
             this.m_halo = null;
             Helper.RemoveTrigger(this.m_gameObject, EventTriggerType.PointerDown);
             Helper.RemoveTrigger(this.m_gameObject, EventTriggerType.Drag);
@@ -273,6 +272,7 @@ namespace Assets.Target.Common.Controllers.Joystick
         /// </summary>
         protected void OnRender(float deltaTime)
         {
+            // The key axes are read once a frame, as a touch would be.
             if (this.m_pressEvent != null)
             {
                 this.m_pressEvent(this.PressKey);
