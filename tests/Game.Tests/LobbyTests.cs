@@ -25,6 +25,10 @@ namespace Game.Tests
                 Assert.Equal("30", game.Text(Lobby + "layer_resources/txt_mark"));
                 Assert.Equal(2, Session.UserMaps.Length);
                 Assert.Equal("0/200", game.Text(Lobby + "layer_matchMap/layer_map/layer_mapPos/pos_0/txt_coin"));
+
+                // The FAQ button opens the Helpshift FAQ tagged with the lobby's module.
+                game.Click(Lobby + "layer_user/btn_FAQ");
+                Assert.Equal("faq:GameLobbyModule", Helpshift.HelpshiftSdk.GetInstance().Opened.Last());
             }
         }
 
