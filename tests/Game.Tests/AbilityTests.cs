@@ -1,4 +1,5 @@
 using System;
+using Assets.Target.App.Game.Modules;
 using Assets.Target.Common.Controllers;
 using chameleon.sync.controllers.game.actors.role;
 using com.chameleon.moba.entitys;
@@ -23,8 +24,9 @@ namespace Game.Tests
             return type.GetMethod(method).Invoke(instance, args);
         }
 
-        // A stand-alone battle with Jack played from the joystick payload, as BattleRoom sets it up.
-        static SyncLogic NewBattle(out LogicRole jack)
+        // A stand-alone battle on painted ground with Jack played from the joystick payload and a
+        // red Jack standing 5 ahead of him, as BattleRoom sets it up.
+        internal static SyncLogic NewBattle(out LogicRole jack, out LogicRole enemy)
         {
             Data.Register();
             Data.Load<DRoleGrow, TextConfig>();
@@ -37,6 +39,11 @@ namespace Game.Tests
                 if (session.HasFlag(PlayerSession.Flag.Self))
                     session.Input.Payload = GSGameJoystickInputPayload.Instance.Payload;
             };
+            UT_Core.Agent.windows = new UT_Core.Agent();
+            UT_Core.Agent.windows.Create(null, null, "windows", true, false, false);
+            UT_Core.Module.RegisterModule<PaintManagerModule>().Init();
+            enemy = (LogicRole)Call("Assets.Target.App.Game.Battle.Actors.ActorFactory", "CreateDummyUser",
+                logic, "Enemy", false, true, PlayerDisplay.Man, Faction.Red, new Vector2(30, 45), new Vector2(0, -1));
             jack = (LogicRole)Call("Assets.Target.App.Game.Battle.Actors.ActorFactory", "CreateDummyUser",
                 logic, "Self", true, false, PlayerDisplay.Man, Faction.Blue, new Vector2(30, 40), new Vector2(0, 1));
             Call("Assets.Target.App.Game.Battle.Configs.BattleConfigLoader", "Load");
@@ -45,15 +52,15 @@ namespace Game.Tests
             return logic;
         }
 
-        static void Frames(SyncLogic logic, int count)
+        internal static void Frames(SyncLogic logic, int count)
         {
             for (int i = 0; i < count; i++)
                 logic.TickUpdate(1f / 30f);
         }
 
-        static void Fire(SyncLogic logic, bool pressed)
+        internal static void Fire(SyncLogic logic, bool pressed, InputButton button = InputButton.Fire)
         {
-            GSGameJoystickInputPayload.Instance.SetButtonState(InputButton.Fire, pressed ? InputButtonState.Clicked : InputButtonState.None);
+            GSGameJoystickInputPayload.Instance.SetButtonState(button, pressed ? InputButtonState.Clicked : InputButtonState.None);
             Frames(logic, 6);
         }
 
@@ -61,7 +68,7 @@ namespace Game.Tests
         [Fact]
         public void AttackSlowsTheCasterForItsSpellTimeThenRestoresTheSpeed()
         {
-            SyncLogic logic = NewBattle(out LogicRole jack);
+            SyncLogic logic = NewBattle(out LogicRole jack, out _);
             PropertyManager properties = jack.AbilitySystem.Properties;
             Fix speed = properties[PropertyKey.MoveSpeed].Value;
             Assert.Equal(5f, (float)speed);
@@ -81,7 +88,7 @@ namespace Game.Tests
         [Fact]
         public void CastWithoutEnoughManaIsRefused()
         {
-            SyncLogic logic = NewBattle(out LogicRole jack);
+            SyncLogic logic = NewBattle(out LogicRole jack, out _);
             PropertyManager properties = jack.AbilitySystem.Properties;
             properties[PropertyKey.Mana].Value = 10;
 
@@ -91,5 +98,68 @@ namespace Game.Tests
             Assert.Equal(14f, (float)properties[PropertyKey.LowManaThreshold].Value);
             Fire(logic, false);
         }
-    }
+    
+        // The shot takes the configured 40 from the enemy it meets. A shot at 30 health kills: the
+        // enemy is reset at its spawn with full health 4 s later and lives again when the 5 s dead
+        // state ends.
+        [Fact]
+        public void ShotHarmsTheEnemyAndTheDeadRespawnAfterTheDelay()
+        {
+            SyncLogic logic = NewBattle(out LogicRole jack, out LogicRole enemy);
+            PropertyManager properties = enemy.AbilitySystem.Properties;
+            properties[PropertyKey.HealthRegen].Value = Fix.Zero;
+            Fire(logic, true);
+            Fire(logic, false);
+            Assert.Equal(60f, (float)properties[PropertyKey.Health].Value);
+
+            Frames(logic, 30);
+            properties[PropertyKey.Health].Value = 30;
+            float died = Until(logic, true, () => enemy.AbilitySystem.IsOwnerDead);
+            Assert.Equal(Fix.Zero, properties[PropertyKey.Health].Value);
+            enemy.Position = FixVec2.Zero;
+
+            float reset = Until(logic, false, () => properties[PropertyKey.Health].Value > Fix.Zero);
+            Assert.InRange(reset - died, 3.9f, 4.1f);
+            Assert.Equal(100f, (float)properties[PropertyKey.Health].Value);
+            Assert.Equal(enemy.AbilitySystem.InitPosition, enemy.Position);
+            Assert.True(enemy.AbilitySystem.IsOwnerDead);
+            Assert.InRange(Until(logic, false, () => !enemy.AbilitySystem.IsOwnerDead) - died, 4.9f, 5.1f);
+        }
+
+        // With a full power bar the trick (200 power) maps the attack to the trick shot, free of mana and
+        // harming 100, until its 5 s buff ends; then the attack costs its 14 mana again.
+        [Fact]
+        public void TrickRemapsTheAttackUntilItsBuffEnds()
+        {
+            SyncLogic logic = NewBattle(out LogicRole jack, out LogicRole enemy);
+            PropertyManager properties = jack.AbilitySystem.Properties;
+            properties[PropertyKey.Power].Value = 200;
+            Frames(logic, 75);   // past the trick's cooldown
+            Fire(logic, true, InputButton.Skill2);
+            Fire(logic, false, InputButton.Skill2);
+            Assert.True(properties[PropertyKey.Power].Value < 10);
+
+            Fix mana = properties[PropertyKey.Mana].Value;
+            Fire(logic, true);
+            Fire(logic, false);
+            Assert.True(properties[PropertyKey.Mana].Value >= mana);
+            Assert.True(enemy.AbilitySystem.IsOwnerDead);
+
+            Frames(logic, 150);
+            mana = properties[PropertyKey.Mana].Value;
+            Fire(logic, true);
+            Fire(logic, false);
+            Assert.True(properties[PropertyKey.Mana].Value < mana - 10);
+        }
+
+        // Ticks frames, holding the fire button as given, until the rule holds; answers the logic time.
+        static float Until(SyncLogic logic, bool fire, Func<bool> rule)
+        {
+            GSGameJoystickInputPayload.Instance.SetButtonState(InputButton.Fire, fire ? InputButtonState.Clicked : InputButtonState.None);
+            for (int i = 0; i < 300 && !rule(); i++)
+                Frames(logic, 1);
+            Assert.True(rule());
+            return logic.LogicTimeAsFloat;
+        }
+}
 }

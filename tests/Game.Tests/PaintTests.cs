@@ -1,5 +1,9 @@
 using System.Collections.Generic;
 using Assets.Target.App.Game.Managers;
+using Assets.Target.App.Game.Modules;
+using chameleon.sync.controllers.game.actors.role;
+using DALRITRO.AbilitySystem.Properties;
+using DALRITRO.Sync.Controllers;
 using com.chameleon.moba.entitys;
 using DALRITRO.Basic.FixNum;
 using Xunit;
@@ -49,5 +53,28 @@ namespace Game.Tests
             Fix stamp = ground.PaintOnWorldPos(Fix.Ratio(3, 1), 50, 50, 1, 4, red);
             Assert.True(circle > stamp && stamp > Fix.Zero);
         }
-    }
+    
+        // Jack's shot paints its path blue through PaintGroundAction, each tile won counted in his
+        // score; the factor under him follows the tile he stands on, and with it his speed scale.
+        [Fact]
+        public void FiringPaintsTheShootersTilesAndTheFactorFollowsTheTile()
+        {
+            SyncLogic logic = AbilityTests.NewBattle(out LogicRole jack, out _);
+            PaintManagerModule paint = UT_Core.Module.FindModule<PaintManagerModule>();
+            Assert.Equal(Fix.Zero, jack.AbilitySystem.GetFactorFactor());
+            AbilityTests.Fire(logic, true);
+            AbilityTests.Fire(logic, false);
+
+            Assert.Equal((byte)Faction.Blue, paint.GetWorldPosFaction(new FixVec2(30, 42)));
+            paint.GetBattleResult(out float blue, out float red, out float total);
+            Assert.True(blue > 0 && red == 0);
+            Assert.Equal(blue, (float)jack.AbilitySystem.Properties[PropertyKey.Score].Value);
+            Assert.Equal(Fix.One, jack.AbilitySystem.GetFactorFactor());
+
+            paint.Paint(jack.context.LogicTime, jack.Position, Faction.Red, 7);
+            AbilityTests.Frames(logic, 1);
+            Assert.Equal(-Fix.One, jack.AbilitySystem.GetFactorFactor());
+            Assert.Equal(0.4f, (float)jack.AbilitySystem.Properties[PropertyKey.MoveSpeedFactionScale].Value, 3);
+        }
+}
 }
