@@ -98,20 +98,23 @@ namespace Game.Tests
             Assert.Equal(14f, (float)properties[PropertyKey.LowManaThreshold].Value);
             Fire(logic, false);
         }
-    
+
         // The shot takes the configured 40 from the enemy it meets. A shot at 30 health kills: the
         // enemy is reset at its spawn with full health 4 s later and lives again when the 5 s dead
         // state ends.
         [Fact]
         public void ShotHarmsTheEnemyAndTheDeadRespawnAfterTheDelay()
         {
-            SyncLogic logic = NewBattle(out LogicRole jack, out LogicRole enemy);
+            SyncLogic logic = NewBattle(out _, out LogicRole enemy);
             PropertyManager properties = enemy.AbilitySystem.Properties;
             properties[PropertyKey.HealthRegen].Value = Fix.Zero;
             Fire(logic, true);
             Fire(logic, false);
             Assert.Equal(60f, (float)properties[PropertyKey.Health].Value);
 
+            // Healing on any ground, so that only the blow itself can find the death.
+            properties[PropertyKey.HealthRegen].Value = properties[PropertyKey.HealthRegen].OriginalValue;
+            properties[PropertyKey.HealthRegenFactionPunishmentScale].Value = Fix.Zero;
             Frames(logic, 30);
             properties[PropertyKey.Health].Value = 30;
             float died = Until(logic, true, () => enemy.AbilitySystem.IsOwnerDead);
@@ -126,8 +129,8 @@ namespace Game.Tests
             Assert.InRange(Until(logic, false, () => !enemy.AbilitySystem.IsOwnerDead) - died, 4.9f, 5.1f);
         }
 
-        // With a full power bar the trick (200 power) maps the attack to the trick shot, free of mana and
-        // harming 100, until its 5 s buff ends; then the attack costs its 14 mana again.
+        // With a full power bar the trick (200 power) maps the attack to the trick shot, free of
+        // mana and harming 100, until its 5 s buff ends; then the attack costs its 14 mana again.
         [Fact]
         public void TrickRemapsTheAttackUntilItsBuffEnds()
         {
@@ -161,5 +164,5 @@ namespace Game.Tests
             Assert.True(rule());
             return logic.LogicTimeAsFloat;
         }
-}
+    }
 }

@@ -76,5 +76,5 @@ namespace Game.Tests
             Assert.Equal(-Fix.One, jack.AbilitySystem.GetFactorFactor());
             Assert.Equal(0.4f, (float)jack.AbilitySystem.Properties[PropertyKey.MoveSpeedFactionScale].Value, 3);
         }
-}
+    }
 }
