@@ -47,7 +47,7 @@ namespace GameServer
         sealed class Slot
         {
             public int MapId;
-            public float Score = 0f;     // the coins won on the map: no battle reports them yet
+            public float Score = 0f;     // the coins won on the map, up to MapMaxScore
             public long EndTime;
         }
 
@@ -55,6 +55,7 @@ namespace GameServer
         readonly Dictionary<int, Grow> m_grows = new Dictionary<int, Grow>();
         readonly List<KeyValuePair<int, string[]>> m_items = new List<KeyValuePair<int, string[]>>();
         readonly List<int> m_mapIds = new List<int>();
+        readonly Dictionary<int, float[]> m_roomCoins = new Dictionary<int, float[]>();   // win, lose
         readonly Dictionary<long, Slot[]> m_slots = new Dictionary<long, Slot[]>();
         readonly Random m_random = new Random(1);
 
@@ -79,7 +80,10 @@ namespace GameServer
                 m_items.Add(new KeyValuePair<int, string[]>(int.Parse(row[0]), row));
             // Room 0 is the tutorial's battle; the lobby's slots get the others.
             foreach (string[] row in ReadTable(Path.Combine(configFolder, "room.txt")))
+            {
                 if (int.Parse(row[0]) > 0) m_mapIds.Add(int.Parse(row[0]));
+                m_roomCoins[int.Parse(row[0])] = Floats(row[2] + "," + row[3]);
+            }
             ReadServerSettings(Path.Combine(configFolder, "server.ini"));
         }
 
@@ -142,6 +146,26 @@ namespace GameServer
                 });
             }
             return new JsonObject { ["maps"] = maps };
+        }
+
+        // A battle's result for a user (SfsServer.PointsAwarded): the points, never below zero, and
+        // the room's coins for a win or a loss, counted on the map slot too. Answers the points given.
+        public int AwardBattle(long uid, int points, bool won, int mapId, int pos)
+        {
+            HttpUser user = m_users.Find(uid);
+            if (user == null) return points;
+            lock (user)
+            {
+                points = (int)Math.Max(points, -user.Points);
+                user.Points += points;
+                float[] coins;
+                float coin = m_roomCoins.TryGetValue(mapId, out coins) ? coins[won ? 0 : 1] : 0f;
+                user.Score += coin;
+                Slot[] slots;
+                if (m_slots.TryGetValue(uid, out slots) && pos >= 0 && pos < slots.Length && slots[pos] != null && slots[pos].MapId == mapId)
+                    slots[pos].Score = Math.Min(MapMaxScore, slots[pos].Score + coin);
+            }
+            return points;
         }
 
         JsonObject RoleUpgrade(HttpUser user, JsonObject param)

@@ -36,6 +36,7 @@ namespace GameServer
             sfs.Zone = zone;
             sfs.MatchWaitMs = matchWait;
             sfs.BattleDurationMs = battleSeconds * 1000;
+            sfs.PointsAwarded = http.Lobby.AwardBattle;
             sfs.Start();
             Console.WriteLine("SmartFox stand-in on 127.0.0.1:{0}, zone {1}", sfs.Port, sfs.Zone);
 

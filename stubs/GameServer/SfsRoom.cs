@@ -15,6 +15,9 @@ namespace GameServer
     {
         public enum Phase { Waiting, Loading, Started, Over, Done }
 
+        /// <summary>BattleControllerModule's C_DEBUG_NUMBER_OF_PLAYER.</summary>
+        public const int DirectJoinModel = 10;
+
         private class Member
         {
             public MMO_User User;
@@ -86,7 +89,8 @@ namespace GameServer
             session.Send("join", join);
             BroadcastItems();
 
-            if (IsTutorial || mMembers.Count >= Capacity)
+            // The client's debug direct join (Model >= 10) waits for nobody, nor does the tutorial.
+            if (IsTutorial || Model >= DirectJoinModel || mMembers.Count >= Capacity)
                 StartLoading();
         }
 
@@ -299,13 +303,14 @@ namespace GameServer
             result.setResult(new List<UserBattleStat>());
             foreach (Member member in mMembers)
             {
-                int points = winner == Faction.None ? 0 : (member.User.getFaction() == winner ? mServer.WinPoints : -mServer.LosePoints);
+                bool won = member.User.getFaction() == winner;
+                int points = winner == Faction.None ? 0 : (won ? mServer.WinPoints : -mServer.LosePoints);
+                if (member.Session != null && mServer.PointsAwarded != null)
+                    points = mServer.PointsAwarded(member.Session.Uid, points, won, Mapid, member.Session.Pos);
                 UserBattleStat stat = new UserBattleStat();
                 stat.setId(member.User.getId());
                 stat.setPoints(points);
                 result.getResult().Add(stat);
-                if (member.Session != null && mServer.PointsAwarded != null)
-                    mServer.PointsAwarded(member.Session.Uid, points);
             }
             Broadcast(result);
             State = Phase.Done;

@@ -61,8 +61,11 @@ namespace GameServer
         public int ReportWaitMs { get; set; }
         public int WinPoints { get; set; }
         public int LosePoints { get; set; }
-        /// <summary>Called with (account id, points) for every player when a battle result goes out.</summary>
-        public Action<long, int> PointsAwarded { get; set; }
+        /// <summary>
+        /// Called for every player when a battle result goes out, with (account id, points, won, map id,
+        /// map slot); answers the points the account really gets, which the result then carries.
+        /// </summary>
+        public Func<long, int, bool, int, int, int> PointsAwarded { get; set; }
 
         public void Start()
         {
@@ -208,6 +211,7 @@ namespace GameServer
                         room = new SfsRoom(this, ++mNextRoomId, model, mapid, tutorial, now);
                         mRooms.Add(room);
                     }
+                    session.Pos = param.GetInt("pos");
                     room.Add(session, param.GetInt("profession"), now);
                     break;
                 case "leave":

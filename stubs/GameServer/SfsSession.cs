@@ -25,6 +25,8 @@ namespace GameServer
         public string Name { get; set; }
         public long Uid { get; set; }
         public SfsRoom Room { get; set; }
+        /// <summary>The lobby's map slot the player joined from.</summary>
+        public int Pos { get; set; }
         /// <summary>This player's member id in its room.</summary>
         public int Slot { get; set; }
 

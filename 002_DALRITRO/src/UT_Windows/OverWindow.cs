@@ -334,8 +334,8 @@ namespace UT_Windows
                 if (DebugToggles.SimpleMode)
                 {
                     m_window.transform.Find("stage2/layer_trophy").gameObject.SetActive(false);
-                    m_window.transform.Find("stage2/txt_addTrophy").gameObject.SetActive(false);
-                    m_window.transform.Find("stage2/layer_coin").gameObject.SetActive(false);
+                    m_txt_addTrophy.gameObject.SetActive(false);
+                    m_animator_layer_coin.gameObject.SetActive(false);
                     m_go_btn_back.SetActive(true);
                 }
 

@@ -174,6 +174,7 @@ namespace Assets.Target.App.Game.Modules
 
 		protected override void OnUpdate(float deltaTime)
 		{
+			Joystick.Refresh(deltaTime);
 			BattleTick(deltaTime);
 		}
 		#endregion
@@ -436,7 +437,7 @@ namespace Assets.Target.App.Game.Modules
 			{
 				case BattleState.Joined:
 					{
-						float matchTime = realtime - m_matchBeginTime;
+						float matchTime = Time.realtimeSinceStartup - m_matchBeginTime;
 						int numOfPlayers = Singleton<BattleRoomAgent>.singleton.UserCount;
 						MatchModule matchModule = Module.FindModule<MatchModule>();
 						if (matchModule != null)
@@ -608,7 +609,7 @@ namespace Assets.Target.App.Game.Modules
 						this.mRobotControllerModule = Module.RegisterModule<RobotControllerModule>();
 						this.mRobotControllerModule.InitWithPlayers(SyncLogic);
 
-						OverModule overModule = Module.RegisterModule<OverModule>();
+						OverModule overModule = Module.RegisterModule<OverModule>(false);
 						if (overModule == null) { break; }
 						overModule.Init(SyncLogic);
 						if (overModule == null) { break; }
@@ -776,7 +777,7 @@ namespace Assets.Target.App.Game.Modules
 			Module.UnRegisterModule<FirstBattleModule>();
 
 			Module.RegisterModule<chameleon.sync.module.SyncLogicHudModule>(true);
-			Module.RegisterModule<InGameUIModule>();
+			Module.RegisterModule<InGameUIModule>(false);
 			Module.RegisterModule<BattleEndCountdownModule>(true);
 
 			InGameSyncModule inGameSyncModule = Module.RegisterModule<InGameSyncModule>(true);
@@ -785,10 +786,10 @@ namespace Assets.Target.App.Game.Modules
 				inGameSyncModule.SetControlPanelEnable(false); //camera关系，暂时不能开启新手指引
 			}
 
-			Module.RegisterModule<DeathViewModule>();
-			Module.RegisterModule<HurtStateModule>();
-			Module.RegisterModule<BattleStartCountDownModule>();
-			BattleMapModule battleMapModule = Module.RegisterModule<BattleMapModule>();
+			Module.RegisterModule<DeathViewModule>(false);
+			Module.RegisterModule<HurtStateModule>(false);
+			Module.RegisterModule<BattleStartCountDownModule>(false);
+			BattleMapModule battleMapModule = Module.RegisterModule<BattleMapModule>(false);
 			PaintManagerModule paintModule = Module.RegisterModule<PaintManagerModule>();
 			BatllePrepareModule prepareModule = Module.RegisterModule<BatllePrepareModule>(true);
 			if (prepareModule != null)

@@ -232,6 +232,7 @@ namespace Assets.Target.Common.Controllers.Joystick
             this.m_fixedToucher = fixedToucher;
             this.FixedCamera = fixedCamera;
             this.m_haloEvent = haloEvent;
+            this.m_pressEvent = pressEvent;
             this.m_escapeTime = 0f;
             this.m_halo = Helper.FindGameObjectByPath(this.m_gameObject, "halo");
             this.m_halo.SetActive(false);
@@ -271,6 +272,11 @@ namespace Assets.Target.Common.Controllers.Joystick
         /// </summary>
         protected void OnRender(float deltaTime)
         {
+            // The key axes are read once a frame, as a touch would be.
+            if (this.m_pressEvent != null)
+            {
+                this.m_pressEvent(this.PressKey);
+            }
             if (!this.m_isTouched)
             {
                 if (this.m_escapeTime >= 0f && this.m_escapeTime < this.m_tweenTime)
@@ -468,6 +474,8 @@ namespace Assets.Target.Common.Controllers.Joystick
         private bool m_fixedToucher;
 
         private Action<GameObject, Vector2, bool> m_haloEvent;
+
+        private Action<Action<float, float>> m_pressEvent;
 
         private GameObject m_halo;
     }
