@@ -162,6 +162,9 @@ namespace UT_Core
                 --sPendingRemoveLockVal;
                 return false;
             }
+            // Clean has unloaded it already (an OnUnload during Clean asks again).
+            if (module.m_window == null)
+                return false;
 
             module.UnloadModule();
             module.m_window.Destroy();
