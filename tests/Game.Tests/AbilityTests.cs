@@ -16,15 +16,16 @@ namespace Game.Tests
     public class AbilityTests
     {
         // BattleConfigLoader and ActorFactory are internal to the game: reached through their Instance.
-        static object Call(string typeName, string method, params object[] args)
+        internal static object Call(string typeName, string method, params object[] args)
         {
             Type type = typeof(LogicRole).Assembly.GetType(typeName);
             object instance = type.GetProperty("Instance").GetValue(null);
             return type.GetMethod(method).Invoke(instance, args);
         }
 
-        // A stand-alone battle with Jack played from the joystick payload, as BattleRoom sets it up.
-        static SyncLogic NewBattle(out LogicRole jack)
+        // A stand-alone battle with Jack played from the joystick payload, as BattleRoom sets it up;
+        // with a token it is recorded to the battle log, as BattleRoom does.
+        internal static SyncLogic NewBattle(out LogicRole jack, string logToken = null)
         {
             Data.Register();
             Data.Load<DRoleGrow, TextConfig>();
@@ -40,12 +41,14 @@ namespace Game.Tests
             jack = (LogicRole)Call("Assets.Target.App.Game.Battle.Actors.ActorFactory", "CreateDummyUser",
                 logic, "Self", true, false, PlayerDisplay.Man, Faction.Blue, new Vector2(30, 40), new Vector2(0, 1));
             Call("Assets.Target.App.Game.Battle.Configs.BattleConfigLoader", "Load");
+            if (logToken != null)
+                logic.SetBattleToken(logToken).RecordBattleLogEnabled(true);
             logic.SealToPrepare();
             Frames(logic, 30);   // past the attack's cooldown
             return logic;
         }
 
-        static void Frames(SyncLogic logic, int count)
+        internal static void Frames(SyncLogic logic, int count)
         {
             for (int i = 0; i < count; i++)
                 logic.TickUpdate(1f / 30f);

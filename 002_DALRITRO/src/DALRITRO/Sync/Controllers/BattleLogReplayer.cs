@@ -9,17 +9,27 @@ namespace DALRITRO.Sync.Controllers {
     /// </summary>
     public class BattleLogReplayer: SyncLogicContextHolder {
         private BattleLogStorage mStorage = new BattleLogStorage();
+        private BattleLogContext.PayloadCreatorHandler mPayloadCreator;
 
+        // The reader exists only once Begin locks the storage, so the creator is handed to it there.
         internal BattleLogReplayer(SyncLogicContext context, BattleLogContext.PayloadCreatorHandler payloadCreator) : base(context) {
-            mStorage.Reader.PayloadCreator = payloadCreator;
+            mPayloadCreator = payloadCreator;
         }
+
+        /// <summary>
+        /// The players the log holds, read by Begin.
+        /// </summary>
+        public System.Collections.Generic.List<PlayerSession> Sessions { get { return mStorage.Reader.Sesssions; } }
 
         /// <summary>
         /// Returns null if the lock or the header read fails; later fetches then report no data.
         /// </summary>
         public BattleLogHeader Begin() {
-            if (mStorage.LockForRead(Context) && mStorage.Reader.Begin(Context.BattleToken)) {
-                return mStorage.Reader.Header;
+            if (mStorage.LockForRead(Context)) {
+                mStorage.Reader.PayloadCreator = mPayloadCreator;
+                if (mStorage.Reader.Begin(Context.BattleToken)) {
+                    return mStorage.Reader.Header;
+                }
             }
             return null;
         }

@@ -78,6 +78,12 @@ namespace DALRITRO.Sync.Controllers {
                 return;
             }
 
+            // A replay takes the next turn from the log instead of the live input.
+            if (Context.IsReplaying && null != Context.BattleReplayer) {
+                Context.BattleReplayer.FetchOneTurn();
+                return;
+            }
+
             TurnData turnData = Context.DataCache.CreateOrReuse<TurnData>();
 
             foreach (KeyValuePair<byte, PlayerSession> item in mData) {

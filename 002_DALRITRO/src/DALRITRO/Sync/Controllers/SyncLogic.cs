@@ -281,13 +281,6 @@ namespace DALRITRO.Sync.Controllers
                         }
 
                         DALRITRO.Basic.Logging.SmartProfiler.Instance.EndSample(DALRITRO.Basic.Logging.SmartProfiler.Category.Sync, "QueryHashDetails");
-                        // Records only when verify data is built, so turns are not recorded while
-                        // SendSyncVarifyData is off.
-                        if ( mContext.BattleLogEnable && null != mContext.BattleRecorder)
-                        {
-                            mContext.BattleRecorder.Record(mContext.CurTurnData, varifyData);
-                            
-                        }
                     }
 
                     DALRITRO.Basic.Logging.SmartProfiler.Instance.EndSample(DALRITRO.Basic.Logging.SmartProfiler.Category.Sync, "SendSyncVarifyData");
@@ -308,7 +301,26 @@ namespace DALRITRO.Sync.Controllers
                    
                     break;
             }
-            
+
+            // Both modes log every turn with the hashes the verify data carries; a replay checks
+            // its own against the logged ones.
+            if ((mContext.BattleLogEnable && null != mContext.BattleRecorder) || mContext.IsReplaying)
+            {
+                var turnHash = mContext.DataCache.CreateOrReuse<TurnVarifyData>();
+                turnHash.TurnID = mContext.CurTurnData.TurnID;
+                turnHash.TurnDataHash = mContext.CurTurnData.GetContentHashCode();
+                turnHash.SyncObjctHash = mContext.LogicObjectMgr.GetContentHash();
+                var logged = mContext.TurnDataVarifer.GetDataByID(turnHash.TurnID);
+                if (!mContext.IsReplaying)
+                {
+                    mContext.BattleRecorder.Record(mContext.CurTurnData, turnHash);
+                }
+                else if (null == logged || logged.TurnDataHash != turnHash.TurnDataHash || logged.SyncObjctHash != turnHash.SyncObjctHash)
+                {
+                    UT_Utility.TDebug.LogError("Replay turn {0} hashes differ from the log", turnHash.TurnID);
+                }
+                turnHash.Recycle();
+            }
         }
 
 

@@ -93,6 +93,10 @@ namespace DALRITRO.Sync.Data
         /// 职业ID
         /// </summary>
         public byte Profession { get { return mProfession; } set { mProfession = value; } }
+        /// <summary>
+        /// Where the role starts, logged so that a replay places it there again.
+        /// </summary>
+        public DALRITRO.Basic.FixNum.FixVec2 SpawnPosition { get; set; }
 
         /// <summary>
         /// 检视 游戏哪怕标志位存在
@@ -129,14 +133,16 @@ namespace DALRITRO.Sync.Data
         {
             bool result = true;
 
-            // The layout is flag byte, faction, profession, then the UTF-8 name; Write must use
-            // the same order.
+            // The layout is flag byte, faction, profession, the UTF-8 name, then the raw spawn x
+            // and y; Write must use the same order.
             byte flag = 0; result &= context.IO.ReadByte( out flag ); if ( !result ) return result;//flag
             if ( result ) mFlag = ( Flag )flag;
 
             result &= context.IO.ReadByte( out mFaction ); if ( !result ) return result;
             result &= context.IO.ReadByte( out mProfession ); if ( !result ) return result;
             result &= context.IO.ReadUtf8String( out mDisplayName ); if ( !result ) return result;
+            int x = 0, y = 0; result &= context.IO.ReadInt32( out x ) && context.IO.ReadInt32( out y ); if ( !result ) return result;
+            SpawnPosition = new DALRITRO.Basic.FixNum.FixVec2( new DALRITRO.Basic.FixNum.Fix( x ), new DALRITRO.Basic.FixNum.Fix( y ) );
 
             return result;
         }
@@ -155,6 +161,7 @@ namespace DALRITRO.Sync.Data
             result &= context.IO.WriteByte( mFaction ); if ( !result ) return result;
             result &= context.IO.WriteByte( mProfession ); if ( !result ) return result;
             result &= context.IO.WriteUtf8String( mDisplayName ); if ( !result ) return result;
+            result &= context.IO.WriteInt32( SpawnPosition.x.Raw ) && context.IO.WriteInt32( SpawnPosition.y.Raw ); if ( !result ) return result;
 
             return result;
         }

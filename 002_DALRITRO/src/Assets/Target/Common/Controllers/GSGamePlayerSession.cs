@@ -16,6 +16,7 @@ namespace Assets.Target.Common.Controllers
             this.DisplayName = user.DisplayName;
             this.Faction = (byte)user.getFaction();
             this.Profession = (byte)user.getDisplay();
+            this.SpawnPosition = DALRITRO.Basic.FixNum.FixHelper.ToFix(new UnityEngine.Vector2((float)user.getX(), (float)user.getZ()));
         }
     }
 }

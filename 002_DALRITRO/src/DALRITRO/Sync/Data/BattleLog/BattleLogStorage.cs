@@ -18,7 +18,7 @@ namespace DALRITRO.Sync.Data.BattleLog
             /// byte, so they appear in that order on a little-endian disk.
             /// </summary>
             public const int MAGIC_BINARY_FORMAT = ( byte )'C' | ( ( byte )'B' << 8 ) | ( ( byte )'T' << 16 ) | ( ( byte )'!' << 24 );//二进制魔数
-            public const byte VERSION = 1;//二进制版本号
+            public const byte VERSION = 2;//二进制版本号 (2: players carry their spawn position)
             /// <summary>
             /// The starting value of every running checksum; the writer and the reader must use the
             /// same value.
