@@ -19,7 +19,6 @@ namespace Game.Tests
         [Fact]
         public void RecordedBattleReplaysToTheSameState()
         {
-            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "replay-tests");
             SyncLogic recorded = AbilityTests.NewBattle(out LogicRole jack, "short-battle");
             List<int> hashes = SyncTests.Play(recorded, jack);
             FixedState(jack, out var position, out var health, out var mana);

@@ -1,4 +1,5 @@
-// Imported by BattlePlaybackModule; it holds no types.
+// A namespace BattlePlaybackModule imports without using a type from it; it need only exist.
 namespace chameleonw
 {
+    internal static class NamespaceMarker { }
 }

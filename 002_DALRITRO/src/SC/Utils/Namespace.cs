@@ -1,4 +1,5 @@
-// Imported by BattleControllerModule; it holds no types.
+// A namespace BattleControllerModule imports without using a type from it; it need only exist.
 namespace SC.Utils
 {
+    internal static class NamespaceMarker { }
 }

@@ -1,4 +1,5 @@
-// Imported by BattleMapModule and BattlePlaybackModule; it holds no types.
+// A namespace the battle modules import without using a type from it; it need only exist.
 namespace SC.Network.Battle
 {
+    internal static class NamespaceMarker { }
 }
