@@ -24,7 +24,7 @@ namespace Game.Tests
         }
 
         // A stand-alone battle with Jack played from the joystick payload, as BattleRoom sets it up;
-        // with a token it is recorded to the battle log, as BattleRoom does.
+        // with a token its session is applied and it is recorded to the battle log, as BattleRoom does.
         internal static SyncLogic NewBattle(out LogicRole jack, string logToken = null)
         {
             Data.Register();
@@ -42,7 +42,10 @@ namespace Game.Tests
                 logic, "Self", true, false, PlayerDisplay.Man, Faction.Blue, new Vector2(30, 40), new Vector2(0, 1));
             Call("Assets.Target.App.Game.Battle.Configs.BattleConfigLoader", "Load");
             if (logToken != null)
+            {
+                Assets.Target.App.Game.Battle.BattleLogicHelper.ApplySession(logic);
                 logic.SetBattleToken(logToken).RecordBattleLogEnabled(true);
+            }
             logic.SealToPrepare();
             Frames(logic, 30);   // past the attack's cooldown
             return logic;

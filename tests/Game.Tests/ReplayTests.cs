@@ -1,68 +1,87 @@
-using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
-using Assets.Target.Common.Controllers;
+using Assets.Target.App.Game.Modules;
 using chameleon.sync.controllers.game.actors.role;
-using com.chameleon.moba.entitys;
-using DALRITRO.Sync;
+using DALRITRO.AbilitySystem.Properties;
 using DALRITRO.Sync.Controllers;
-using DALRITRO.Sync.Data;
 using UnityEngine;
+using UnityEngine.UI;
+using UT_Core;
+using UT_Tool;
+using UT_UI;
 using Xunit;
 
 namespace Game.Tests
 {
+    // The boot object without the first screens: the replay is opened from the tool window.
+    public class ReplayApp : AppBase
+    {
+        protected override void Start() { }
+    }
+
     public class ReplayTests
     {
-        // A stand-alone battle is logged turn by turn; replaying its token with roles built from
-        // the logged players runs the same turns to the same hashes and the same final state.
-        [Fact]
-        public void RecordedBattleReplaysToTheSameState()
+        static string State(LogicRole role)
         {
-            SyncLogic recorded = AbilityTests.NewBattle(out LogicRole jack, "short-battle");
-            List<int> hashes = SyncTests.Play(recorded, jack);
-            FixedState(jack, out var position, out var health, out var mana);
-            recorded.Stop();
-            Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "battlelog", "short-battle")));
-
-            SyncLogicDebugable replay = new SyncLogicDebugable(SyncLogic.GameMode.StandAlone);
-            Assert.False(replay.Context.BeginToPlaybackBattle("no-such-battle", () => new GSGameInputPayload()));
-            Assert.True(replay.Context.BeginToPlaybackBattle("short-battle", () => replay.DataCache.CreateOrReuse<GSGameInputPayload>()));
-            var replayer = (BattleLogReplayer)typeof(SyncLogicContext).GetProperty("BattleReplayer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(replay.Context);
-            PlayerSession logged = Assert.Single(replayer.Sessions);
-            Assert.True(logged.HasFlag(PlayerSession.Flag.Self));
-
-            MMO_User user = new MMO_User();
-            user.setId(logged.ID);
-            user.setDisplay((PlayerDisplay)logged.Profession);
-            user.setFaction((Faction)logged.Faction);
-            user.setX((float)logged.SpawnPosition.x);
-            user.setZ((float)logged.SpawnPosition.y);
-            user.setLifeLv(1); user.setPowerLv(1); user.setAttackLv(1);
-            user.IsMine = true;
-            LogicRole again = (LogicRole)AbilityTests.Call("Assets.Target.App.Game.Battle.Actors.ActorFactory", "CreatePlayer", replay, user, false);
-            again.MoveForward = again.FaceForward = new DALRITRO.Basic.FixNum.FixVec2(0, 1);   // as NewBattle faces Jack
-            replay.SealToPrepare();
-
-            // The replay runs the 15 turns before recording went on with Play, then Play's 25;
-            // the live joystick is left pressed and must not count.
-            List<int> replayed = new List<int>();
-            replay.OnHandlePlayerSession += session => replayed.Add(replay.LogicObjMgr.GetContentHash());
-            GSGameJoystickInputPayload.Instance.SetMoveForward(new Vector2(-1, 0)).SetButtonState(InputButton.Move, InputButtonState.Clicked);
-            AbilityTests.Frames(replay, 100);
-            GSGameJoystickInputPayload.Instance.Payload.Reset();
-            Assert.Equal(40, replayed.Count);
-            Assert.Equal(hashes, replayed.GetRange(15, 25));
-            FixedState(again, out var position2, out var health2, out var mana2);
-            Assert.Equal((position, health, mana), (position2, health2, mana2));
-            replay.Stop();
+            PropertyManager p = role.AbilitySystem.Properties;
+            return role.Session.ID + " " + role.Position + " " + role.FaceForward + " " + p[PropertyKey.Health].Value + " " + p[PropertyKey.Mana].Value;
         }
 
-        static void FixedState(LogicRole role, out DALRITRO.Basic.FixNum.FixVec2 position, out int health, out int mana)
+        static void Frames(int count)
         {
-            position = role.Position;
-            health = role.AbilitySystem.Properties[DALRITRO.AbilitySystem.Properties.PropertyKey.Health].Value.Raw;
-            mana = role.AbilitySystem.Properties[DALRITRO.AbilitySystem.Properties.PropertyKey.Mana].Value.Raw;
+            for (int i = 0; i < count; i++) PlayerLoop.RunFrame(1f / 30f);
+        }
+
+        static void Submit(string token)
+        {
+            Transform window = Agent.windows.transform.Find("BattlePlaybackConfigWindow");
+            window.Find("input_model").GetComponent<InputField>().text = token;
+            window.Find("btn_ok").GetComponent<Button>().onClick.Invoke();
+            Frames(1);
+        }
+
+        // A stand-alone battle leaves its log under its token; the replay window opens the playback,
+        // whose screen refuses an unknown token and plays a logged one: the role is rebuilt from the
+        // logged player and the logged turns move it, turn hashes matching, to the same final state.
+        [Fact]
+        public void ReplayWindowPlaysALoggedBattleBackToTheSameState()
+        {
+            PlayerLoop.Reset();
+            StringWriter log = new StringWriter();
+            Debug.output = log;
+            try
+            {
+                new GameObject("AppBase").AddComponent<ReplayApp>();
+                // Recorded on the scene and the paint grid the playback loads: the shots paint.
+                PaintManagerModule paint = Module.RegisterModule<PaintManagerModule>(false);
+                Scene.CreateAsync("BilliardsTable_1", (scene, args) => paint.Init());
+                SyncLogic recorded = AbilityTests.NewBattle(out LogicRole jack, "replay-test");
+                SyncTests.Play(recorded);
+                string final = State(jack);
+                recorded.Stop();
+                Module.UnRegisterModule<PaintManagerModule>();
+                Scene.Destroy("BilliardsTable_1");
+                Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "battlelog", "replay-test")));
+
+                UIWindow.Responed<BattleReplayWindow>((int)WND_ID.WND_BATTLE_REPLAY, "回放", 280, 500);
+                GUIRecord.Press("播放回放");
+                Frames(2);
+                Submit("no-such-battle");
+                Assert.NotNull(Agent.windows.transform.Find("BattlePlaybackConfigWindow"));
+                Submit("replay-test");
+                Assert.Null(Agent.windows.transform.Find("BattlePlaybackConfigWindow"));
+
+                Frames(120);   // 40 logged turns take 80 logic frames; then the replay holds still
+                Assert.NotSame(jack, LogicRole.Self);
+                Assert.Equal(final, State(LogicRole.Self));
+                Assert.DoesNotContain("differ from the log", log.ToString());
+            }
+            finally
+            {
+                Module.UnRegisterModule<BattlePlaybackModule>();
+                PlayerLoop.Quit();
+                PlayerLoop.Reset();
+                Debug.output = System.Console.Error;
+            }
         }
     }
 }

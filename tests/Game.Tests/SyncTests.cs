@@ -12,7 +12,7 @@ namespace Game.Tests
     {
         // Jack walks, turns and shoots; the logic hash of every turn is taken where the verify
         // data takes it, before the turn's input applies.
-        internal static List<int> Play(SyncLogic logic, LogicRole jack)
+        internal static List<int> Play(SyncLogic logic)
         {
             List<int> hashes = new List<int>();
             logic.OnHandlePlayerSession += session =>
@@ -37,7 +37,7 @@ namespace Game.Tests
         {
             SyncLogic first = AbilityTests.NewBattle(out LogicRole jack);
             float start = first.LogicTimeAsFloat;
-            List<int> hashes = Play(first, jack);
+            List<int> hashes = Play(first);
             Assert.Equal(start + 50f / 30f, first.LogicTimeAsFloat, 3);
             Assert.Equal(25, hashes.Count);
             Assert.True(new HashSet<int>(hashes).Count > 10);   // the state really changes
@@ -45,7 +45,7 @@ namespace Game.Tests
             first.Stop();
 
             SyncLogic second = AbilityTests.NewBattle(out LogicRole again);
-            Assert.Equal(hashes, Play(second, again));
+            Assert.Equal(hashes, Play(second));
             second.Stop();
         }
     }

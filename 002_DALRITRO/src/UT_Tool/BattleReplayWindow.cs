@@ -40,6 +40,8 @@ namespace UT_Tool
             GUILayout.BeginHorizontal();
             if (GUILayout.Button("读取回放"))
                 readReplay();
+            if (GUILayout.Button("播放回放"))
+                UT_Core.Module.RegisterModule<Assets.Target.App.Game.Modules.BattlePlaybackModule>(true);
             GUILayout.EndHorizontal();
 
             if (mBattleLogReader != null)

@@ -36,7 +36,7 @@ namespace DALRITRO.Sync.Controllers {
 
         /// <summary>
         /// Pulls one turn from the log. When it returns false, the turn and verify objects taken
-        /// from the cache are not queued.
+        /// from the cache go back to it.
         /// </summary>
         public bool FetchOneTurn() {
             TurnData turnData = Context.DataCache.CreateOrReuse<TurnData>();
@@ -46,6 +46,9 @@ namespace DALRITRO.Sync.Controllers {
             if (bHasData) {
                 Context.TurnDataMgr.AddData(turnData);
                 Context.TurnDataVarifer.AddData(turnVarifyData);
+            } else {
+                turnData.Recycle();
+                turnVarifyData.Recycle();
             }
 
             return bHasData;

@@ -839,6 +839,7 @@ namespace Assets.Target.App.Game.Modules
 			string token = Singleton<BattleRoomAgent>.singleton.BattleToken;
 
 			SyncLogic.SetBattleToken(token);
+			SyncLogic.RecordBattleLogEnabled(true);
 
 			List<MMO_User> userList = Singleton<BattleRoomAgent>.singleton.GetAllUsers();
 			// The users are sorted by ID so that every client creates the actors in the same

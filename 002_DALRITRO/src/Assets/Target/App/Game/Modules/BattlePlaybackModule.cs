@@ -22,6 +22,10 @@ using Assets.Target.Common.Tools;
 using Assets.Target.Common;
 using DALRITRO.Sync;
 using chameleon.sync.controllers.game.actors.role;
+using Assets.Target.App.Game.Battle;
+using Assets.Target.App.Game.Battle.Actors;
+using com.chameleon.moba.entitys;
+using DALRITRO.Sync.Data;
 
 namespace Assets.Target.App.Game.Modules
 {
@@ -73,6 +77,7 @@ namespace Assets.Target.App.Game.Modules
         protected override void OnLoad()
         {
             this.mIsUnloaded = false;
+            BattleLogicHelper.BattleInit(mSyncLogic);
             RegisterModule<BattlePlaybackConfigModule>(true);
             RegisterModule<LoadingModule>(true);
         }
@@ -91,6 +96,9 @@ namespace Assets.Target.App.Game.Modules
             bool result = mSyncLogic.Context.BeginToPlaybackBattle(token, () => {
                 return mSyncLogic.DataCache.CreateOrReuse<Target.Common.Controllers.GSGameInputPayload>();
             });
+            if (result) {
+                this.State = BattlePlaybackState.BattlePrepared;
+            }
             return result;
         }
 
@@ -210,12 +218,14 @@ namespace Assets.Target.App.Game.Modules
 
             if (DebugToggles.UserFrameSync)
             {
+                mSyncLogic.TickUpdate(delta);
                 now = (float)mSyncLogic.Context.LogicTime;
                 bulletTime = now - this.mBattleStartTime;
 
                 left = BattleTimeLimit - bulletTime;
                 leftI = (int)Math.Floor(left);
             }
+            BattleLogicHelper.TickPostGameSync(mSyncLogic, IsInPlayback);
 
             BattlePlaybackState state = this.State;
             switch (state)
@@ -287,11 +297,37 @@ namespace Assets.Target.App.Game.Modules
                 // only after the scene, the map and the painter are ready.
                 battleMapModule.Init(mSyncLogic);
                 paintManagerModule.Init();
+                createPlayers();
                 this.State = BattlePlaybackState.BattleStarted;
 
                 Log("Scene loaded");
             });
 
+        }
+
+        /// <summary>
+        /// Builds the roles from the players the log holds, at the places they started from, the
+        /// way BattleControllerModule builds them from the room's users; the log's turns move them.
+        /// </summary>
+        private void createPlayers()
+        {
+            foreach (PlayerSession logged in mSyncLogic.Context.BattleReplayer.Sessions)
+            {
+                MMO_User user = new MMO_User();
+                user.setId(logged.ID);
+                user.setDisplay((PlayerDisplay)logged.Profession);
+                user.setFaction((Faction)logged.Faction);
+                user.setX((float)logged.SpawnPosition.x);
+                user.setZ((float)logged.SpawnPosition.y);
+                user.setLifeLv(1);
+                user.setPowerLv(1);
+                user.setAttackLv(1);
+                user.IsMine = logged.HasFlag(PlayerSession.Flag.Self);
+                user.DisplayName = logged.DisplayName;
+                ActorFactory.Instance.CreatePlayer(mSyncLogic, user, logged.HasFlag(PlayerSession.Flag.SelfRobot));
+            }
+            BattleLogicHelper.ApplySession(mSyncLogic);
+            mSyncLogic.SealToPrepare();
         }
 
         /// <summary>
