@@ -1,5 +1,4 @@
-// A namespace BattleControllerModule imports without using a type from it; it need only exist.
+// Imported by BattleControllerModule; it holds no types.
 namespace UT_CoreExtension
 {
-    internal static class NamespaceMarker { }
 }

@@ -1,5 +1,4 @@
-// A namespace the battle modules import without using a type from it; it need only exist.
+// Imported by BattleMapModule and BattlePlaybackModule; it holds no types.
 namespace SC.Network.Battle
 {
-    internal static class NamespaceMarker { }
 }
