@@ -80,6 +80,7 @@ namespace Game.Tests
                 Module.UnRegisterModule<BattlePlaybackModule>();
                 PlayerLoop.Quit();
                 PlayerLoop.Reset();
+                Agent.windows = Agent.scenes = Agent.effects = Agent.roles = null;   // destroyed: others make their own
                 Debug.output = System.Console.Error;
             }
         }
