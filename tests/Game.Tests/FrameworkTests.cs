@@ -24,7 +24,7 @@ namespace Game.Tests
         }
     }
 
-    public class FrameworkTests
+    public class FrameworkTests : WorldTest
     {
         [Fact]
         public void ModuleWindowIsBuiltFromPlaceholderPrefabAndItsButtonClicks()

@@ -10,30 +10,33 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // The game from its start: the HTTP server stand-in in-process on the game's configured port,
-    // AppBase on the boot object, frames run in real time, and the login screen used as a player
+    // The game from its start: the HTTP server stand-in in-process on a free port written into a
+    // copy of the data folder, AppBase on the boot object, frames run in real time, and the login screen used as a player
     // would. The user is made on the server first, past the tutorial, so the login leads to the lobby.
     internal sealed class LobbyGame : IDisposable
     {
         public readonly HttpServer Server;
         public readonly HttpUser User;
         public readonly StringWriter Log = new StringWriter();
+        private readonly string m_data;
+        private GameObject m_boot;
 
         public LobbyGame(string token, Action<HttpUser> setUp = null)
         {
-            PlayerLoop.Reset();
+            TestWorld.Reset();
             Debug.output = Log;
-            Server = new HttpServer(new Uri(HttpClient.singleton.Url).Port);
+            Server = new HttpServer(0);
             Server.Start();
+            m_data = TestWorld.UseDataCopy(Server.Port);
             User = Server.Users.Login(token);
             User.TutorialStage = 5;
             if (setUp != null) setUp(User);
 
             try
             {
-                new GameObject("AppBase").AddComponent<AppBase>();
+                m_boot = new GameObject("AppBase");
+                m_boot.AddComponent<AppBase>();
                 // The first login goes out with no token and fails; the test login takes the name.
-                HttpClient.singleton.Session.UserToken = null;
                 Until(() => Active("LoadingWindow/ButtonTest"));
                 Click("LoadingWindow/ButtonTest");
                 Until(() => Active("UserLoginWindow/btn_ok"));
@@ -51,11 +54,12 @@ namespace Game.Tests
         public void Dispose()
         {
             PlayerLoop.Quit();
-            PlayerLoop.Reset();
-            // The roots went with the objects; other tests make their own.
-            Agent.windows = Agent.scenes = Agent.effects = Agent.roles = null;
+            UnityEngine.Object.DestroyImmediate(m_boot);
+            TestWorld.Reset();
             Server.Dispose();
             Debug.output = Console.Error;
+            TestWorld.Reset();
+            Directory.Delete(m_data, true);
         }
 
         // Runs frames until the condition holds; the answers of the server come in real time.

@@ -155,11 +155,9 @@ namespace UT_Core
             var type = typeof(T);
 
             var module = FindModule<T>();
-            if (module == null)
+            // One that Clean has already unloaded counts as gone.
+            if (module == null || sPendingRemoveModules.Contains(module))
             {
-                // Lowers the lock counter even though this call never raised it, so an unmatched
-                // call can push it below zero.
-                --sPendingRemoveLockVal;
                 return false;
             }
 
@@ -186,6 +184,9 @@ namespace UT_Core
             ++sPendingRemoveLockVal;
             foreach (var module in m_moduleList.Values)
             {
+                // Marked as gone first; one that another's OnUnload has unregistered is skipped.
+                if (!sPendingRemoveModules.Add(module))
+                    continue;
                 // Any module still registered at cleanup is logged as not unregistered, then
                 // unloaded and destroyed.
                 TDebug.LogError("<color=#FF0000>{0}</color>", string.Format("Module[{0}] should be unregister properly!", module.name));
@@ -195,6 +196,7 @@ namespace UT_Core
                 module.m_window = null;
             }
             --sPendingRemoveLockVal;
+            sPendingRemoveModules.Clear();
             m_moduleList.Clear();
         }
 
