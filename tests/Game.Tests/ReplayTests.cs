@@ -18,7 +18,7 @@ namespace Game.Tests
         protected override void Start() { }
     }
 
-    public class ReplayTests
+    public class ReplayTests : WorldTest
     {
         static string State(LogicRole role)
         {
@@ -45,12 +45,12 @@ namespace Game.Tests
         [Fact]
         public void ReplayWindowPlaysALoggedBattleBackToTheSameState()
         {
-            PlayerLoop.Reset();
             StringWriter log = new StringWriter();
             Debug.output = log;
+            GameObject boot = new GameObject("AppBase");
             try
             {
-                new GameObject("AppBase").AddComponent<ReplayApp>();
+                boot.AddComponent<ReplayApp>();
                 // Recorded on the scene and the paint grid the playback loads: the shots paint.
                 PaintManagerModule paint = Module.RegisterModule<PaintManagerModule>(false);
                 Scene.CreateAsync("BilliardsTable_1", (scene, args) => paint.Init());
@@ -77,10 +77,7 @@ namespace Game.Tests
             }
             finally
             {
-                Module.UnRegisterModule<BattlePlaybackModule>();
-                PlayerLoop.Quit();
-                PlayerLoop.Reset();
-                Agent.windows = Agent.scenes = Agent.effects = Agent.roles = null;   // destroyed: others make their own
+                Object.DestroyImmediate(boot);
                 Debug.output = System.Console.Error;
             }
         }

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class SyncTests
+    public class SyncTests : WorldTest
     {
         // Jack walks, turns and shoots; the logic hash of every turn is taken where the verify
         // data takes it, before the turn's input applies.
