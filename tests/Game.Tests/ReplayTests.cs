@@ -51,10 +51,9 @@ namespace Game.Tests
             try
             {
                 boot.AddComponent<ReplayApp>();
-                // Recorded on the scene and the paint grid the playback loads: the shots paint.
-                PaintManagerModule paint = Module.RegisterModule<PaintManagerModule>(false);
-                Scene.CreateAsync("BilliardsTable_1", (scene, args) => paint.Init());
-                SyncLogic recorded = AbilityTests.NewBattle(out LogicRole jack, "replay-test");
+                // Recorded on the scene the playback loads, on a paint grid as it has: the shots paint.
+                Scene.CreateAsync("BilliardsTable_1", (scene, args) => { });
+                SyncLogic recorded = AbilityTests.NewBattle(out LogicRole jack, out _, "replay-test");
                 SyncTests.Play(recorded);
                 string final = State(jack);
                 recorded.Stop();

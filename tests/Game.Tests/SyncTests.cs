@@ -35,7 +35,7 @@ namespace Game.Tests
         [Fact]
         public void SameInputsGiveTheSamePerTurnHashesWhileTurnsAndFramesAdvance()
         {
-            SyncLogic first = AbilityTests.NewBattle(out LogicRole jack);
+            SyncLogic first = AbilityTests.NewBattle(out LogicRole jack, out _);
             float start = first.LogicTimeAsFloat;
             List<int> hashes = Play(first);
             Assert.Equal(start + 50f / 30f, first.LogicTimeAsFloat, 3);
@@ -44,7 +44,7 @@ namespace Game.Tests
             Assert.True(jack.Position.x > 30 && jack.Position.y < 40);
             first.Stop();
 
-            SyncLogic second = AbilityTests.NewBattle(out LogicRole again);
+            SyncLogic second = AbilityTests.NewBattle(out LogicRole again, out _);
             Assert.Equal(hashes, Play(second));
             second.Stop();
         }
