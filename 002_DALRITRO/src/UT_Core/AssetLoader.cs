@@ -63,6 +63,7 @@ namespace UT_Core
                     TDebug.LogError("资源包【{0}】加载失败", bundleName);
                     return null;
                 }
+                // Replaces a bundle that has been unloaded since.
                 m_bundles[type.ToString() + ":" + bundleName] = bundle;
             }
             return bundle;
