@@ -160,9 +160,6 @@ namespace UT_Core
             {
                 return false;
             }
-            // Clean has unloaded it already (an OnUnload during Clean asks again).
-            if (module.m_window == null)
-                return false;
 
             module.UnloadModule();
             module.m_window.Destroy();

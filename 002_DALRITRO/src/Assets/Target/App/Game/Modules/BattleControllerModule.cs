@@ -609,7 +609,7 @@ namespace Assets.Target.App.Game.Modules
 						this.mRobotControllerModule = Module.RegisterModule<RobotControllerModule>();
 						this.mRobotControllerModule.InitWithPlayers(SyncLogic);
 
-						OverModule overModule = Module.RegisterModule<OverModule>(false);
+						OverModule overModule = Module.RegisterModule<OverModule>();
 						if (overModule == null) { break; }
 						overModule.Init(SyncLogic);
 						if (overModule == null) { break; }
@@ -777,7 +777,7 @@ namespace Assets.Target.App.Game.Modules
 			Module.UnRegisterModule<FirstBattleModule>();
 
 			Module.RegisterModule<chameleon.sync.module.SyncLogicHudModule>(true);
-			Module.RegisterModule<InGameUIModule>(false);
+			Module.RegisterModule<InGameUIModule>();
 			Module.RegisterModule<BattleEndCountdownModule>(true);
 
 			InGameSyncModule inGameSyncModule = Module.RegisterModule<InGameSyncModule>(true);
@@ -786,10 +786,10 @@ namespace Assets.Target.App.Game.Modules
 				inGameSyncModule.SetControlPanelEnable(false); //camera关系，暂时不能开启新手指引
 			}
 
-			Module.RegisterModule<DeathViewModule>(false);
-			Module.RegisterModule<HurtStateModule>(false);
-			Module.RegisterModule<BattleStartCountDownModule>(false);
-			BattleMapModule battleMapModule = Module.RegisterModule<BattleMapModule>(false);
+			Module.RegisterModule<DeathViewModule>();
+			Module.RegisterModule<HurtStateModule>();
+			Module.RegisterModule<BattleStartCountDownModule>();
+			BattleMapModule battleMapModule = Module.RegisterModule<BattleMapModule>();
 			PaintManagerModule paintModule = Module.RegisterModule<PaintManagerModule>();
 			BatllePrepareModule prepareModule = Module.RegisterModule<BatllePrepareModule>(true);
 			if (prepareModule != null)
