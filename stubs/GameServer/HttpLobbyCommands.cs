@@ -149,7 +149,7 @@ namespace GameServer
         }
 
         // A battle's result for a user (SfsServer.PointsAwarded): the points, never below zero, and
-        // the room's coins for a win or a loss, counted on the map slot too. Answers the points given.
+        // the room's coins for a win or a loss, counted on the map slot played too. Answers the points given.
         public int AwardBattle(long uid, int points, bool won, int mapId, int pos)
         {
             HttpUser user = m_users.Find(uid);
@@ -162,7 +162,7 @@ namespace GameServer
                 float coin = m_roomCoins.TryGetValue(mapId, out coins) ? coins[won ? 0 : 1] : 0f;
                 user.Score += coin;
                 Slot[] slots;
-                if (m_slots.TryGetValue(uid, out slots) && pos >= 0 && pos < slots.Length && slots[pos] != null && slots[pos].MapId == mapId)
+                if (m_slots.TryGetValue(uid, out slots) && pos >= 0 && pos < slots.Length && slots[pos] != null)
                     slots[pos].Score = Math.Min(MapMaxScore, slots[pos].Score + coin);
             }
             return points;

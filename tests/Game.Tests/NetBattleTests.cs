@@ -84,7 +84,8 @@ namespace Game.Tests
 
                 // The server kept the result: the lobby shows the trophies and coins it answers.
                 game.Click("OverWindow/stage2/btn_back");
-                net.Until(() => game.Active("GameLobbyWindow") && game.Text("GameLobbyWindow/layer_resources/txt_coin") == "10");
+                net.Until(() => game.Active("GameLobbyWindow") && game.Text("GameLobbyWindow/layer_resources/txt_coin") == "10"
+                    && game.Text("GameLobbyWindow/layer_matchMap/layer_map/layer_mapPos/pos_0/txt_coin") == "10/200");
                 Assert.Equal("45", game.Text("GameLobbyWindow/layer_trophy/txt_trophy"));
                 Assert.Equal(45, game.User.Points);
             }

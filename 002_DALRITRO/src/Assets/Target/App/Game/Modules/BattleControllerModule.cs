@@ -148,6 +148,7 @@ namespace Assets.Target.App.Game.Modules
 			mRobotControllerModule = null;
 			Module.UnRegisterModule<OverModule>();
 			Module.UnRegisterModule<InGameUIModule>();
+			Module.UnRegisterModule<BattleEndCountdownModule>();
 			Module.UnRegisterModule<MatchModule>();
 			Module.UnRegisterModule<BattleMapModule>();
 			Module.UnRegisterModule<DeathViewModule>();
