@@ -17,7 +17,7 @@ namespace Game.Tests
     public class AbilityTests : WorldTest
     {
         // BattleConfigLoader and ActorFactory are internal to the game: reached through their Instance.
-        static object Call(string typeName, string method, params object[] args)
+        internal static object Call(string typeName, string method, params object[] args)
         {
             Type type = typeof(LogicRole).Assembly.GetType(typeName);
             object instance = type.GetProperty("Instance").GetValue(null);
@@ -25,8 +25,9 @@ namespace Game.Tests
         }
 
         // A stand-alone battle on painted ground with Jack played from the joystick payload and a
-        // red Jack standing 5 ahead of him, as BattleRoom sets it up.
-        internal static SyncLogic NewBattle(out LogicRole jack, out LogicRole enemy)
+        // red Jack standing 5 ahead of him, as BattleRoom sets it up; with a token the sessions are
+        // applied and the battle is recorded to the battle log, as BattleRoom does.
+        internal static SyncLogic NewBattle(out LogicRole jack, out LogicRole enemy, string logToken = null)
         {
             Data.Register();
             Data.Load<DRoleGrow, TextConfig>();
@@ -47,6 +48,11 @@ namespace Game.Tests
             jack = (LogicRole)Call("Assets.Target.App.Game.Battle.Actors.ActorFactory", "CreateDummyUser",
                 logic, "Self", true, false, PlayerDisplay.Man, Faction.Blue, new Vector2(30, 40), new Vector2(0, 1));
             Call("Assets.Target.App.Game.Battle.Configs.BattleConfigLoader", "Load");
+            if (logToken != null)
+            {
+                Assets.Target.App.Game.Battle.BattleLogicHelper.ApplySession(logic);
+                logic.SetBattleToken(logToken).RecordBattleLogEnabled(true);
+            }
             logic.SealToPrepare();
             Frames(logic, 30);   // past the attack's cooldown
             return logic;

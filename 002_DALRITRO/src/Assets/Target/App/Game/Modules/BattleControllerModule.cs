@@ -148,6 +148,7 @@ namespace Assets.Target.App.Game.Modules
 			mRobotControllerModule = null;
 			Module.UnRegisterModule<OverModule>();
 			Module.UnRegisterModule<InGameUIModule>();
+			Module.UnRegisterModule<BattleEndCountdownModule>();
 			Module.UnRegisterModule<MatchModule>();
 			Module.UnRegisterModule<BattleMapModule>();
 			Module.UnRegisterModule<DeathViewModule>();
@@ -609,7 +610,7 @@ namespace Assets.Target.App.Game.Modules
 						this.mRobotControllerModule = Module.RegisterModule<RobotControllerModule>();
 						this.mRobotControllerModule.InitWithPlayers(SyncLogic);
 
-						OverModule overModule = Module.RegisterModule<OverModule>(false);
+						OverModule overModule = Module.RegisterModule<OverModule>();
 						if (overModule == null) { break; }
 						overModule.Init(SyncLogic);
 						if (overModule == null) { break; }
@@ -777,7 +778,7 @@ namespace Assets.Target.App.Game.Modules
 			Module.UnRegisterModule<FirstBattleModule>();
 
 			Module.RegisterModule<chameleon.sync.module.SyncLogicHudModule>(true);
-			Module.RegisterModule<InGameUIModule>(false);
+			Module.RegisterModule<InGameUIModule>();
 			Module.RegisterModule<BattleEndCountdownModule>(true);
 
 			InGameSyncModule inGameSyncModule = Module.RegisterModule<InGameSyncModule>(true);
@@ -786,10 +787,10 @@ namespace Assets.Target.App.Game.Modules
 				inGameSyncModule.SetControlPanelEnable(false); //camera关系，暂时不能开启新手指引
 			}
 
-			Module.RegisterModule<DeathViewModule>(false);
-			Module.RegisterModule<HurtStateModule>(false);
-			Module.RegisterModule<BattleStartCountDownModule>(false);
-			BattleMapModule battleMapModule = Module.RegisterModule<BattleMapModule>(false);
+			Module.RegisterModule<DeathViewModule>();
+			Module.RegisterModule<HurtStateModule>();
+			Module.RegisterModule<BattleStartCountDownModule>();
+			BattleMapModule battleMapModule = Module.RegisterModule<BattleMapModule>();
 			PaintManagerModule paintModule = Module.RegisterModule<PaintManagerModule>();
 			BatllePrepareModule prepareModule = Module.RegisterModule<BatllePrepareModule>(true);
 			if (prepareModule != null)
@@ -840,6 +841,7 @@ namespace Assets.Target.App.Game.Modules
 			string token = Singleton<BattleRoomAgent>.singleton.BattleToken;
 
 			SyncLogic.SetBattleToken(token);
+			SyncLogic.RecordBattleLogEnabled(true);
 
 			List<MMO_User> userList = Singleton<BattleRoomAgent>.singleton.GetAllUsers();
 			// The users are sorted by ID so that every client creates the actors in the same
