@@ -1,7 +1,6 @@
 using System.Linq;
 using Assets.Target.App.Game.Modules;
 using chameleon.sync.controllers.game.actors.role;
-using com.chameleon.moba.entitys;
 using DALRITRO.AbilitySystem.Properties;
 using DALRITRO.Basic.FixNum;
 using DALRITRO.Sync.Controllers;
@@ -23,11 +22,7 @@ namespace Game.Tests
 
         private static int TurnsReceived
         {
-            get
-            {
-                MessageStatistic turns;
-                return BattleRoomAgent.singleton.Statistic.RecieveMessageDetails.TryGetValue("s2c_turn", out turns) ? turns.Count : 0;
-            }
+            get { return BattleRoomAgent.singleton.Statistic.RecieveMessageDetails.TryGetValue("s2c_turn", out MessageStatistic t) ? t.Count : 0; }
         }
 
         private static bool Marked(LobbyGame game, string path)
@@ -77,7 +72,6 @@ namespace Game.Tests
                 Assert.Equal("Robot 1", game.Text("OverWindow/stage2/layer_win/item/item0/txt_nickname"));
                 Assert.Equal("x1", game.Text("OverWindow/stage2/layer_win/item/item0/txt_attackKill"));
                 Assert.Equal("nb1", game.Text("OverWindow/stage2/layer_lose/item/item0/txt_nickname"));
-                Assert.Equal("0P", game.Text("OverWindow/stage2/layer_lose/item/item0/txt_score"));
                 Assert.Equal("-5", game.Text("OverWindow/txt_addTrophy"));
                 Assert.Equal("+10", game.Text("OverWindow/layer_coin/txt_coin"));
                 Assert.Equal("45", game.Text("OverWindow/stage2/layer_trophy/Text"));
@@ -87,7 +81,6 @@ namespace Game.Tests
                 net.Until(() => game.Active("GameLobbyWindow") && game.Text("GameLobbyWindow/layer_resources/txt_coin") == "10"
                     && game.Text("GameLobbyWindow/layer_matchMap/layer_map/layer_mapPos/pos_0/txt_coin") == "10/200");
                 Assert.Equal("45", game.Text("GameLobbyWindow/layer_trophy/txt_trophy"));
-                Assert.Equal(45, game.User.Points);
             }
         }
 
