@@ -38,7 +38,6 @@ namespace Game.Tests
             {
                 LobbyGame game = net.Game;
                 net.Sfs.MatchWaitMs = 1000;
-                game.Click("GameLobbyWindow/layer_matchMap/layer_role/btn_roleSwitch");
                 net.Fight();
                 net.Until(() => game.Active("MatchWindow") && game.Text("MatchWindow/txt_matchNum") == "1/2");
                 // The robot fills the room; each header is marked once its player has loaded.
@@ -94,7 +93,6 @@ namespace Game.Tests
                 net.EachFrame = bob.Update;
                 net.Sfs.MatchWaitMs = 60000;
                 net.Until(() => bob.Slot > 0);
-                game.Click("GameLobbyWindow/layer_matchMap/layer_role/btn_roleSwitch");
                 net.Fight();
                 net.Until(() => net.State == "BattleStarted");
                 net.Frames(1);
@@ -133,7 +131,6 @@ namespace Game.Tests
                 LobbyGame game = net.Game;
                 net.Sfs.MatchWaitMs = 60000;
                 BattleRoomAgent.singleton.Config.Model = 2;
-                game.Click("GameLobbyWindow/layer_matchMap/layer_role/btn_roleSwitch");
                 net.Fight();
                 net.Until(() => game.Active("MatchWindow") && game.Text("MatchWindow/txt_matchNum") == "1/4");
                 game.Click("MatchWindow/btn_quit");

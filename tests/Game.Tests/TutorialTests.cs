@@ -29,8 +29,11 @@ namespace Game.Tests
         {
             Debug.output = m_log;
             m_http.Start();
+            m_sfs.MatchWaitMs = 0;
+            m_sfs.BattleDurationMs = 3000;
             m_sfs.Start();
             m_http.Lobby.SfsPort = m_sfs.Port;
+            m_sfs.PointsAwarded = m_http.Lobby.AwardBattle;
             m_data = TestWorld.UseDataCopy(m_http.Port);
         }
 
@@ -52,6 +55,7 @@ namespace Game.Tests
             HttpClient.singleton.Session.UserToken = null;
             Until(() => Active("LoadingWindow/ButtonTest"));
             Click("LoadingWindow/ButtonTest");
+            Find("UserLoginWindow/input_model").GetComponent<InputField>().text = "1";
             Find("UserLoginWindow/input_playerName").GetComponent<InputField>().text = "newbie";
             Click("UserLoginWindow/btn_ok");
 
@@ -88,12 +92,15 @@ namespace Game.Tests
             Until(() => m_http.Users.Login("newbie").TutorialStage == (int)TutorialModule.TutorialStage.Battle);
             Assert.Null(UT_Core.Module.FindModule<TutorialInGameModule>());
 
-            // Play: rf points the room agent at the SmartFox stand-in and the match begins.
+            // Play: rf points the room agent at the SmartFox stand-in; the battle runs to its result,
+            // which finishes the tutorial.
             Click("FirstBattleWindow/btn_play");
             Until(() => UT_Core.Module.FindModule<BattleControllerModule>() != null);
             Assert.Equal(m_sfs.Port, BattleRoomAgent.singleton.Config.ConnectionConfig.Port);
             Assert.True(BattleRoomAgent.singleton.Config.IsTutorial);
-            Assert.True(Active("MatchWindow"));
+            Until(() => Active("OverWindow/stage2/btn_back"), 30f);
+            Until(() => m_http.Users.Login("newbie").TutorialStage == TutorialModule.FINISH_STAGE);
+            Assert.Null(UT_Core.Module.FindModule<TutorialModule>());
         }
 
         // Holds the stick until the stage changes (at most 20 s of play).
