@@ -16,13 +16,16 @@ namespace UT_Utility
         public delegate void trigger(BaseEventData data);
 
         /// <summary>
-        /// Walks a copy of the values, so the callback may add or remove entries of the map.
+        /// Walks a copy of the keys, so the callback may add or remove entries of the map; an entry
+        /// removed during the walk is not visited.
         /// </summary>
         public static void RefreshMapValue<K, V>(Dictionary<K, V> map, Action<V> call)
         {
-            foreach (var value in new List<V>(map.Values))
+            foreach (var key in new List<K>(map.Keys))
             {
-                call(value);
+                V value;
+                if (map.TryGetValue(key, out value))
+                    call(value);
             }
         }
 
@@ -30,7 +33,8 @@ namespace UT_Utility
         {
             foreach (var key in new List<K>(map.Keys))
             {
-                call(key);
+                if (map.ContainsKey(key))
+                    call(key);
             }
         }
 
