@@ -55,7 +55,6 @@ namespace Game.Tests
         {
             PlayerLoop.Quit();
             UnityEngine.Object.DestroyImmediate(m_boot);
-            TestWorld.Reset();
             Server.Dispose();
             Debug.output = Console.Error;
             TestWorld.Reset();

@@ -35,6 +35,7 @@ namespace Game.Tests
             Forget<Assets.Target.App.Game.Controllors.AssetBundlePreloader>();
             typeof(DALRITRO.PluginSetup.PluginManager).GetField("sInstance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             BattleMapTests.UseGameDataFolder();
+            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-persistent");
             // Forgets the folders worked out from an earlier path.
             Resource.isPersistent = true;
             Resource.isPersistent = false;
