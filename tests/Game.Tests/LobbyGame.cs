@@ -61,16 +61,9 @@ namespace Game.Tests
             Directory.Delete(m_data, true);
         }
 
-        // Runs frames until the condition holds; the answers of the server come in real time.
         public void Until(Func<bool> condition, float seconds = 10f)
         {
-            System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
-            while (!condition())
-            {
-                Assert.True(watch.Elapsed.TotalSeconds < seconds, "timed out; log:\n" + Log);
-                PlayerLoop.RunFrame(1f / 30f);
-                Thread.Sleep(2);
-            }
+            TestWorld.Until(condition, seconds);
         }
 
         public void Frames(int count)
@@ -80,14 +73,12 @@ namespace Game.Tests
 
         public GameObject Find(string path)
         {
-            Transform t = Agent.windows.transform.Find(path);
-            return t != null ? t.gameObject : null;
+            return TestWorld.Find(path);
         }
 
         public bool Active(string path)
         {
-            GameObject go = Find(path);
-            return go != null && go.activeInHierarchy;
+            return TestWorld.Active(path);
         }
 
         public string Text(string path)
@@ -102,9 +93,7 @@ namespace Game.Tests
 
         public void Click(string path)
         {
-            Button button = Find(path).GetComponent<Button>();
-            Assert.True(button.isActiveAndEnabled && button.IsInteractable(), path + " cannot be clicked");
-            button.onClick.Invoke();
+            TestWorld.Click(path);
         }
     }
 }

@@ -41,6 +41,39 @@ namespace Game.Tests
             Resource.isPersistent = false;
         }
 
+        // Runs frames at the game's pace until the condition holds; the answers of the servers come
+        // in real time. On a time-out the message carries the log the test has captured.
+        public static void Until(Func<bool> condition, float seconds = 10f)
+        {
+            System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+            while (!condition())
+            {
+                Xunit.Assert.True(watch.Elapsed.TotalSeconds < seconds, "timed out; log:\n" + Debug.output);
+                PlayerLoop.RunFrame(1f / 30f);
+                System.Threading.Thread.Sleep(2);
+            }
+        }
+
+        // A window object by its path under the windows root.
+        public static GameObject Find(string path)
+        {
+            Transform t = Agent.windows.transform.Find(path);
+            return t != null ? t.gameObject : null;
+        }
+
+        public static bool Active(string path)
+        {
+            GameObject go = Find(path);
+            return go != null && go.activeInHierarchy;
+        }
+
+        public static void Click(string path)
+        {
+            UnityEngine.UI.Button button = Find(path).GetComponent<UnityEngine.UI.Button>();
+            Xunit.Assert.True(button.isActiveAndEnabled && button.IsInteractable(), path + " cannot be clicked");
+            button.onClick.Invoke();
+        }
+
         // A copy of the game's data folder whose server.ini points the client at the given HTTP port.
         public static string UseDataCopy(int httpPort)
         {

@@ -12,6 +12,7 @@ using UnityEngine.UI;
 using UT_Core;
 using UT_Modules;
 using Xunit;
+using static Game.Tests.TestWorld;
 
 namespace Game.Tests
 {
@@ -118,36 +119,6 @@ namespace Game.Tests
         private string Dialog()
         {
             return Find("TutorialDialogWindow/Anchor/layout_dialog/txt_dialog").GetComponent<Text>().text;
-        }
-
-        private void Until(Func<bool> condition, float seconds = 10f)
-        {
-            System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
-            while (!condition())
-            {
-                Assert.True(watch.Elapsed.TotalSeconds < seconds, "timed out; log:\n" + m_log);
-                PlayerLoop.RunFrame(1f / 30f);
-                Thread.Sleep(1);
-            }
-        }
-
-        private GameObject Find(string path)
-        {
-            Transform t = Agent.windows.transform.Find(path);
-            return t != null ? t.gameObject : null;
-        }
-
-        private bool Active(string path)
-        {
-            GameObject go = Find(path);
-            return go != null && go.activeInHierarchy;
-        }
-
-        private void Click(string path)
-        {
-            Button button = Find(path).GetComponent<Button>();
-            Assert.True(button.isActiveAndEnabled && button.IsInteractable(), path + " cannot be clicked");
-            button.onClick.Invoke();
         }
     }
 }
