@@ -79,7 +79,7 @@ namespace UnityEngine
         OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
         LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17
     }
-    public enum SystemLanguage { Chinese = 6, English = 10, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
+    public enum SystemLanguage { Arabic = 1, Belarusian = 3, Chinese = 6, Danish = 8, English = 10, German = 15, Greek = 16, Japanese = 22, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
     public static class Application
@@ -104,13 +104,22 @@ namespace UnityEngine
         public static string version { get; set; } = "1.0";
         public static string productName { get; set; } = "DALRITRO";
         public static string identifier { get; set; } = "com.dalritro";
-        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+        // The machine's language, from its culture (LANG on Linux); Unknown for one the enum lacks.
+        public static SystemLanguage systemLanguage { get; set; } = LanguageOf(System.Globalization.CultureInfo.CurrentUICulture);
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         // Set when the game asks to quit; the host stops its loop.
         public static bool quitRequested { get; internal set; }
 
         public static void Quit() { quitRequested = true; }
         public static void OpenURL(string url) { }
+
+        // The neutral culture's English name is the member's name (German, Japanese, Chinese...).
+        static SystemLanguage LanguageOf(System.Globalization.CultureInfo culture)
+        {
+            SystemLanguage language;
+            string name = culture.Name.Length == 0 ? "" : new System.Globalization.CultureInfo(culture.TwoLetterISOLanguageName).EnglishName;
+            return Enum.TryParse(name, out language) ? language : SystemLanguage.Unknown;
+        }
 
         internal static bool hasLogListeners { get { return logMessageReceived != null || logMessageReceivedThreaded != null; } }
         internal static void Report(string condition, string stackTrace, LogType type)
@@ -124,14 +133,17 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static Dictionary<string, object> s_values;
+        static string s_path;
 
         static string FilePath { get { return Path.Combine(Application.persistentDataPath, "playerprefs.txt"); } }
         static Dictionary<string, object> Values
         {
             get
             {
-                if (s_values != null) return s_values;
+                // Another persistent folder is another device's store.
+                if (s_values != null && s_path == FilePath) return s_values;
                 s_values = new Dictionary<string, object>();
+                s_path = FilePath;
                 try
                 {
                     if (File.Exists(FilePath))

@@ -67,6 +67,26 @@ namespace Game.Tests
             Assert.Equal(m_server.Users.Login("alice").Uid, session.UserId);
             // A new user goes on to the tutorial.
             Until(() => Module.FindModule<UT_Modules.TutorialModule>() != null);
+
+            // The next start on this device logs alice in with no clicks.
+            PlayerLoop.Quit();
+            UnityEngine.Object.DestroyImmediate(m_boot);
+            TestWorld.Reset();
+            TestWorld.UseData(m_data);
+            m_boot = new GameObject("AppBase");
+            m_boot.AddComponent<AppBase>();
+            Until(() => HttpClient.singleton.Session.UserId != 0);
+            Assert.Equal("alice", HttpClient.singleton.Session.Nickname);
+        }
+
+        [Fact]
+        public void StartLoadsTheSystemLanguage()
+        {
+            File.AppendAllText(Path.Combine(m_data, "data", "Config", "Lang", "de.ini"), "9999=Hallo\n");
+            Application.systemLanguage = SystemLanguage.German;
+            m_boot = new GameObject("AppBase");
+            m_boot.AddComponent<AppBase>();
+            Assert.Equal("Hallo", Language.GetString(9999));
         }
     }
 }

@@ -36,6 +36,7 @@ namespace Game.Tests
             typeof(DALRITRO.PluginSetup.PluginManager).GetField("sInstance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             BattleMapTests.UseGameDataFolder();
             Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-persistent");
+            Application.systemLanguage = SystemLanguage.English;
             // Forgets the folders worked out from an earlier path.
             Resource.isPersistent = true;
             Resource.isPersistent = false;
@@ -86,11 +87,17 @@ namespace Game.Tests
                 File.Copy(file, target);
             }
             File.WriteAllText(Path.Combine(to, "data", "Config", HttpClient.SETTING_FILE), "http.host=127.0.0.1\nhttp.port=" + httpPort + "\n");
+            UseData(to);
+            return to;
+        }
+
+        // The data folder, with its persistent folder beside it, as the Player sets them.
+        public static void UseData(string to)
+        {
             Application.streamingAssetsPath = to;
             Application.persistentDataPath = Path.Combine(to, "persistent");
             Resource.isPersistent = true;
             Resource.isPersistent = false;
-            return to;
         }
 
         private static void Forget<T>() where T : new()

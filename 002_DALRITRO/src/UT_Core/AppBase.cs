@@ -55,8 +55,8 @@ namespace UT_Core
                 AssetLoader.AddManifest(type);
             }
 
-            // The config tables and the language (English; other codes fall back to it).
-            ConfigLoader.Load("en");
+            // The config tables and the system's language (English for one not supported).
+            ConfigLoader.Load(LanguageCode(Application.systemLanguage));
             DebugToggles.Init();
             if (DebugToggles.EngineWindowVisible)
             {
@@ -112,6 +112,23 @@ namespace UT_Core
             agent.Create(null, null, name, true, false, false);
             DontDestroyOnLoad(agent.gameObject);
             return agent;
+        }
+
+        private static string LanguageCode(SystemLanguage language)
+        {
+            switch (language)
+            {
+                case SystemLanguage.Arabic: return "ar";
+                case SystemLanguage.Belarusian: return "be";
+                case SystemLanguage.Danish: return "da";
+                case SystemLanguage.German: return "de";
+                case SystemLanguage.Greek: return "el";
+                case SystemLanguage.Japanese: return "ja";
+                case SystemLanguage.Chinese:
+                case SystemLanguage.ChineseSimplified:
+                case SystemLanguage.ChineseTraditional: return "zh";
+                default: return "en";
+            }
         }
 
         private void CountFrame(float deltaTime)

@@ -1,4 +1,5 @@
 using Assets.Target.App.Game.Controllors;
+using Assets.Target.App.Game.Utils;
 using Assets.Target.App.Game.Windows;
 using DALRITRO.PluginSetup;
 using SC.Network.Http;
@@ -41,14 +42,16 @@ namespace Assets.Target.App.Game.Modules
         }
 
         /// <summary>
-        /// Logs in with the session's token; the answer fills the session.
+        /// Logs in with the session's token, or with the one kept on the device when the session
+        /// has none; the answer fills the session.
         /// </summary>
         public void doLogin()
         {
             mWindow.setLoginButtonsEnable(false);
             HttpCommand command = new HttpCommand();
             command.Name = LOGIN_COMMAND;
-            command.Params["token"] = HttpClient.singleton.Session.UserToken ?? string.Empty;
+            string token = HttpClient.singleton.Session.UserToken;
+            command.Params["token"] = string.IsNullOrEmpty(token) ? PlayerPrefsHelper.UserToken : token;
             command.OnResponse = onLoginResponse;
             HttpClient.singleton.SendCommand(command);
         }
@@ -75,6 +78,7 @@ namespace Assets.Target.App.Game.Modules
 
             HttpSession session = HttpClient.singleton.Session;
             LoginController.HandleUserLogin(session, response.Data);
+            PlayerPrefsHelper.UserToken = session.UserToken;
             TDebug.Log("Logged in: user {0} \"{1}\" (token {2})", session.UserId, session.Nickname, session.UserToken);
 
             // The plug-ins need the user's token.

@@ -8,6 +8,7 @@ namespace Assets.Target.App.Game.Utils
     public static class PlayerPrefsHelper
     {
         private const string KEY_UNPACK_BOX = "UnpackBox";
+        private const string KEY_USER_TOKEN = "UserToken";
 
         /// <summary>
         /// Above 0 once the player has opened a box; the lobby's pointing hand shows until then.
@@ -19,6 +20,20 @@ namespace Assets.Target.App.Game.Utils
             set
             {
                 PlayerPrefs.SetInt(KEY_UNPACK_BOX, value);
+                PlayerPrefs.Save();
+            }
+        }
+
+        /// <summary>
+        /// The token of the last user logged in; the loading screen's login sends it when the
+        /// session has none.
+        /// </summary>
+        public static string UserToken
+        {
+            get { return PlayerPrefs.GetString(KEY_USER_TOKEN, string.Empty); }
+            set
+            {
+                PlayerPrefs.SetString(KEY_USER_TOKEN, value);
                 PlayerPrefs.Save();
             }
         }
