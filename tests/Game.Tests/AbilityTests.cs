@@ -161,6 +161,21 @@ namespace Game.Tests
             Assert.True(properties[PropertyKey.Mana].Value < mana - 10);
         }
 
+        // The trick shot flies its own range (10 from one ahead of Jack), past the normal shot's 8.
+        [Fact]
+        public void TrickShotFliesItsOwnRange()
+        {
+            SyncLogic logic = NewBattle(out LogicRole jack, out LogicRole enemy);
+            enemy.Position = new FixVec2(30, 52);
+            jack.AbilitySystem.Properties[PropertyKey.Power].Value = 200;
+            Frames(logic, 75);   // past the trick's cooldown
+            Fire(logic, true, InputButton.Skill2);
+            Fire(logic, false, InputButton.Skill2);
+            Fire(logic, true);
+            Fire(logic, false);
+            Assert.True(enemy.AbilitySystem.IsOwnerDead);
+        }
+
         // Ticks frames, holding the fire button as given, until the rule holds; answers the logic time.
         static float Until(SyncLogic logic, bool fire, Func<bool> rule)
         {

@@ -306,7 +306,7 @@ namespace Assets.Target.App.Game.Battle.Configs.Defines.Heros {
             trick_attack.EventHandlers.OnChannelStart = (ability) => {
                 // The trick shot spawns one unit ahead of the caster along FaceForward. The normal
                 // shot spawns at the caster's position.
-                LinearProjectileAction projectile = new LinearProjectileAction(ability, "jack/prefab/projectile.assetbundle", GetNamedValueByLevel(ValueNames.hero_attack_projectile_speed.ToString(), ability.Level), ability.Caster.Position + ability.Caster.FaceForward * Fix.Ratio(1, 1), GetNamedValueByLevel(ValueNames.hero_attack_projectile_range.ToString(), ability.Level));
+                LinearProjectileAction projectile = new LinearProjectileAction(ability, "jack/prefab/projectile.assetbundle", GetNamedValueByLevel(ValueNames.hero_trick_attack_projectile_speed.ToString(), ability.Level), ability.Caster.Position + ability.Caster.FaceForward * Fix.Ratio(1, 1), GetNamedValueByLevel(ValueNames.hero_trick_attack_projectile_range.ToString(), ability.Level));
                 projectile.Target.Type = RuntimeTargetType.None;
                 projectile.ThinkIterval = GetNamedValueByLevel(ValueNames.hero_trick_attack_projectile_think_interval.ToString(), ability.Level);
                 projectile.Radius = GetNamedValueByLevel(ValueNames.hero_trick_attack_projectile_collier_radius.ToString(), ability.Level);
