@@ -59,6 +59,8 @@ namespace Game.Tests
 
             Assert.True(map.CanPass(P(20, 30), P(40, 45)));
             Assert.False(map.CanPass(P(20, 40), P(40, 55)));   // through the centre pillar
+            Assert.False(map.CanPass(P(20, 47.5f), P(40, 47.5f)));   // along an axis through it
+            Assert.True(map.CanPass(P(30, 40), P(30, 40)));
 
             // The route around the pillar runs start to end over free cells only.
             Queue<FixVec2> path = new Queue<FixVec2>();

@@ -47,7 +47,7 @@ namespace DALRITRO.Basic.Navigation.AStar
         
         private static bool isLineJumpEnd(Fix val, Fix start, Fix end, Fix diff)
         {
-            // True once val has gone past end in the direction of diff; a zero diff ends at once.
+            // True once val has gone past end in the direction of diff; an axis with no step never ends.
             if (diff > Fix.Zero)
             {
                 if (val > end)
@@ -58,16 +58,13 @@ namespace DALRITRO.Basic.Navigation.AStar
                 if (val < end)
                     return true;
             }
-            else
-            {
-                return true;
-            }
             return false;
         }
 
         private static bool isLineJumpEnd(FixVec2 val, FixVec2 start, FixVec2 end, FixVec2 diff)
         {
-            return isLineJumpEnd(val.x, start.x, end.x, diff.x) || isLineJumpEnd(val.y, start.y, end.y, diff.y);
+            // No step at all (start equal to end) ends at once.
+            return diff == FixVec2.Zero || isLineJumpEnd(val.x, start.x, end.x, diff.x) || isLineJumpEnd(val.y, start.y, end.y, diff.y);
         }
 
         /// <summary>
