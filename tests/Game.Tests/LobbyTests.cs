@@ -136,6 +136,9 @@ namespace Game.Tests
                 Assert.Equal(new[] { "1 fay 500", "2 eve 300", "3 gus 10" },
                     new[] { "fay", "eve", "gus" }.Select(n => string.Join(" ", game.Text(Content + n + "/rank"), game.Text(Content + n + "/Name"), game.Text(Content + n + "/Number"))));
                 Assert.Equal("2", game.Text("RankWindow/client/rank/Value"));
+                // At exactly a title's score (300) the list and the own record show the same title.
+                Assert.Equal(game.Find(Content + "eve/Image").GetComponent<UnityEngine.UI.Image>().sprite.name,
+                    game.Find("RankWindow/client/record/Image").GetComponent<UnityEngine.UI.Image>().sprite.name);
             }
         }
     }

@@ -52,7 +52,7 @@ namespace SC.Network.Http
         }
 
         /// <summary>
-        /// The rank title the points have reached: the one with the highest score not above them.
+        /// The rank title as RankModule.GetTitle picks it: the highest score the points exceed, else the first.
         /// </summary>
         public DTitle title
         {
@@ -61,7 +61,7 @@ namespace SC.Network.Http
                 DTitle reached = null;
                 foreach (DTitle item in Data.GetAll<DTitle>())
                 {
-                    if (item.score <= Points && (reached == null || item.score > reached.score))
+                    if (reached == null || item.score < Points && item.score > reached.score)
                         reached = item;
                 }
                 return reached;
