@@ -71,7 +71,7 @@ namespace Assets.Target.App.Game.Modules
         }
 
         /// <summary>
-        /// Clears mIsUnloaded so that QuitBattle unregisters BattleControllerModule again after a
+        /// Clears mIsUnloaded so that QuitBattle unregisters the playback again after a
         /// reload.
         /// </summary>
         protected override void OnLoad()
@@ -126,7 +126,7 @@ namespace Assets.Target.App.Game.Modules
         protected override void OnUnload()
         {
             // Set first so that a QuitBattle call from here on skips unregistering
-            // BattleControllerModule.
+            // the playback.
             this.mIsUnloaded = true;
             BattleRoomAgent.singleton.clearAllEntityHandlers();
             BattleRoomAgent.singleton.clearAllMessageHandlers();
@@ -189,7 +189,7 @@ namespace Assets.Target.App.Game.Modules
         {
             if (!mIsUnloaded)
             {
-                UnRegisterModule<BattleControllerModule>();
+                UnRegisterModule<BattlePlaybackModule>();
             }
 
             if (backToRoleSelect)
