@@ -18,6 +18,10 @@ namespace GameServer
         /// <summary>BattleControllerModule's C_DEBUG_NUMBER_OF_PLAYER.</summary>
         public const int DirectJoinModel = 10;
 
+        /// <summary>The client starts its battle clock this long after s2c_BattleStart: the intro
+        /// camera (1 s) and the start countdown (2.9 s).</summary>
+        private const int ClockLeadMs = 3900;
+
         private class Member
         {
             public MMO_User User;
@@ -134,7 +138,7 @@ namespace GameServer
                         SendTurn();
                         mNextTurnAt += mServer.TurnIntervalMs;
                     }
-                    if (now - mStartedAt >= mServer.BattleDurationMs)
+                    if (now - mStartedAt >= ClockLeadMs + mServer.BattleDurationMs)
                         BattleOver();
                     break;
                 case Phase.Over:
@@ -182,7 +186,8 @@ namespace GameServer
         }
 
         // Robots fill the free places and are driven by the room's first player. Red starts in
-        // the south (z=8) facing north, Blue in the north (z=88) facing south, spread over x.
+        // the north (z=88) facing south, the way its camera looks, Blue in the south (z=8) facing
+        // north, spread over x.
         private void StartLoading()
         {
             Member owner = mMembers.FirstOrDefault(m => m.Session != null);
@@ -202,9 +207,9 @@ namespace GameServer
                 for (int i = 0; i < side.Count; i++)
                 {
                     side[i].User.setX(64f * (i + 1) / (side.Count + 1));
-                    side[i].User.setZ(faction == Faction.Red ? 8f : 88f);
+                    side[i].User.setZ(faction == Faction.Red ? 88f : 8f);
                     side[i].User.setFwdfacex(0f);
-                    side[i].User.setFwdfacez(faction == Faction.Red ? 1f : -1f);
+                    side[i].User.setFwdfacez(faction == Faction.Red ? -1f : 1f);
                 }
             }
             mStandAlone = mMembers.Count(m => !m.IsRobot) == 1;

@@ -62,7 +62,9 @@ namespace Game.Tests
                 net.Until(() => !self.AbilitySystem.IsOwnerDead && !game.Active("DeathViewWindow"), 8f);
                 Assert.Equal(start, self.Position);
 
-                net.Until(() => game.Active("BattleEndCountdownWindow/img_num_only_one"), 8f);
+                // The server's clock ends with the client's: the end countdown reaches 1.
+                net.Until(() => game.Active("BattleEndCountdownWindow/img_num_only_one")
+                    && game.Find("BattleEndCountdownWindow/img_num_only_one").GetComponent<Image>().sprite.name == "1", 10f);
                 net.Until(() => net.State == "BattleResult");
                 Assert.Equal(0, TurnsReceived);
                 net.Until(() => game.Active("OverWindow/stage2/btn_back"));

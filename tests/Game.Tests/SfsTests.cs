@@ -139,6 +139,9 @@ namespace Game.Tests
                     MMO_User robot = agent.GetAllUsers().Single(u => !u.IsMine);
                     Assert.Equal(self.getId(), robot.getParentid());
                     Assert.NotEqual(self.getFaction(), robot.getFaction());
+                    // Red starts in the north facing south, as its camera looks; Blue the other way.
+                    Assert.Equal(Faction.Red, self.getFaction());
+                    Assert.Equal(new[] { 88f, -1f, 8f, 1f }, new[] { self.getZ(), self.getFwdfacez(), robot.getZ(), robot.getFwdfacez() });
 
                     // The battle starts only once the robot has loaded too.
                     RequestHelper.LoadedBattle(self.getId());
