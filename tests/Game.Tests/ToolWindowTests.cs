@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using UT_Core;
 using UT_Tool;
@@ -45,6 +46,23 @@ namespace Game.Tests
             Assert.False(log.isShow);
             Assert.Same(plot, UIWindow.Find((int)WND_ID.WND_LOG));
             UIWindow.Hide((int)WND_ID.WND_LOG);
+        }
+
+        // 创建 with a typed author and name writes the plot script, making the plots folder first.
+        [Fact]
+        public void PlotWindowCreatesAPlotInANewFolder()
+        {
+            Application.streamingAssetsPath = Path.Combine(Path.GetTempPath(), "plot-test-" + System.Guid.NewGuid().ToString("N"));
+            Resource.isPersistent = true;
+            Resource.isPersistent = false;
+            UIWindow.Responed<PlotWindow>((int)WND_ID.WND_PLOT, "剧情", 400, 300);
+            GUIRecord.Type("创建者", "alice");
+            GUIRecord.Type("剧情名称", "Intro");
+            Frame("创建");
+            string plot = Path.Combine(Resource.dataFolder, "plots", "introPlot.lua");
+            Assert.Contains("作者:alice", File.ReadAllLines(plot));
+            Directory.Delete(Application.streamingAssetsPath, true);
+            UIWindow.Hide((int)WND_ID.WND_PLOT);
         }
 
         [Fact]

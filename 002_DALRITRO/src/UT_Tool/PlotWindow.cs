@@ -130,7 +130,8 @@ namespace UT_Tool
                     //写出最终文件
                     var path = string.Format("{0}{1}Plot.lua", m_plotFolder, m_newPlot);
                     // Writes the file, overwriting any existing file at that path that is not in
-                    // the list.
+                    // the list; the folder is made on the first plot.
+                    Directory.CreateDirectory(m_plotFolder);
                     File.WriteAllLines(path, m_lineList.ToArray());
 
                     //加入到剧情列表
