@@ -1,9 +1,11 @@
 // The host example: plays Unity's part for the game. It creates the boot object with AppBase,
 // runs frames of 1/30 s and reads commands from standard input, one a line:
 //   frames N | click PATH | type PATH TEXT | toggle PATH on|off | press PATH down|up |
-//   key NAME down|up | axis NAME VALUE | gui LABEL | show | quit
+//   key NAME down|up | axis NAME VALUE | gui LABEL | field LABEL TEXT | show | quit
 // press holds or lets go a pointer on the object's event trigger (the battle's fire button).
-// PATH is a hierarchy path under the windows root, such as UserLoginWindow/btn_ok.
+// field types TEXT into the IMGUI text field drawn after the label LABEL on the next OnGUI.
+// PATH is a hierarchy path under the windows root, such as UserLoginWindow/btn_ok; type looks the
+// field up under its window as the window's own code does, so a blank window grows it.
 // Its arguments name DebugToggles fields to turn on (NAME=false turns one off).
 using System;
 using System.Globalization;
@@ -80,7 +82,12 @@ namespace Player
                     button.onClick.Invoke();
                     break;
                 case "type":
-                    Find<InputField>(arg1).text = arg2 ?? string.Empty;
+                    string[] parts = (arg1 ?? string.Empty).Split(new[] { '/' }, 2);
+                    Transform window = Agent.windows.transform.Find(parts[0]);
+                    InputField input = window != null && parts.Length > 1 ? Agent.windows.GetComponent<InputField>(window.gameObject, parts[1]) : null;
+                    if (input == null)
+                        throw new ArgumentException("no InputField at " + arg1);
+                    input.text = arg2 ?? string.Empty;
                     break;
                 case "toggle":
                     Find<Toggle>(arg1).isOn = OnOff(arg2, "on", "off");
@@ -100,6 +107,9 @@ namespace Player
                     break;
                 case "gui":
                     GUIRecord.Press(line.Substring(4).Trim());
+                    break;
+                case "field":
+                    GUIRecord.Type(arg1, arg2 ?? string.Empty);
                     break;
                 case "show":
                     Console.Write(Show());
