@@ -31,7 +31,8 @@ namespace Player
                 return 1;
             }
             Application.streamingAssetsPath = Path.Combine(root, "002_DALRITRO", "StreamingAssets");
-            Application.persistentDataPath = Path.Combine(root, "persistent");
+            // The device's own files (kept login, battle logs): one folder a device, where it runs.
+            Application.persistentDataPath = Path.Combine(Directory.GetCurrentDirectory(), "persistent");
             Directory.CreateDirectory(Application.persistentDataPath);
 
             foreach (string arg in args)
