@@ -55,7 +55,7 @@ namespace Game.Tests
                 self.AbilitySystem.Properties[PropertyKey.Health].Value = 30;
                 LogicRole robot = null;
                 Logic.LogicObjMgr.Foreach<LogicRole>(r => { if (r != self) robot = r; });
-                robot.Position = self.Position + new FixVec2(1, 1);
+                robot.Position = self.Position + new FixVec2(1, -1);
                 net.Until(() => game.Active("DeathViewWindow"), 5f);
                 Assert.Equal("Killed by:Robot 1", game.Text("DeathViewWindow/Killer/Text"));
                 robot.Position = robot.AbilitySystem.InitPosition;
