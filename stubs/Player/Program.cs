@@ -34,6 +34,8 @@ namespace Player
             // The device's own files (kept login, battle logs): one folder a device, where it runs.
             Application.persistentDataPath = Path.Combine(Directory.GetCurrentDirectory(), "persistent");
             Directory.CreateDirectory(Application.persistentDataPath);
+            // The folder buttons' opener: the stand-in comes last, so a desktop's own xdg-open wins.
+            Environment.SetEnvironmentVariable("PATH", Environment.GetEnvironmentVariable("PATH") + Path.PathSeparator + Path.Combine(root, "stubs", "xdg-open"));
 
             foreach (string arg in args)
             {

@@ -106,6 +106,8 @@ namespace UT_Tool
 
         private void openReplayDir()
         {
+            string dir = System.IO.Path.Combine(Application.persistentDataPath, BattleLogStorage.Spec.ROOT_DIR_NAME);
+            Process.Start(new ProcessStartInfo(dir) { UseShellExecute = true });
         }
 
         /// <summary>

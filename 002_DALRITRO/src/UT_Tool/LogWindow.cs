@@ -201,7 +201,7 @@ namespace UT_Tool
             }
             if (GUILayout.Button("<color=#ffff00>打开文件夹</color>"))
             {
-                System.Diagnostics.Process.Start(logFolder);
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(logFolder) { UseShellExecute = true });
             }
             if (GUILayout.Button("<color=#ff00ff>关闭</color>"))
             {

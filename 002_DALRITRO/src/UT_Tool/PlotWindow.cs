@@ -184,7 +184,7 @@ namespace UT_Tool
             {
                 if (Directory.Exists(m_plotFolder))
                 {
-                    System.Diagnostics.Process.Start(m_plotFolder);
+                    System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(m_plotFolder) { UseShellExecute = true });
                 }
             }
 
