@@ -92,6 +92,7 @@ namespace Assets.Plugins.MobaEditor.Scripts.Config
         /// </summary>
         public void OnAfterDeserialize()
         {
+            this.SyncData();
             this.CopyToModelDict();
             this.CopyToAudioDict();
             this.CopyToEffectDict();
