@@ -164,12 +164,11 @@ namespace UT_Core
                 //找出涂画层上的碰撞
                 for (int index = 0; index < hits.Length; index++)
                 {
-                    // RaycastAll returns hits in no set order, so this is the first matching hit
-                    // in the array, not always the nearest.
-                    if (hits[index].transform.gameObject.layer == m_layerMaskIndex)
+                    // RaycastAll returns hits in no set order, so the nearest matching hit is kept.
+                    if (hits[index].transform.gameObject.layer == m_layerMaskIndex
+                        && (!result.HasValue || hits[index].distance < result.Value.distance))
                     {
                         result = hits[index];
-                        break;
                     }
                 }
             }
