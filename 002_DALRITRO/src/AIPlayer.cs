@@ -161,8 +161,8 @@ public class AIPlayer : Agent
 
     /// <summary>
     /// Picks the nearest matching role because the sorter orders by distance and index 0 is taken.
-    /// Only the enemy and ally cases write MoveForward. The NotBlocked direction and the empty
-    /// NotMyAreaNearby case only feed the log line.
+    /// Only the enemy, ally and NotBlocked cases write MoveForward. The empty NotMyAreaNearby
+    /// case only feeds the log line.
     /// </summary>
     public void FaceTo(FaceToType faceToType, int range)
     {
@@ -195,6 +195,7 @@ public class AIPlayer : Agent
             case FaceToType.NotBlocked:
                 var v2 = UT_Core.Singleton<AIPlayerController>.singleton.CalcRoleToNoneBlockDirection(GetRole(), range);
                 dir = v2;
+                mInputPayload.MoveForward = dir;
                 break;
             case FaceToType.NotMyAreaNearby:
 
