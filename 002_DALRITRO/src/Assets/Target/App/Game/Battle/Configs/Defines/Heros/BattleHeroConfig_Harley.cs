@@ -386,9 +386,13 @@ namespace Assets.Target.App.Game.Battle.Configs.Defines.Heros
 
             };
 
-            // This runs even when interrupted is true, because the flag is not checked.
+            // This does nothing when interrupted is true.
             cfg.EventHandlers.OnChannelFinish = delegate (Ability ability, bool interrupted)
             {
+                if (interrupted)
+                {
+                    return;
+                }
                 // Read once here and captured by the predicate below.
                 Fix trickAttackRadius = GetNamedValueByLevel(ValueNames.hero_trick_projectile_collier_radius.ToString(), ability.Level);
                  
