@@ -208,13 +208,14 @@ namespace Assets.Target.App.Game.Controllors
         }
 
         /// <summary>
-        /// A name already reported returns without lowering mRunningJob, so a duplicate name keeps
-        /// its slot taken.
+        /// A name already reported is not raised again but still lowers mRunningJob, so a duplicate
+        /// name releases its slot.
         /// </summary>
         protected void onBundleResourceLoaded(ManifestType type, string bundbleName)
         {
             if (this.mAssetsBundlesLoaded.Contains(bundbleName))
             {
+                this.mRunningJob--;
                 return;
             }
             this.mAssetsBundlesLoaded.Add(bundbleName);
@@ -270,6 +271,7 @@ namespace Assets.Target.App.Game.Controllors
             {
                 CriticalEvent.Trace(CriticalEventType.Preload, string.Format("loadAssetBundleByName:{0} error:{1}", bundbleName, exception.ToString()));
                 TDebug.LogException(exception);
+                this.mRunningJob--;
                 result = false;
             }
             return result;
