@@ -217,14 +217,14 @@ namespace Assets.Target.App.Game.Modules
 
         /// <summary>
         /// min and max are already map distances when they arrive here from
-        /// GetNearestFactionPosition, yet they are converted from world length a second time.
+        /// GetNearestFactionPosition.
         /// </summary>
         protected FixVec2? getNearestFactionPositionWithForward(int mapPosX, int mapPosY, FactionFilter factionFilter,int min,int max, FixVec2? forward = null)
         {
             Fix threshold = Fix.Half;
             FixVec2 forwardT = FixVec2.Zero;
-            int mapMinDistance = (int)FixMath.Floor(mMarkMgr.WorldLength2MapLength(min));
-            int mapMaxDistance = (int)FixMath.Ceiling(mMarkMgr.WorldLength2MapLength(max));
+            int mapMinDistance = min;
+            int mapMaxDistance = max;
             // Random.Range with ints excludes the upper bound, so this picks 1 to 9 and
             // free-radius search happens on 6 to 9, about 4 times in 9.
             float rand = UnityEngine.Random.Range(1, 10);
