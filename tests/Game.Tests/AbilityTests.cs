@@ -162,13 +162,13 @@ namespace Game.Tests
         }
 
         // The trick shot flies its own range (10 from one ahead of Jack), past the normal shot's 8.
+        // A trick never cast has no cooldown to wait for, even at the battle's start.
         [Fact]
         public void TrickShotFliesItsOwnRange()
         {
             SyncLogic logic = NewBattle(out LogicRole jack, out LogicRole enemy);
             enemy.Position = new FixVec2(30, 52);
             jack.AbilitySystem.Properties[PropertyKey.Power].Value = 200;
-            Frames(logic, 75);   // past the trick's cooldown
             Fire(logic, true, InputButton.Skill2);
             Fire(logic, false, InputButton.Skill2);
             Fire(logic, true);

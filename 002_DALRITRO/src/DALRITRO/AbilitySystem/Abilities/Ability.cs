@@ -28,6 +28,7 @@ namespace DALRITRO.AbilitySystem.Abilities
 
         private Fix mCurStateTime;
         private Fix mLastCastTime;
+        private bool mHasCast;
         private State mState;
 
         private RuntimeTarget mTarget = new RuntimeTarget();
@@ -95,6 +96,7 @@ namespace DALRITRO.AbilitySystem.Abilities
                     // The cooldown is measured from the start of the wind-up, not from the
                     // release.
                     mLastCastTime = Caster.context.LogicTime;
+                    mHasCast = true;
                     break;
                 case State.Channel:
                     OnChannelStart();
@@ -244,6 +246,11 @@ namespace DALRITRO.AbilitySystem.Abilities
                 return result;
             }
 
+            if (FixHelper.Distance(targetLocation, Caster.Position) >= Config.GetCastRange(Level))
+            {
+                return AbilityCastResult.OutOfRange;
+            }
+
             Target.Type = RuntimeTargetType.Location;
             Target.Location = targetLocation;
             Target.Unit = null;
@@ -285,7 +292,7 @@ namespace DALRITRO.AbilitySystem.Abilities
             // The cooldown must be strictly exceeded. A delta equal to the cooldown is still
             // rejected.
             Fix deltaTime = Caster.context.LogicTime - mLastCastTime;
-            if (deltaTime <= Config.GetCooldown(Level))
+            if (mHasCast && deltaTime <= Config.GetCooldown(Level))
             {
                 return AbilityCastResult.NotCooldown;
             }
