@@ -528,6 +528,7 @@ namespace DALRITRO.Sync.Controllers
             mLogicTime = Fix.Zero;
             mLogicFrameID4NextTurn = 0;
             BattleLogEnable = false;
+            IsReplaying = false;
             mBattleRecorder = null;
             mBattleReplayer = null;
 
