@@ -93,9 +93,9 @@ namespace DALRITRO.Sync.Data
         /// </summary>
         public void CopyTo( InputData target )
         {
-            // Shares the payload object rather than cloning it, and the target's old payload is
+            // Clones the payload object rather than sharing it, and the target's old payload is
             // recycled.
-            target.Payload = this.Payload;
+            target.Payload = null == this.Payload ? null : (AbsPayloadData)this.Payload.Clone();
             target.PlayerID = this.PlayerID;
         }
 
