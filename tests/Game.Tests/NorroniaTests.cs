@@ -66,6 +66,8 @@ namespace Game.Tests
             }
         }
 
+        // The first task fails its check before starting, and its check after as well: it tells
+        // the selector once, which goes on to the wait.
         [Fact]
         public void PostRepeatRunsTaskAgainUntilItsCountAndSelectorTakesFirstSuccess()
         {
@@ -73,7 +75,8 @@ namespace Game.Tests
             File.WriteAllText(file,
                 "<NORRONIA><NBehaviorTree name=\"t\" rect=\"0,0,100,50\"><Blackboard><bool key=\"no\" value=\"false\" /></Blackboard>" +
                 "<NSelector name=\"s\" rect=\"0,100,100,50\">" +
-                "<NAction name=\"a\" rect=\"0,200,100,50\" delayTime=\"\"><Decorators><NAnd name=\"and\" rect=\"0,0,100,50\" prepose=\"true\" arg1=\"no\" arg2=\"no\" /></Decorators></NAction>" +
+                "<NAction name=\"a\" rect=\"0,200,100,50\" delayTime=\"\"><Decorators><NAnd name=\"and\" rect=\"0,0,100,50\" prepose=\"true\" arg1=\"no\" arg2=\"no\" />" +
+                "<NAnd name=\"and2\" rect=\"0,0,100,50\" prepose=\"false\" arg1=\"no\" arg2=\"no\" /></Decorators></NAction>" +
                 "<NWait name=\"w\" rect=\"120,200,100,50\" delayTime=\"\"><Decorators><NRepeat name=\"r\" rect=\"0,0,100,50\" prepose=\"false\" isForever=\"false\" totalTime=\"3\" /></Decorators></NWait>" +
                 "</NSelector></NBehaviorTree></NORRONIA>");
             try

@@ -846,7 +846,7 @@ namespace NORRONIA
                 {
                     // On a failed precheck the parent is still notified, so it can move on without
                     // waiting.
-                    Notify(null);
+                    OnNotify(null);
 
                     TDebug.Log("<color=#ffff00>{0}</color>{1}", name, "<color=#ff0000>失败</color>");
                 }
@@ -935,7 +935,9 @@ namespace NORRONIA
             node.OnCopy(this);
             for (int i = 0; i < m_children.Count; ++i)
             {
-                node.m_children.Add(m_children[i].Clone());
+                Node child = m_children[i].Clone();
+                child.m_parent = node;
+                node.m_children.Add(child);
             }
 
             return node;
