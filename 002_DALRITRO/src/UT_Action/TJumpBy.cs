@@ -28,6 +28,7 @@ namespace UT_Action
         private float m_floatTime;
         private bool m_isRise = true;
         private bool m_isMove = true;
+        private bool m_isStayAdded = false;
 
         public TJumpBy()
         {
@@ -71,6 +72,19 @@ namespace UT_Action
             m_limitTime = Math.Max(m_limitTime, m_beginTime + m_changeTime + m_endTime);
         }
 
+        /// <summary>
+        /// A begin adds the stay time to the limit time; taking it off again first keeps a restart
+        /// from adding it twice.
+        /// </summary>
+        protected void RemoveStayTime()
+        {
+            if (m_isStayAdded)
+            {
+                m_limitTime -= m_stayTime;
+                m_isStayAdded = false;
+            }
+        }
+
         public TAction SetChange(PlayAction call, params object[] args)
         {
             m_changeCall = call;
@@ -82,6 +96,7 @@ namespace UT_Action
         public override void OnBegin()
         {
             base.OnBegin();
+            RemoveStayTime();
 
             m_v3From = m_Target.transform.position;
             // The landing point is where the velocity carries the target over the original limit
@@ -93,6 +108,7 @@ namespace UT_Action
             // The stay time is added after the landing point is worked out, so the hover does not
             // lengthen the horizontal distance.
             m_limitTime += m_stayTime;
+            m_isStayAdded = true;
 
             if (m_isFly)
             {
@@ -101,9 +117,9 @@ namespace UT_Action
 
                 float fGround = Helper.GetHeight("ground", m_v3From.x, m_v3From.z);
                 // When the target starts in the air, asin finds how far into the arc its current
-                // height already is; the height must not be above the strength, or Asin returns
-                // NaN.
-                float asin = Mathf.Asin((m_v3From.y - fGround) / m_fStrength);
+                // height already is; the ratio is clamped so Asin stays defined when the height is
+                // above the strength.
+                float asin = Mathf.Asin(Mathf.Clamp((m_v3From.y - fGround) / m_fStrength, -1f, 1f));
                 // Turns that phase into time, e.g. a height of half the strength gives asin π/6,
                 // so float time is a sixth of the hit time.
                 m_floatTime = m_hitTime * asin / 3.1415927f;
@@ -195,7 +211,7 @@ namespace UT_Action
 
         public override TAction Reverse()
         {
-            TAction action = Create(m_limitTime, m_stayTime, -m_v2Velocity, m_fStrength, m_isFly, m_isForward).SetChange(m_changeCall, m_changeArgs).SetBegin(m_beginCall, m_beginArgs).SetEnd(m_endCall, m_endArgs);
+            TAction action = Create(m_isStayAdded ? m_limitTime - m_stayTime : m_limitTime, m_stayTime, -m_v2Velocity, m_fStrength, m_isFly, m_isForward).SetChange(m_changeCall, m_changeArgs).SetBegin(m_beginCall, m_beginArgs).SetEnd(m_endCall, m_endArgs);
             action.Reset(m_runTime, m_isPause);
             action.CloneEvent(this);
 
@@ -204,7 +220,7 @@ namespace UT_Action
 
         public override TAction Clone()
         {
-            TAction action = Create(m_limitTime, m_stayTime, m_v2Velocity, m_fStrength, m_isFly, m_isForward).SetChange(m_changeCall, m_changeArgs).SetBegin(m_beginCall, m_beginArgs).SetEnd(m_endCall, m_endArgs);
+            TAction action = Create(m_isStayAdded ? m_limitTime - m_stayTime : m_limitTime, m_stayTime, m_v2Velocity, m_fStrength, m_isFly, m_isForward).SetChange(m_changeCall, m_changeArgs).SetBegin(m_beginCall, m_beginArgs).SetEnd(m_endCall, m_endArgs);
             action.Reset(m_runTime, m_isPause);
             action.CloneEvent(this);
 

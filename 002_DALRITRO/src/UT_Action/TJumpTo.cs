@@ -59,6 +59,7 @@ namespace UT_Action
 
         public override void OnBegin()
         {
+            RemoveStayTime();
             m_v3From = m_Target.transform.position;
             Vector2 v2From = m_Target.position2;
             Vector2 v2To = new Vector2(m_v3To.x, m_v3To.z);
@@ -90,8 +91,7 @@ namespace UT_Action
                 m_v2Velocity = (v2To - v2From) / m_limitTime;
             }
 
-            // The base runs last so it uses the velocity found here; it adds the stay time again
-            // on every begin.
+            // The base runs last so it uses the velocity found here; it adds the stay time once.
             base.OnBegin();
         }
 
