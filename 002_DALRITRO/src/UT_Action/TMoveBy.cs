@@ -46,8 +46,8 @@ namespace UT_Action
         {
             if (isActive == true)
             {
-                // A move time of zero gives a NaN or infinite ratio here.
-                float progress = Mathf.Clamp01(passTime / m_moveTime);
+                // A move time of zero counts as already complete.
+                float progress = m_moveTime > 0 ? Mathf.Clamp01(passTime / m_moveTime) : 1.0f;
                 float step = progress - m_lastProgress;
                 Vector2 vMove = m_v2Step * m_moveTime * step;
 
