@@ -45,9 +45,8 @@ namespace UT_Action
             m_moveTime = Mathf.Max(0, m_limitTime - m_endTime);
             m_v2From = m_Target.position2;
 
-            // The check is on limit time, yet the division is by move time, which is zero when the
-            // end time fills the limit.
-            if (m_limitTime == 0)
+            // The check is on move time, the divisor, which is zero when the end time fills the limit.
+            if (m_moveTime == 0)
             {
                 m_v2Step = Vector2.zero;
             }
