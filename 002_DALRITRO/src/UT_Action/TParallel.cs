@@ -223,9 +223,13 @@ namespace UT_Action
 
         public override TAction Clone()
         {
-            // The same child objects are passed on, not copies, so the clone and this group share
-            // them.
-            TAction action = Create(m_isForward, m_actionList.ToArray());
+            // Each child is cloned, so the clone and this group do not share child objects.
+            TAction[] children = new TAction[m_actionList.Count];
+            for (int i = 0; i < children.Length; i++)
+            {
+                children[i] = m_actionList[i].Clone();
+            }
+            TAction action = Create(m_isForward, children);
             action.Reset(m_runTime, m_isPause);
             action.CloneEvent(this);
 
