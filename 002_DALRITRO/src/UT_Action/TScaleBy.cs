@@ -46,6 +46,7 @@ namespace UT_Action
             // The final scale is start plus rate times time, e.g. 1 plus 0.5 over 2 seconds gives
             // 2.
             m_v3To = m_v3From + m_v3Step * m_limitTime;
+            m_lastProgress = 0.0f;
         }
 
         public override void OnUpdate(float deltaTime)
@@ -75,6 +76,7 @@ namespace UT_Action
                 // Jumping to a point in time sets the scale outright from the stored start and
                 // end.
                 m_Target.ScaleTo(Vector3.Lerp(m_v3From, m_v3To, this.progress));
+                m_lastProgress = this.progress;
             }
         }
 
