@@ -53,9 +53,13 @@ namespace UT_Action {
                         return act;
                     }
                 }
+                if (m_limitTime <= 0.0f) {
+                    m_actionIndex = num;
+                    return null;
+                }
                 m_actionIndex = 0;
-                // With a total limit time of zero this subtraction never shrinks runTime, so the
-                // loop cannot end.
+                // With a total limit time of zero this subtraction would never shrink runTime, so
+                // that case returns above.
                 runTime -= m_limitTime;
                 TDebug.LogWarning("完整执行当前串行行为");
             }
@@ -193,14 +197,19 @@ namespace UT_Action {
 
 
             TAction ret = Create(list.ToArray());
+            if (ret == null) return null;
             ret.Reset(m_runTime, m_isPause);
             ret.CloneEvent(this);
             return ret;
         }
 
         public override TAction Clone() {
-            // The new sequence holds the same child instances, not copies of them.
-            TAction act = Create(m_actionList.ToArray());
+            // The new sequence holds its own copies of the child instances.
+            List<TAction> list = new List<TAction>();
+            foreach (TAction child in m_actionList) {
+                list.Add(child.Clone());
+            }
+            TAction act = Create(list.ToArray());
             act.Reset(m_runTime, m_isPause);
             act.CloneEvent(this);
             return act;
