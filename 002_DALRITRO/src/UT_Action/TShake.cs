@@ -43,8 +43,6 @@ namespace UT_Action {
 
         // 更新方法
         public override void OnUpdate(float deltaTime) {
-            // This overrides whatever strength was set, so the starting amplitude is always 1.
-            m_strength = 1.0f;
             float passTime = base.passTime;
             if (passTime > m_delay) {
                 // The amplitude fades linearly to zero; halfway through, it is half of the
