@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using UT_Config;
@@ -108,6 +109,23 @@ namespace Game.Tests
             Assert.Equal(3, DRoleTxt.GetRoleTxt(2).RoleUpgradeWindow_tip_2_array.Length);
             Assert.Equal(1.5f, DUIAnimation.GetDuration("boxController", "open"));
             Assert.Equal(0f, DUIAnimation.GetDuration("boxController", "none"));
+        }
+
+        // A culture with a decimal comma, as a German system has, reads the tables' decimal points.
+        [Fact]
+        public void TablesReadDecimalPointsInADecimalCommaCulture()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                LoadConfig();
+                Assert.Equal(1.5f, DUIAnimation.GetDuration("boxController", "open"));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Globalization;
 using UnityEngine;
 
 namespace UT_Config
@@ -206,7 +207,7 @@ namespace UT_Config
                 {
                     m_floatDecoder = ((target) =>
                     {
-                        return float.Parse(target);
+                        return float.Parse(target, CultureInfo.InvariantCulture);
                     });
                 }
                 AddDecoder<float>(m_floatDecoder);
@@ -214,7 +215,7 @@ namespace UT_Config
                 {
                     m_doubleDecoder = ((target) =>
                     {
-                        return double.Parse(target);
+                        return double.Parse(target, CultureInfo.InvariantCulture);
                     });
                 }
                 AddDecoder<double>(m_doubleDecoder);
@@ -352,7 +353,7 @@ namespace UT_Config
                 {
                     m_floatEncoder = ((target) =>
                     {
-                        return target.ToString();
+                        return Convert.ToString(target, CultureInfo.InvariantCulture);
                     });
                 }
                 AddEncoder<float>(m_floatEncoder);
@@ -360,7 +361,7 @@ namespace UT_Config
                 {
                     m_doubleEncoder = ((target) =>
                     {
-                        return target.ToString();
+                        return Convert.ToString(target, CultureInfo.InvariantCulture);
                     });
                 }
                 AddEncoder<double>(m_doubleEncoder);
@@ -380,8 +381,8 @@ namespace UT_Config
                     {
                         Vector2 vec2 = (Vector2)target;
                         // Writes in the same comma form the decoder splits. The numbers use the
-                        // current culture, so a culture with decimal commas breaks the round trip.
-                        return string.Format("{0},{1}", vec2.x, vec2.y);
+                        // invariant culture, so the round trip holds in any culture.
+                        return string.Format(CultureInfo.InvariantCulture, "{0},{1}", vec2.x, vec2.y);
                     });
                 }
                 AddEncoder<Vector2>(m_vector2Encoder);
@@ -390,7 +391,7 @@ namespace UT_Config
                     m_vector3Encoder = ((target) =>
                     {
                         Vector3 vec3 = (Vector3)target;
-                        return string.Format("{0},{1},{2}", vec3.x, vec3.y, vec3.z);
+                        return string.Format(CultureInfo.InvariantCulture, "{0},{1},{2}", vec3.x, vec3.y, vec3.z);
                     });
                 }
                 AddEncoder<Vector3>(m_vector3Encoder);
@@ -464,9 +465,9 @@ namespace UT_Config
         /// </summary>
         public static void UnRegister()
         {
-            // Only the table map is cleared. The field lists stay, so registering again throws on
-            // m_configFields.Add.
+            // The table map and the field lists are cleared, so Register can run again.
             m_resgiterConfigs.Clear();
+            m_configFields.Clear();
         }
         /// <summary>
         /// 获取值列表
