@@ -69,7 +69,7 @@ namespace UT_Core
 
         protected override void OnUpdate(float deltaTime)
         {
-            if (gameObject != null)
+            if (gameObject != null && m_effectBind != null)
             {
                 // Once the bind reports it has ended, the effect stops and destroys itself; until
                 // then it is refreshed every frame.
