@@ -112,16 +112,16 @@ namespace UT_Core
                 }
             }
 
-            // This branch runs only when action is the running action itself, so the running
-            // action is stopped and cleared.
-            if (m_RunAction == action)
+            // A match inside the running action's children is stopped; when action is the running
+            // action itself, the running action is stopped and cleared.
+            if (m_RunAction != null)
             {
                 if (m_RunAction.RemoveInChild(action))
                 {
                     action.Stop();
                     return true;
                 }
-                else
+                else if (m_RunAction == action)
                 {
                     m_RunAction.Stop();
                     m_RunAction = null;
