@@ -16,12 +16,12 @@ namespace UT_Core
     {
         protected Module m_module;
         /// <summary>
-        /// Each callback maps to one wrapper delegate, so the same delegate can be found again for
-        /// RemoveListener.
+        /// Each attach's key maps to its own wrapper delegate, so the same delegate can be found
+        /// again for RemoveListener.
         /// </summary>
         private Dictionary<Action<Button, object[]>, UnityAction> m_buttonListeners = new Dictionary<Action<Button, object[]>, UnityAction>();
         /// <summary>
-        /// Maps each button to its callback, for bulk detaching. A button can hold only one entry
+        /// Maps each button to its wrapper key, for bulk detaching. A button can hold only one entry
         /// here.
         /// </summary>
         private Dictionary<Button, Action<Button, object[]>> m_buttonEvents = new Dictionary<Button, Action<Button, object[]>>();
@@ -161,23 +161,21 @@ namespace UT_Core
             if (button != null)
             {
                 UnityAction action = null;
-                // When this callback is already registered, its first wrapper is reused. The
-                // button and args that call receives are then those captured on that first attach.
-                if (!m_buttonListeners.TryGetValue(call, out action))
+                // Each attach gets its own key and wrapper, so call receives the button and args
+                // of this attach.
+                Action<Button, object[]> key = (b, a) => call(b, a);
+                // Dictionary.Add throws when this button is already attached, before any listener
+                // is added.
+                m_buttonEvents.Add(button, key);
+                action = () =>
                 {
-                    action = () =>
+                    if (call != null)
                     {
-                        if (call != null)
-                        {
-                            call(button, args);
-                        }
-                    };
-                    this.m_buttonListeners.Add(call, action);
-                }
+                        call(button, args);
+                    }
+                };
+                this.m_buttonListeners.Add(key, action);
                 button.onClick.AddListener(action);
-                // Dictionary.Add throws when this button is already attached, and it does so after
-                // the listener has been added.
-                m_buttonEvents.Add(button, call);
                 return true;
             }
             return false;
@@ -201,12 +199,14 @@ namespace UT_Core
         {
             Button button = this.GetComponent<Button>(root, goPath);
             UnityAction action = null;
-            // Nothing happens unless both the button and a wrapper for this callback are found.
-            // The wrapper stays in m_buttonListeners for reuse.
-            if ((button != null) && this.m_buttonListeners.TryGetValue(call, out action))
+            Action<Button, object[]> key = null;
+            // Nothing happens unless both the button and its tracked wrapper are found.
+            // Both entries are then removed.
+            if ((button != null) && this.m_buttonEvents.TryGetValue(button, out key) && this.m_buttonListeners.TryGetValue(key, out action))
             {
                 button.onClick.RemoveListener(action);
                 m_buttonEvents.Remove(button);
+                m_buttonListeners.Remove(key);
             }
         }
         /// <summary>
@@ -251,22 +251,21 @@ namespace UT_Core
             if (toggle != null)
             {
                 UnityAction<bool> action = null;
-                // As with buttons, a callback attached a second time reuses its first wrapper,
-                // along with the toggle and args that wrapper captured.
-                if (!m_toggleListeners.TryGetValue(call, out action))
+                // As with buttons, each attach gets its own key and wrapper, with the toggle and
+                // args of this attach.
+                Action<Toggle, bool, object[]> key = (t, v, a) => call(t, v, a);
+                // Dictionary.Add throws when this toggle is already attached, before any listener
+                // is added.
+                m_toggleEvents.Add(toggle, key);
+                action = delegate(bool value)
                 {
-                    action = delegate(bool value)
+                    if (call != null)
                     {
-                        if (call != null)
-                        {
-                            call(toggle, value, args);
-                        }
-                    };
-                    this.m_toggleListeners.Add(call, action);
-                }
+                        call(toggle, value, args);
+                    }
+                };
+                this.m_toggleListeners.Add(key, action);
                 toggle.onValueChanged.AddListener(action);
-                // Dictionary.Add throws when this toggle is already attached.
-                m_toggleEvents.Add(toggle, call);
                 return true;
             }
             return false;
@@ -290,12 +289,14 @@ namespace UT_Core
         {
             Toggle toggle = this.GetComponent<Toggle>(root, goPath);
             UnityAction<bool> action = null;
-            // Nothing happens unless both the toggle and a wrapper for this callback are found.
-            // The wrapper entry is kept.
-            if ((toggle != null) && this.m_toggleListeners.TryGetValue(call, out action))
+            Action<Toggle, bool, object[]> key = null;
+            // Nothing happens unless both the toggle and its tracked wrapper are found.
+            // Both entries are then removed.
+            if ((toggle != null) && this.m_toggleEvents.TryGetValue(toggle, out key) && this.m_toggleListeners.TryGetValue(key, out action))
             {
                 toggle.onValueChanged.RemoveListener(action);
                 m_toggleEvents.Remove(toggle);
+                m_toggleListeners.Remove(key);
             }
         }
         /// <summary>
