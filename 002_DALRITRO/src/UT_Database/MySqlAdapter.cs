@@ -261,6 +261,8 @@ namespace UT_Database
                     }
                 }
                 MySql.Data.MySqlClient.MySqlDataReader reader = cmd.ExecuteReader();
+                try
+                {
                 Int32 count = reader.FieldCount;
                 while (reader.Read())
                 {
@@ -275,7 +277,11 @@ namespace UT_Database
                     }
                     lst.Add(val);
                 }
-                reader.Close();
+                }
+                finally
+                {
+                    reader.Close();
+                }
                 reader = null;
                 cmd = null;
             }
