@@ -46,9 +46,9 @@ public class ThirdPerson : ThirdPersonData, IController{
 		restoreData.m_MoveSpeed       = m_MoveSpeed = moveSpeed;
 		restoreData.m_RotateSpeed     = m_RotateSpeed = rotateSpeed;
 		restoreData.m_CameraSpeed     = m_CameraSpeed = cameraSpeed;
-		restoreData.m_CameraYawDegree = m_CameraYawDegree = yawDegree;
-		restoreData.m_CameraPitchDegree = m_CameraPitchDegree = pitchDegree;
-		restoreData.m_Distance = m_Distance= distance;
+		restoreData.m_CameraYawDegree = m_CameraYawDegree = m_targetYaw = yawDegree;
+		restoreData.m_CameraPitchDegree = m_CameraPitchDegree = m_targetPitch = pitchDegree;
+		restoreData.m_Distance = m_Distance= m_targetDistance = distance;
 		restoreData.m_Vertical = m_Vertical = height; 
 		min_pitch              = minPitch;
 		max_pitch              = maxPitch;
@@ -156,7 +156,7 @@ public class ThirdPerson : ThirdPersonData, IController{
 			// Unit vector from the orbit center toward the camera. Pitch above 90° flips it to the
 			// far side, which is why the default pitch range is 120 to 220.
 			Vector3 back     = new Vector3(Mathf.Cos(radianPitch)*Mathf.Sin(radianYaw),Mathf.Sin(radianPitch),Mathf.Cos(radianPitch)*Mathf.Cos(radianYaw));
-			Vector3 right    = new Vector3(Mathf.Sin(radianYaw),0.0f,Mathf.Cos(radianYaw));
+			Vector3 right    = new Vector3(-Mathf.Cos(radianYaw),0.0f,Mathf.Sin(radianYaw));
 			Vector3 center   = m_Target.transform.position + Vector3.up*m_Vertical + right*m_Horizontal;
 			Vector3 pos      = center + back*m_Distance;
 			// Finds the nearest hit closer than the current distance and pulls the camera in front
