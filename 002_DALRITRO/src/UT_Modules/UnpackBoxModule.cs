@@ -47,6 +47,10 @@ namespace  UT_Modules
 				if (response.IsHttpError)
 				{
 					OnHttpFail(response.ErrorMessage);
+					if (onResponse != null)
+					{
+						onResponse(null, null);
+					}
 				}
 				else
 				{
