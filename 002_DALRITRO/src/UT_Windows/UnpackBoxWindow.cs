@@ -250,6 +250,7 @@ namespace UT_Windows {
                     targetAlert.SetButtonText(AlertModule.AlertButton.Positive, "OK");
                     targetAlert.ShowAlert(Language.GetString(39));
                 }
+                m_onClickMask = CloseWindow;
             }
         }
 
