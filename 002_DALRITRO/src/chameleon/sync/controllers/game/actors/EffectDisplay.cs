@@ -248,7 +248,7 @@ namespace chameleon.sync.controllers.game.actors
             if (m_Duration.isRunning && m_Duration.isEnd == false && m_BindTarget != null && Config.BindType == EffectBindType.BindIgnoreRot)
             {
                 Root.transform.position = m_BindTarget.position + Config.PositionOffset;
-                Root.transform.eulerAngles = m_BindTarget.eulerAngles + Config.RotateOffset;
+                Root.transform.eulerAngles = Config.RotateOffset;
             }
 
             // Expiry routes through Stop so the owner sees IsStop and releases the effect on its
