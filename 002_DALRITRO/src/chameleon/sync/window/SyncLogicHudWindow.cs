@@ -46,7 +46,7 @@ namespace chameleon.sync.window
         private Camera m_worldCamera;
         /// <summary>
         /// Keyed by session ID; one overlay per character, created on first sight and destroyed
-        /// together on finalize.
+        /// when the character is no longer rendered or on finalize.
         /// </summary>
         private Dictionary<int, HudItem> m_hudDict = new Dictionary<int, HudItem>();
         private Assets.Target.App.Game.Modules.PaintManagerModule m_pmm = null;
@@ -172,9 +172,11 @@ namespace chameleon.sync.window
             {
                 m_pmm = Module.FindModule<Assets.Target.App.Game.Modules.PaintManagerModule>();
             }
+            HashSet<int> seen = new HashSet<int>();
             System.Action<RenderRole> act = (RenderRole rRole) =>
             {
                 int id = rRole.LogicBinding.Session.ID;
+                seen.Add(id);
                 HudItem item;
                 if (m_hudDict.TryGetValue(id, out item) == true)
                 {
@@ -188,6 +190,20 @@ namespace chameleon.sync.window
                 }
             };
             syncLogic.RenderObjMgr.Foreach(act);
+
+            List<int> gone = new List<int>();
+            foreach (KeyValuePair<int, HudItem> kvp in m_hudDict)
+            {
+                if (!seen.Contains(kvp.Key))
+                {
+                    gone.Add(kvp.Key);
+                }
+            }
+            foreach (int goneId in gone)
+            {
+                GameObject.Destroy(m_hudDict[goneId].GameObject);
+                m_hudDict.Remove(goneId);
+            }
         }
 
         private void SetTitle(RenderRole rRole, HudItem item)
