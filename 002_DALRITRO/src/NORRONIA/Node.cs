@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 using System.Xml;
 using UnityEngine;
@@ -1108,15 +1109,15 @@ namespace NORRONIA
 
             string rect = xe.GetAttribute("rect");
             // The rect attribute holds "x,y,width,height", such as "0,0,100,50" as written by
-            // Save; float.Parse follows the current culture.
+            // Save, in the invariant culture.
             string[] values = rect.Split(',');
             if (m_gNode != null)
             {
                 m_gNode.Adjust(
-                    float.Parse(values[0])
-                    , float.Parse(values[1])
-                    , float.Parse(values[2])
-                    , float.Parse(values[3]));
+                    float.Parse(values[0], CultureInfo.InvariantCulture)
+                    , float.Parse(values[1], CultureInfo.InvariantCulture)
+                    , float.Parse(values[2], CultureInfo.InvariantCulture)
+                    , float.Parse(values[3], CultureInfo.InvariantCulture));
             }
 
             OnLoad(xe);
@@ -1177,7 +1178,7 @@ namespace NORRONIA
             }
             else
             {
-                current.SetAttribute("rect", string.Format("{0},{1},{2},{3}", m_gNode.rect.x, m_gNode.rect.y, m_gNode.rect.width, m_gNode.rect.height));
+                current.SetAttribute("rect", string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3}", m_gNode.rect.x, m_gNode.rect.y, m_gNode.rect.width, m_gNode.rect.height));
             }
 
             OnSave(current);
