@@ -167,6 +167,7 @@ namespace UT_Action
         public override TAction Reverse()
         {
             TAction action = Create(m_innerAction.Reverse(), m_totalTimes);
+            if (action == null) return null;
             action.Reset(m_runTime, m_isPause);
             action.CloneEvent(this);
 
