@@ -148,12 +148,11 @@ namespace Assets.Target.App.Game.Controllors
         {
             this.mLoadJobs.Clear();
             this.mPreloadStartTime = Time.time;
-            foreach (KeyValuePair<ManifestType, List<string>> current in this.mAssetsBundles)
+            foreach (KeyValuePair<ManifestType, List<string>> manifestBundles in this.mAssetsBundles)
             {
-                ManifestType type = current.Key;
-                foreach (string current2 in current.Value)
+                ManifestType type = manifestBundles.Key;
+                foreach (string bundbleName in manifestBundles.Value)
                 {
-                    string bundbleName = current2;
                     Action item = delegate
                     {
                         this.loadAssetBundleByName(type, bundbleName);
@@ -194,17 +193,17 @@ namespace Assets.Target.App.Game.Controllors
         /// </summary>
         protected void onBundleResourceAsyncLoadedComplete(AssetBundle assetBundle, object[] param)
         {
-            string text = param[1] as string;
-            string text2 = string.Format("onBundleResourceAsyncLoadedComplete:{0}", text);
-            CriticalEvent.Begin(CriticalEventType.Preload, text2);
+            string bundbleName = param[1] as string;
+            string eventName = string.Format("onBundleResourceAsyncLoadedComplete:{0}", bundbleName);
+            CriticalEvent.Begin(CriticalEventType.Preload, eventName);
             if (null != assetBundle)
             {
                 // A null bundle is still reported as loaded, so the job slot is released and the
                 // queue keeps moving.
                 assetBundle.LoadAllAssets();
             }
-            this.onBundleResourceLoaded((ManifestType)param[0], text);
-            CriticalEvent.End(CriticalEventType.Preload, text2);
+            this.onBundleResourceLoaded((ManifestType)param[0], bundbleName);
+            CriticalEvent.End(CriticalEventType.Preload, eventName);
         }
 
         /// <summary>

@@ -240,11 +240,11 @@ namespace Assets.Target.Common.Controllers.Joystick
             // The rest position and the current dragged position both start from the authored
             // anchored position.
             this.m_ptContainer = (this.m_ptOriginal = this.m_rtJoystick.anchoredPosition);
-            GameObject gameObject2 = Helper.FindGameObjectByPath(this.m_gameObject, "touch");
-            this.m_canvasGroup = gameObject2.GetComponent<CanvasGroup>();
+            GameObject touch = Helper.FindGameObjectByPath(this.m_gameObject, "touch");
+            this.m_canvasGroup = touch.GetComponent<CanvasGroup>();
             // Idle alpha is 0.8 until the first touch sets m_alpha; a release then eases it to 1.
             this.m_canvasGroup.alpha = 0.8f;
-            this.m_rtToucher = gameObject2.GetComponent<RectTransform>();
+            this.m_rtToucher = touch.GetComponent<RectTransform>();
             Helper.AddTrigger(this.m_gameObject, EventTriggerType.PointerDown, new Helper.trigger(this.OnPointerDown));
             Helper.AddTrigger(this.m_gameObject, EventTriggerType.Drag, new Helper.trigger(this.OnDrag));
             Helper.AddTrigger(this.m_gameObject, EventTriggerType.PointerUp, new Helper.trigger(this.OnPointerUp));
@@ -285,12 +285,12 @@ namespace Assets.Target.Common.Controllers.Joystick
                     // t can pass 1 on the last step; Vector2.Lerp and Mathf.Lerp clamp it, so the
                     // final frame lands exactly at rest.
                     float t = this.m_escapeTime / this.m_tweenTime;
-                    Vector2 vector = Vector2.Lerp(this.m_ptUpdate, Vector2.zero, t);
+                    Vector2 toucher = Vector2.Lerp(this.m_ptUpdate, Vector2.zero, t);
                     if (this.m_haloEvent != null)
                     {
-                        this.m_haloEvent(this.m_halo, vector, this.Touched);
+                        this.m_haloEvent(this.m_halo, toucher, this.Touched);
                     }
-                    this.m_rtToucher.anchoredPosition = vector;
+                    this.m_rtToucher.anchoredPosition = toucher;
                     this.m_rtJoystick.anchoredPosition = Vector2.Lerp(this.m_ptContainer, this.m_ptOriginal, t);
                     this.m_canvasGroup.alpha = Mathf.Lerp(this.m_alpha, 1f, t);
                 }
@@ -376,30 +376,30 @@ namespace Assets.Target.Common.Controllers.Joystick
         /// </summary>
         private Vector2 GetAxis(Vector2 position)
         {
-            Vector2 vector;
-            RectTransformUtility.ScreenPointToLocalPointInRectangle(this.m_rtJoystick, position, this.Canvas.worldCamera, out vector);
-            float num = vector.magnitude;
-            float num2 = Mathf.Min(this.m_radius, num);
-            vector.Normalize();
-            float x = vector.x;
+            Vector2 local;
+            RectTransformUtility.ScreenPointToLocalPointInRectangle(this.m_rtJoystick, position, this.Canvas.worldCamera, out local);
+            float distance = local.magnitude;
+            float length = Mathf.Min(this.m_radius, distance);
+            local.Normalize();
+            float x = local.x;
             // Rebuilds y from x so the direction stays unit length, keeping the sign of the
             // original y.
-            float y = Mathf.Sqrt(1f - x * x) * (vector.y <= 0f ? -1f : 1f);
-            Vector2 vector2 = new Vector2(x, y);
-            Vector2 vector3 = vector2 * num2;
+            float y = Mathf.Sqrt(1f - x * x) * (local.y <= 0f ? -1f : 1f);
+            Vector2 direction = new Vector2(x, y);
+            Vector2 axis = direction * length;
             // When not fixed, the stick moves by the distance the finger went past the radius. In
             // the example above it moves 50 to the right, so it trails the finger.
-            if (!this.m_fixedToucher && num > this.m_radius)
+            if (!this.m_fixedToucher && distance > this.m_radius)
             {
-                this.m_ptContainer += vector2 * (num - num2);
+                this.m_ptContainer += direction * (distance - length);
                 this.m_rtJoystick.anchoredPosition = this.m_ptContainer;
             }
             if (this.m_haloEvent == null)
             {
-                return vector3;
+                return axis;
             }
-            this.m_haloEvent(this.m_halo, vector3, this.Touched);
-            return vector3;
+            this.m_haloEvent(this.m_halo, axis, this.Touched);
+            return axis;
         }
 
         /// <summary>
@@ -408,8 +408,8 @@ namespace Assets.Target.Common.Controllers.Joystick
         /// </summary>
         private void PressKey(float fX, float fY)
         {
-            float num = fX * fX + fY * fY;
-            if (num > 1E-06f)
+            float sqrMagnitude = fX * fX + fY * fY;
+            if (sqrMagnitude > 1E-06f)
             {
                 if (!this.m_isPressed)
                 {

@@ -58,14 +58,14 @@ namespace Assets.Target.App.Game.Battle.Actors
             logic.Session = gsGamePlayerSession;
             // Server coordinates are 3D; the ground plane maps X to x and Z to y of the 2D
             // fixed-point position.
-            Vector2 vector = new Vector2((float)user.getX(), (float)user.getZ());
-            logic.Position = FixHelper.ToFix(vector);
+            Vector2 position = new Vector2((float)user.getX(), (float)user.getZ());
+            logic.Position = FixHelper.ToFix(position);
             // The ability system keeps its own copy of the spawn position and facing, taken after
             // conversion to fixed point so both values agree.
             logic.AbilitySystem.InitPosition = logic.Position;
-            Vector2 vector2 = new Vector2((float)user.getFwdfacex(), (float)user.getFwdfacez());
-            logic.MoveForward = FixHelper.ToFix(vector2);
-            logic.FaceForward = FixHelper.ToFix(vector2);
+            Vector2 forward = new Vector2((float)user.getFwdfacex(), (float)user.getFwdfacez());
+            logic.MoveForward = FixHelper.ToFix(forward);
+            logic.FaceForward = FixHelper.ToFix(forward);
             logic.AbilitySystem.InitForward = logic.FaceForward;
             int heroId = (int)user.getDisplay();
             logic.HeroName = HeroConfigManager.Instance.GetHeroNameById(heroId);
