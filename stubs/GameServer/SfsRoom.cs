@@ -1,6 +1,6 @@
 // Stands in for the SmartFox battle server: one battle room. It waits for players, fills the free places
-// with robots driven by its first player, then runs loading, start, turns, over and result
-// (gaps/battle.md §2). A room of one player and its own robots runs stand-alone and gets no turns.
+// with robots driven by its first player, then runs loading, start, turns, over and result.
+// A room of one player and its own robots runs stand-alone and gets no turns.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
