@@ -122,7 +122,7 @@ namespace UT_Action
                 float asin = Mathf.Asin(Mathf.Clamp((m_v3From.y - fGround) / m_fStrength, -1f, 1f));
                 // Turns that phase into time, e.g. a height of half the strength gives asin π/6,
                 // so float time is a sixth of the hit time.
-                m_floatTime = m_hitTime * asin / 3.1415927f;
+                m_floatTime = m_hitTime * asin / Mathf.PI;
 
                 // The arc is then measured from the ground, with the skipped time making up the
                 // height already gained.
@@ -169,7 +169,7 @@ namespace UT_Action
                 float progress = (progress1 < 0.5f) ? Mathf.Min(progress2, 0.5f) : progress3;
 
                 Vector3 vNow = Vector3.Lerp(m_v3From, m_v3To, progress);
-                float height = Mathf.Sin(3.1415927f * progress) * m_fStrength;
+                float height = Mathf.Sin(Mathf.PI * progress) * m_fStrength;
 
                 if (m_isFly)
                 {
