@@ -233,9 +233,8 @@ namespace DALRITRO.AbilitySystem.Abilities
             Target.Location = null;
             Target.Unit = target;
 
-            // A unit-targeted cast has a null location, so no range check is done against the
-            // unit.
-            return processCast(Target.Location);
+            // Only a cast at a location checks the range, so none is done against the unit.
+            return processCast();
         }
 
         public AbilityCastResult Cast(FixVec2 targetLocation)
@@ -246,6 +245,8 @@ namespace DALRITRO.AbilitySystem.Abilities
                 return result;
             }
 
+            // Checked before the target is set, so a combo out of range leaves the running spell's
+            // target alone. A distance equal to the cast range counts as out of range.
             if (FixHelper.Distance(targetLocation, Caster.Position) >= Config.GetCastRange(Level))
             {
                 return AbilityCastResult.OutOfRange;
@@ -255,7 +256,7 @@ namespace DALRITRO.AbilitySystem.Abilities
             Target.Location = targetLocation;
             Target.Unit = null;
 
-            return processCast(Target.Location.Value);
+            return processCast();
         }
 
         /// <summary>
@@ -279,7 +280,7 @@ namespace DALRITRO.AbilitySystem.Abilities
             Target.Location = null;
             Target.Unit = null;
 
-            return processCast(null);
+            return processCast();
         }
 
         private AbilityCastResult castCheck()
@@ -318,18 +319,8 @@ namespace DALRITRO.AbilitySystem.Abilities
             return AbilityCastResult.OK;
         }
 
-        private AbilityCastResult processCast(FixVec2? targetLocation)
+        private AbilityCastResult processCast()
         {
-            if (targetLocation != null)
-            {
-                var distance = FixHelper.Distance(targetLocation.Value, Caster.Position);
-                // A distance equal to the cast range counts as out of range.
-                if (distance >= Config.GetCastRange(Level))
-                {
-                    return AbilityCastResult.OutOfRange;
-                }
-            }
-
             switch (mState)
             {
                 case State.None:
