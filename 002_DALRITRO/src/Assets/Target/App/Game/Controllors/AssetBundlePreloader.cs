@@ -212,15 +212,13 @@ namespace Assets.Target.App.Game.Controllors
         /// </summary>
         protected void onBundleResourceLoaded(ManifestType type, string bundbleName)
         {
-            if (this.mAssetsBundlesLoaded.Contains(bundbleName))
+            if (!this.mAssetsBundlesLoaded.Contains(bundbleName))
             {
-                this.mRunningJob--;
-                return;
-            }
-            this.mAssetsBundlesLoaded.Add(bundbleName);
-            if (this.AssetBundleLoadedEvent != null)
-            {
-                this.AssetBundleLoadedEvent(this, type, bundbleName);
+                this.mAssetsBundlesLoaded.Add(bundbleName);
+                if (this.AssetBundleLoadedEvent != null)
+                {
+                    this.AssetBundleLoadedEvent(this, type, bundbleName);
+                }
             }
             // Frees a slot for Update to start the next job.
             this.mRunningJob--;
