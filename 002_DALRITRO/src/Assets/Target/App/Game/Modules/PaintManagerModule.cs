@@ -223,13 +223,11 @@ namespace Assets.Target.App.Game.Modules
         {
             Fix threshold = Fix.Half;
             FixVec2 forwardT = FixVec2.Zero;
-            int mapMinDistance = min;
-            int mapMaxDistance = max;
             // Random.Range with ints excludes the upper bound, so this picks 1 to 9 and
             // free-radius search happens on 6 to 9, about 4 times in 9.
             float rand = UnityEngine.Random.Range(1, 10);
             bool freeRadiusSearch = rand > 5 ? true : false;
-            foreach (FixVec2 mapPos in mMarkMgr.GetTileAround(mapPosX, mapPosY, mapMinDistance, mapMaxDistance, false, freeRadiusSearch))
+            foreach (FixVec2 mapPos in mMarkMgr.GetTileAround(mapPosX, mapPosY, min, max, false, freeRadiusSearch))
             {
                 if (forward != null)
                 {
