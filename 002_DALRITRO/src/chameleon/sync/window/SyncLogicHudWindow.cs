@@ -49,6 +49,12 @@ namespace chameleon.sync.window
         /// when the character is no longer rendered or on finalize.
         /// </summary>
         private Dictionary<int, HudItem> m_hudDict = new Dictionary<int, HudItem>();
+        /// <summary>
+        /// The session IDs rendered on the current Refresh, and those of overlays to remove; kept
+        /// so a frame allocates neither.
+        /// </summary>
+        private HashSet<int> m_seenIds = new HashSet<int>();
+        private List<int> m_goneIds = new List<int>();
         private Assets.Target.App.Game.Modules.PaintManagerModule m_pmm = null;
 
         protected override void OnInitialize()
@@ -172,11 +178,11 @@ namespace chameleon.sync.window
             {
                 m_pmm = Module.FindModule<Assets.Target.App.Game.Modules.PaintManagerModule>();
             }
-            HashSet<int> seen = new HashSet<int>();
+            m_seenIds.Clear();
             System.Action<RenderRole> act = (RenderRole rRole) =>
             {
                 int id = rRole.LogicBinding.Session.ID;
-                seen.Add(id);
+                m_seenIds.Add(id);
                 HudItem item;
                 if (m_hudDict.TryGetValue(id, out item) == true)
                 {
@@ -191,15 +197,15 @@ namespace chameleon.sync.window
             };
             syncLogic.RenderObjMgr.Foreach(act);
 
-            List<int> gone = new List<int>();
+            m_goneIds.Clear();
             foreach (KeyValuePair<int, HudItem> kvp in m_hudDict)
             {
-                if (!seen.Contains(kvp.Key))
+                if (!m_seenIds.Contains(kvp.Key))
                 {
-                    gone.Add(kvp.Key);
+                    m_goneIds.Add(kvp.Key);
                 }
             }
-            foreach (int goneId in gone)
+            foreach (int goneId in m_goneIds)
             {
                 GameObject.Destroy(m_hudDict[goneId].GameObject);
                 m_hudDict.Remove(goneId);
