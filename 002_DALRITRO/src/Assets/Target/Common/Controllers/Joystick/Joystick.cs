@@ -114,8 +114,8 @@ namespace Assets.Target.Common.Controllers.Joystick
         }
 
         /// <summary>
-        /// The loop returns rather than skipping, so a closed stick, a missing knob or a UI window
-        /// under the pointer stops every later stick from rendering that frame.
+        /// A closed stick, a missing knob or a UI window under the pointer skips that stick for
+        /// the frame; the others still render.
         /// </summary>
         public static void Refresh(float deltaTime, bool isforce = false)
         {
@@ -123,7 +123,7 @@ namespace Assets.Target.Common.Controllers.Joystick
             {
                 if (!isforce && (!joystick.IsOpened || joystick.m_rtToucher == null || UIWindow.HitTest() != null))
                 {
-                    return;
+                    continue;
                 }
                 joystick.OnRender(deltaTime);
             }
@@ -351,11 +351,11 @@ namespace Assets.Target.Common.Controllers.Joystick
 
         /// <summary>
         /// The final axis is computed before OnEnd, and m_escapeTime is reset so OnRender starts
-        /// the return tween.
+        /// the return tween. A release over a UI window still ends the touch.
         /// </summary>
         protected void OnPointerUp(BaseEventData data)
         {
-            if (!this.IsOpened || UIWindow.HitTest() != null)
+            if (!this.IsOpened)
             {
                 return;
             }
