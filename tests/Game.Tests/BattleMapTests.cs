@@ -2,7 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.CompilerServices;
+using Assets.Target.Common.Controllers;
+using chameleon.sync.controllers.game.actors.role;
 using DALRITRO.Basic.FixNum;
+using DALRITRO.Sync.Controllers;
 using UnityEngine;
 using UT_Core;
 using Xunit;
@@ -77,6 +80,24 @@ namespace Game.Tests
             // Leaving the scene drops the map: nothing is blocked any more.
             Scene.Destroy("BilliardsTable_1");
             Assert.False(map.IsBlocked(P(0.5f, 40)));
+        }
+
+        // A role held straight at a wall walks up to it and stops there: it slides along no axis
+        // that the stick never held.
+        [Fact]
+        public void ARoleWalkingStraightIntoAWallStopsOnItsLine()
+        {
+            UseGameData();
+            Scene.CreateAsync("BilliardsTable_1", (scene, args) => { });
+            SyncLogic logic = AbilityTests.NewBattle(out LogicRole jack, out _);
+            jack.Position = P(4, 40);
+            GSGameJoystickInputPayload.Instance.SetMoveForward(new Vector2(-1, 0)).SetButtonState(InputButton.Move, InputButtonState.Clicked);
+            AbilityTests.Frames(logic, 40);
+            Assert.True(jack.Position.x < 3);
+            Assert.Equal(P(4, 40).y, jack.Position.y);
+            GSGameJoystickInputPayload.Instance.SetButtonState(InputButton.Move, InputButtonState.None);
+            logic.Stop();
+            Scene.Destroy("BilliardsTable_1");
         }
     }
 }

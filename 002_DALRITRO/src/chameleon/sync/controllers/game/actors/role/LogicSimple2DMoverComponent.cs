@@ -81,9 +81,9 @@ namespace chameleon.sync.controllers.game.actors.role
                 IsBlocked = map.IsBlocked(pos);
                 if (IsBlocked)
                 {
-                    // Each axis becomes a sign of +1 or -1. A component of exactly zero counts as
-                    // -1, so the slide can try a direction the input never held.
-                    FixVec2 direction = new FixVec2(forward.x > Fix.Zero ? Fix.One : -Fix.One, forward.y > Fix.Zero ? Fix.One : -Fix.One);
+                    // Each axis becomes its sign, +1, -1 or 0, so the slide only tries directions
+                    // the input held; a move straight into a wall stays put.
+                    FixVec2 direction = new FixVec2(forward.x > Fix.Zero ? Fix.One : (forward.x < Fix.Zero ? -Fix.One : Fix.Zero), forward.y > Fix.Zero ? Fix.One : (forward.y < Fix.Zero ? -Fix.One : Fix.Zero));
                     Collider = true;
                     // X is tried before Y, so at a blocked diagonal the role slides horizontally
                     // whenever that cell is free. Swapping the order changes the results.
